@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UIStateChanger : MonoBehaviour
+{
+    public string stateName;
+    
+    void Start()
+    {
+
+    }
+}

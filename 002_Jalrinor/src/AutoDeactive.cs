@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AutoDeactive : MonoBehaviour {
+	
+	public  void Awake() {
+	    gameObject.SetActiveRecursively(false);
+	}
+}

@@ -1,0 +1,6 @@
+using Jalrinor;
+using Priritro;
+public	class	BossBlindageGroup:
+AbsSingletonBlindageGroup<BossBlindageGroup>{
+
+}

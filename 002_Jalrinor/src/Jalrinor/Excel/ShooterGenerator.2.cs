@@ -1,0 +1,18 @@
+namespace Jalrinor.Excel
+{
+    using System.Collections.Generic;
+    using Jalrinor.Datas.Sqlites.Orm;
+
+    public class ShooterGenerator : Generator
+    {
+        public override List<GenerateInfo> GetGenerateInfos()
+        {
+            return null;
+        }
+
+        public virtual int GetVersion()
+        {
+            return 5;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LevelupAdapter : MonoBehaviour
+{
+    public UILabel level;
+    public UISprite rewardIcon;
+    public UILabel rewardCount;
+}

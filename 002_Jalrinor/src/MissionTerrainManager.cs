@@ -1,0 +1,6 @@
+using Jalrinor.Cs;
+
+public class MissionTerrainManager : SingletonScript<MissionTerrainManager>
+{
+
+}

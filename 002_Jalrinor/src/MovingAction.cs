@@ -1,0 +1,7 @@
+/// <summary>
+/// 人物移动相机状态
+/// </summary>
+public class MovingAction : IdleAction
+{
+
+}

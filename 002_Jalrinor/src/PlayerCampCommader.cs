@@ -1,0 +1,11 @@
+public class PlayerCampCommader : CampCommander
+{
+    public override void Awake()
+    {
+        base.Awake();
+    }
+
+    public void Start()
+    {
+    }
+}

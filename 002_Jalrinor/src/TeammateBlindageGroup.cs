@@ -1,0 +1,7 @@
+using UnityEngine;
+using Jalrinor;
+using Priritro;
+public	class	TeammateBlindageGroup:
+AbsSingletonBlindageGroup<TeammateBlindageGroup>{
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using Jalrinor.Cs;
+
+public class UIStateChanger : MonoBehaviour 
+{
+	public string stateName;
+	
+	void Start()
+	{
+		ShooterUIManager.Instance.Next(stateName);
+	}
+}
