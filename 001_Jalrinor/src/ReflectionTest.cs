@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Jalrinor.Cs.Reflections;
-using Jalrinor.Devs;
+using Dev;
 
 public class ReflectionTest : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Jalrinor.Dev;
-using Jalrinor.Res;
+using Dev;
 using Jalrinor.Scenes;
 
 public class SceneLoading : MonoBehaviour, ISceneListener

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Jalrinor.Cs;
-using Jalrinor.Evm;
 using Jalrinor.Excel;
 using Jalrinor.Scenes;
 using Jalrinor.Shooter.Messages;

@@ -8,7 +8,6 @@ using Jalrinor.Ai.BehaviorTree.Nodes;
 using Jalrinor.Ai.BehaviorTree.Evaluaters;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Shooter.Skills;
-using Jalrinor.Shooter.BLTree;
 
 /// <summary>
 /// 士兵行为树

@@ -1,9 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Jalrinor.Shooter.Messages;
-using Shooter;
 using Jalrinor.Cs;
-using Jalrinor.Shooter.Event;
 using Jalrinor.Tasks;
 public class AIUavController : AICarrierController
 {

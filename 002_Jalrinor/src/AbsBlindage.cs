@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Jalrinor.Shooter.Base.Blindage;
+using Jalrinor.Cs;
 
 public abstract partial class AbsBlindage : AbsItemController<BlindageStateType>, IBlindage
 {

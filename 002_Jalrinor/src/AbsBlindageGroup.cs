@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Jalrinor;
-using Yx.GameObjects;
+using Jalrinor.GameObjects;
 using Jalrinor.Cs;
-using Yx.Components;
+using Jalrinor.Components;
 using Jalrinor.Shooter.Messages;
 
 public	class	AbsBlindageGroup:

@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Jalrinor.Anim;
-using Jalrinor.Audio;
 using Jalrinor.Cs;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Shooter.Messages;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Jalrinor.BehaviorTree;
+using Jalrinor.Ai.BehaviorTree;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Shooter.Messages;
 using Object = System.Object;

@@ -1,11 +1,10 @@
 using UnityEngine;
 
 using Jalrinor;
-using Yx.Components;
-using Yx.GameObjects;
+using Jalrinor.Components;
+using Jalrinor.GameObjects;
 using Jalrinor.Cs;
 
-using Yx.FileOperation;
 public	class	AbsSingletonBlindageGroup<T>:
 AbsBlindageGroup where T:AbsSingletonBlindageGroup<T>{
 	public	AbsBlindage	defaultBlindage;

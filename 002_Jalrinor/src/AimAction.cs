@@ -2,9 +2,9 @@ using UnityEngine;
 using System;
 using Jalrinor;
 using Jalrinor.Cs;
-using Yx.GameObjects;
+using Jalrinor.GameObjects;
 using Jalrinor.Shooter.Messages;
-using Yx.Components;
+using Jalrinor.Components;
 
 public	class	AimAction:
 AbsCameraAction{

@@ -1,7 +1,6 @@
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using Jalrinor.Excel;
-using Jalrinor.Cs.Geometry;
 using Jalrinor.Shooter.Messages;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Priritro;
 /// <summary>
 /// 基本掩体类。
 /// </summary>

@@ -1,5 +1,4 @@
 using Jalrinor;
-using Priritro;
 public	class	BossBlindageGroup:
 AbsSingletonBlindageGroup<BossBlindageGroup>{
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Jalrinor.Shooter.Messages;
+using Jalrinor.Cs;
 
 public class BossSoldierController : AISoldierController
 {

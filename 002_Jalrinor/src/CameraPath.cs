@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Vectrosity;
 
 // A series of cameras that are interpolated to create a smooth camera flight sequence.
 //不需外部文件就能初始化CameraPath为一个三分曲线

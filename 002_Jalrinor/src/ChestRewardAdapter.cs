@@ -2,6 +2,7 @@ using UnityEngine;
 using Jalrinor.Excel;
 using Jalrinor.Tasks;
 using Jalrinor.UI;
+using Jalrinor.Cs;
 
 public class ChestRewardAdapter : AbsListAdapter<RewardInfo>
 {

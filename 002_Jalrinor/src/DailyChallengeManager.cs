@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Jalrinor.Cs;
 using Jalrinor.Achievements;
 using Jalrinor.Excel;
-using Jalrinor.Cs.Xml;
 
 public class DailyChallengeManager : Singleton<DailyChallengeManager> {
 	

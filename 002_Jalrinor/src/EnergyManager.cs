@@ -4,13 +4,9 @@ using System.Linq;
 using UnityEngine;
 using Jalrinor;
 
-using Com.Proto;
-using Com.Proto.Model;
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using Jalrinor.Excel;
-using Jalrinor.Pb;
-using Jalrinor.Util;
 
 public class EnergyManager : SingletonScript<EnergyManager>
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Jalrinor;
 
-using Com.Proto;
-using Com.Proto.Model;
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using Jalrinor.Excel;
-using Jalrinor.Pb;
-using Jalrinor.Util;
 
 public class FreeRollManager : SingletonScript<FreeRollManager>
 {

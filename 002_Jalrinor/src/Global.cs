@@ -7,7 +7,6 @@ using System.Collections;
 using Jalrinor.Excel;
 using System.Collections.Generic;
 using Jalrinor.Unity;
-using Jalrinor.Unity.Controller;
 using Jalrinor.Sounds;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using jalriNor.Injectors;
-using jalriNor.Devs;
+using Dev;
 
 public class InjectorTest : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
-using Jalrinor.Externals;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Tasks;

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using Jalrinor.Ai.BehaviorTree;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
-using Jalrinor.Fsm;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Tasks;
 using UniRx;
 using UnityEngine;
 using Jalrinor;
-using Jalrinor.Shooter.Tasks;
 
     public class InputSoldierController : AbsSoldierController, IInputController, Jalrinor.Shooter.Messages.IMessageHandler, Jalrinor.Shooter.Skills.ISkillUser
     {

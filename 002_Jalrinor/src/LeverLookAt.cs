@@ -55,7 +55,7 @@ public class LeverLookAt : MonoBehaviour
         selfTransform.position = tempTransform.position;
         selfTransform.rotation = tempTransform.rotation;
 
-        Dev.DrawLine(selfTransform.position, leverTransform.position);
+        Dev.Log.DrawLine(selfTransform.position, leverTransform.position);
     }
 
     public Transform Calc()

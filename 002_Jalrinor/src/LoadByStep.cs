@@ -3,7 +3,6 @@ using System.Collections;
 using Jalrinor.Cs;
 using System.Collections.Generic;
 using Jalrinor.Res;
-using Jalrinor.Unity.Controller;
 using Dev;
 
 /// <summary>

@@ -2,13 +2,11 @@ using Dev;
 using Jalrinor.Cs;
 using UnityEngine;
 using Jalrinor.Res;
-using Jalrinor.Unity.Behaviours;
 using Jalrinor.Events;
 using System.Collections;
 using Jalrinor.Excel;
 using System.Collections.Generic;
 using Jalrinor.Unity;
-using Jalrinor.Unity.Controller;
 using Jalrinor.Sounds;
 
 /// <summary>

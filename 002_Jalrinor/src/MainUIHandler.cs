@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Jalrinor.Cs;
-using Yx.Events;
+using Jalrinor.Events;
 using Jalrinor.Excel;
 using Jalrinor.UI;
 using com.veltevia.gameserver.shooter;

@@ -2,7 +2,7 @@ using UnityEngine;
 using Jalrinor.Excel;
 using Jalrinor.UI;
 using Jalrinor.Scenes;
-using Jalrinor.Net;
+using jalriNor.Net;
 using Jalrinor.Cs;
 
 public partial class MissionInfoAdapter : AbsListAdapter<MissionInfo>

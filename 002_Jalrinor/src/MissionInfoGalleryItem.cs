@@ -1,7 +1,6 @@
 using UnityEngine;
 using Jalrinor.UI;
 using Jalrinor.Excel;
-using Jalrinor.Mvc;
 using Jalrinor.Components;
 
 public class MissionInfoGalleryItem : AbsUIGalleryItem {

@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using Scripts.Character;
 using UnityEngine;
 using Jalrinor.Cs;
-using Scripts.Util;
 using System;
-using Jalrinor.Context;
-using Jalrinor.SM;
 
 public class MissionPoint : MonoBehaviour
 {

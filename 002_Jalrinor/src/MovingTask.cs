@@ -1,7 +1,7 @@
 using UnityEngine;
 using Jalrinor;
 using Jalrinor.Cs;
-using Jalrinor.ResourceSystem;
+using Jalrinor.Res;
 using Jalrinor.Tasks;
 
 public class MovingTask : AbsCoroutineTask

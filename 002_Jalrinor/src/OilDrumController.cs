@@ -1,6 +1,6 @@
 using UnityEngine;
 using Jalrinor.Shooter.Messages;
-using Jalrinor.BehaviorTree;
+using Jalrinor.Ai.BehaviorTree;
 using Jalrinor.Cs;
 using System;
 using Jalrinor.Shooter.Skills;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
-using Jalrinor.Tactics;
-using Jalrinor.Tactics.Battle;
 
 public class OrderCombatantSpawn : AbsCombatantSpawn {
 

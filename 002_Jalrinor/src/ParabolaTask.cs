@@ -1,5 +1,5 @@
 using UnityEngine;
-using Jalrinor.ResourceSystem;
+using Jalrinor.Res;
 using Jalrinor.Tasks;
 using Jalrinor.Cs;
 

@@ -1,9 +1,7 @@
 using Jalrinor.Cs;
-using Jalrinor.Unity.Controller;
 using UnityEngine;
 using Jalrinor.Commands;
 using Jalrinor.Events;
-using iBoxDB.LocalServer;
 using Jalrinor.Excel;
 using Jalrinor.Unity;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jalrinor.Input;
 
 public class PlayerDrag : MonoBehaviour{
 	// Use this for initialization

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Jalrinor.Excel;
 using Jalrinor.Cs;
-using Jalrinor.Commons;
 
 public class PlayerTag : AbsUITag 
 {

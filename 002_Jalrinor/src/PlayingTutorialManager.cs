@@ -3,7 +3,6 @@ using Jalrinor.Tutorials;
 using Jalrinor.Tasks;
 using Jalrinor.Excel;
 using Jalrinor.Cs;
-using Jalrinor.IO;
 using Jalrinor.UI;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Shooter.Messages;

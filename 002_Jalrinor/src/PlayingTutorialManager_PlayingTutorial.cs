@@ -3,6 +3,7 @@ using Jalrinor.Tutorials;
 using Jalrinor.Tasks;
 using Jalrinor.Cs;
 using Jalrinor.UI;
+using Jalrinor.Shooter.Messages;
 
 public partial class PlayingTutorialManager
 {

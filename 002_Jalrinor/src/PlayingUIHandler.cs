@@ -1,11 +1,10 @@
 using UnityEngine;
 using Jalrinor.UI;
 using Jalrinor.Tasks;
-using Jalrinor.Sound;
+using Jalrinor.Sounds;
 using Jalrinor.Scenes;
 using Jalrinor.Excel;
-using Jalrinor.Assets;
-using Jalrinor.Weapon;
+using Jalrinor.Res;
 using Jalrinor.Cs;
 
 public class PlayingUIHandler : ShooterUIHandler {

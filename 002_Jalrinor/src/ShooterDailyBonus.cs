@@ -7,9 +7,7 @@ using Jalrinor.Achievements;
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using Jalrinor.Excel;
-using Jalrinor.Net;
-using Jalrinor.Pb;
-using Jalrinor.Util;
+using jalriNor.Net;
 
 public class ShooterDailyBonus : AbsDailyBonusEvent
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Dev;
 using Jalrinor.Datas.Sqlites.Orm;
 using Jalrinor.Excel;
-using Jalrinor.Assets;
+using Jalrinor.Res;
 using Jalrinor.Cs;
 using Jalrinor.Events;
 using CharacterInfo = Jalrinor.Excel.CharacterInfo;

@@ -4,10 +4,9 @@ using UnityEngine;
 using Jalrinor;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
-using Jalrinor.ResourceSystem;
+using Jalrinor.Res;
 using Jalrinor.Shooter;
 using Jalrinor.Tasks;
-using Jalrinor.Utility;
 using Google.ProtocolBuffers;
 
 public class RateCheckTask : AbsShooterNormalTask

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Jalrinor.Cs;
 using Jalrinor.Shooter.Messages;
-using Jalrinor.Ai.BehaviorTree.Inputs;
 using Jalrinor.Ai.BehaviorTree.Tickers;
 using Jalrinor.Ai.BehaviorTree.Nodes;
 using Jalrinor.Ai.BehaviorTree.Evaluaters;

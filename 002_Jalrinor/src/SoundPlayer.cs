@@ -1,13 +1,9 @@
 using Jalrinor.Sounds;
 using Jalrinor.Events;
-using Jalrinor.Mathematics;
-using BestHTTP;
 using Dev;
 using Jalrinor.Shooter.Messages;
-using Jalrinor.Cs.Util;
 using Jalrinor.Unity;
 using Jalrinor.Cs;
-using Jalrinor.Cs.Geometry;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using Jalrinor.Ai.BehaviorTree.Nodes;
 using Jalrinor.Cs;
-using Jalrinor.Shooter.Base;
 
 public class TeammateBehaviorTree : AISoldierBehaviorTree
 {

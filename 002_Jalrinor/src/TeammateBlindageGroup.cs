@@ -1,6 +1,5 @@
 using UnityEngine;
 using Jalrinor;
-using Priritro;
 public	class	TeammateBlindageGroup:
 AbsSingletonBlindageGroup<TeammateBlindageGroup>{
 

@@ -2,12 +2,12 @@ using UnityEngine;
 using System.Collections;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Events;
-using Jalrinor.BehaviorTree;
+using Jalrinor.Ai.BehaviorTree;
 using System.Collections.Generic;
 using Jalrinor.Cs;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Tasks;
-using Jalrinor.Resources;
+using Jalrinor.Res;
 
 public class TeammateSoldierController : AbsSoldierController
 {
@@ -37,7 +37,7 @@ public class TeammateSoldierController : AbsSoldierController
 				lookAt = GetComponent<LookAt> ();
 
 				// Get free blindage always
-				blindage = Jalrinor.Cs.AbsSingletonBlindageGroup<TeammateBlindageGroup>.Instance.defaultBlindage; 
+				blindage = AbsSingletonBlindageGroup<TeammateBlindageGroup>.Instance.defaultBlindage; 
 
 				ChangeState (CombatantStateType.Goto, blindage);
 				Jalrinor.Cs.SingletonScript<GameCommander>.Instance.FindCampCommander (camp).AddCombatant (this);

@@ -3,10 +3,7 @@ using Jalrinor.Excel;
 using Jalrinor.Tasks;
 using Google.ProtocolBuffers;
 using Jalrinor.Events;
-using PT;
 using Jalrinor.Cs;
-using Jalrinor.Lobby;
-using Jalrinor.Containers;
 
 public class TryAdapter : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Jalrinor.Cs;
-using Jalrinor.Drop;
 using Jalrinor.Excel;
 
 public class UIGuider : SingletonScript<UIGuider>

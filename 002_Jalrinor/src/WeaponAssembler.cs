@@ -9,7 +9,6 @@ using Jalrinor.Cs;
 using Jalrinor.Times;
 using Google.ProtocolBuffers;
 using Jalrinor.Shooter;
-using Google.ProtocolBuffers.Collections;
 
 public class WeaponAssembler : AbsBgTimerTask<WeaponAssembler> {
 	public const string WEAPON_UPDATE = "WEAPON_UPDATE";

@@ -7,7 +7,7 @@ using Jalrinor.GameObjects;
 using Jalrinor.Events;
 using UniRx;
 using System;
-using Jalrinor.Net;
+using jalriNor.Net;
 
 public class WeaponGoList : AbsGameObjectList<WeaponInfo> {
 

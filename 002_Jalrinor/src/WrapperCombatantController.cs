@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Jalrinor.BehaviorTree;
+using Jalrinor.Ai.BehaviorTree;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Shooter.Messages;
 

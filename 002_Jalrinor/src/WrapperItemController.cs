@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Jalrinor.BehaviorTree;
+using Jalrinor.Ai.BehaviorTree;
 using Jalrinor.Shooter.Skills;
 using Jalrinor.Shooter.Messages;
 

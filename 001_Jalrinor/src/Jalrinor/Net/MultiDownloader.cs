@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-namespace Jalrinor.Net
+namespace jalriNor.Net
 {
     /// <summary>
     /// 复合下载器

@@ -2,11 +2,11 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Net;
-using Jalrinor.Dev;
+using Dev;
 using System.ComponentModel;
 using System.Security.Cryptography;
 
-namespace Jalrinor.Net
+namespace jalriNor.Net
 {
     /// <summary>
     /// 单一下载器

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Jalrinor.Res;
-using Jalrinor.Dev;
+using Dev;
 using System.Collections.Generic;
 
 namespace Jalrinor.Scenes

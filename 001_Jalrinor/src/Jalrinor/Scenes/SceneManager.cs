@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Jalrinor.Dev;
+using Dev;
 
 namespace Jalrinor.Scenes
 {

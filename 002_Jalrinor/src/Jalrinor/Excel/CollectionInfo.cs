@@ -1,5 +1,4 @@
 using System;
-using Mini;
 using Jalrinor.Datas.Sqlites.Orm.Attributes;
 
 namespace Jalrinor.Excel

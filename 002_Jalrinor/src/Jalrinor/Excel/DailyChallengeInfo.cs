@@ -1,5 +1,4 @@
 using System;
-using Mini;
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Datas.Sqlites.Orm.Attributes;

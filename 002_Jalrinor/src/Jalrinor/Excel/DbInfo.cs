@@ -1,5 +1,4 @@
 using System;
-using Jalrinor.Datas.Excel;
 using Jalrinor.Datas.Sqlites.Orm.Attributes;
 
 namespace Jalrinor.Excel {

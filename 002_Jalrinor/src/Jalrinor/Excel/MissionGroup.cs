@@ -4,7 +4,7 @@ namespace Jalrinor.Excel
     using System.Collections.Generic;
     using Jalrinor.Datas.Sqlites.Orm;
     using Jalrinor.Datas.Sqlites.Orm.Attributes;
-    using Jalrinor.Net;
+    using jalriNor.Net;
 
     [Serializable]
     public class MissionGroup : IDataItem<string>

@@ -1,6 +1,5 @@
 namespace Jalrinor.Excel
 {
-    using Reign;
     using System;
     using System.Collections.Generic;
     using Jalrinor.Cs;

@@ -1,6 +1,5 @@
 namespace Jalrinor.Excel
 {
-    using Reign;
     using System;
     using Jalrinor.Cs;
     using Jalrinor.Datas.Sqlites.Orm;

@@ -3,7 +3,7 @@ namespace Jalrinor.Excel
     using System.Collections.Generic;
     using Jalrinor.Datas.Sqlites.Orm;
 
-    public class ShooterGenerator : Generator
+    public partial class ShooterGenerator : Generator
     {
         public override List<GenerateInfo> GetGenerateInfos()
         {

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Jalrinor.Files.Ast;
-using Jalrinor.Files.Sheets;
-using Jalrinor.Files.Sheets.Meta;
 
 namespace Jalrinor.Excel
 {

@@ -1,6 +1,5 @@
 namespace Jalrinor.Excel
 {
-    using Reign;
     using System;
     using Jalrinor.Datas.Sqlites.Orm;
     using Jalrinor.Datas.Sqlites.Orm.Attributes;

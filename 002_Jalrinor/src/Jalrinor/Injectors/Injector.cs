@@ -5,8 +5,7 @@ using System.Reflection;
 
 namespace jalriNor.Injectors
 {
-    using Core;
-    using Devs;
+    using Dev;
 
     public class Injector
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace jalriNor.Net
 {
-    using Devs;
+    using Dev;
 
     public abstract class AbsSocketClientPool
     {

@@ -1,0 +1,11 @@
+namespace Jalrinor.Scenes
+{
+    public interface ISceneListener
+    {
+        void OnStartLoading();
+
+        void OnProgressLoading(float progress);
+
+        void OnStopLoading();
+    }
+}
