@@ -62,9 +62,11 @@ namespace Jalrinor {
 			protected List<DailyState> dailyStates;
 
 			public enum DailyState {
-				Unavailable,
-				Available,
-				Rewarded
+				UnAvailable,
+				Rewardable,
+				Rewarded,
+				Today,
+				Available
 			}
 			
 			protected AbsDailyBonusEvent()
@@ -84,17 +86,17 @@ namespace Jalrinor {
 					int newDay = GetLastRewardedDay() + 1;
 					if (newDay >= GetDayCount()) {
 						ClearDailyStates();
-						SetDailyState(0, DailyState.Available);
+						SetDailyState(0, DailyState.Rewardable);
 					}
 					else {
-						SetDailyState(newDay, DailyState.Available);
+						SetDailyState(newDay, DailyState.Rewardable);
 					}
 					isHappen = true;
 					SetLastDateTime();
 				}
 				else if ((int) dayGap.TotalDays > 1){
 					ClearDailyStates();
-					SetDailyState(0, DailyState.Available);
+					SetDailyState(0, DailyState.Rewardable);
 					isHappen = true;
 					SetLastDateTime();
 				}
@@ -108,7 +110,7 @@ namespace Jalrinor {
 			public void Reward(int dayIndex) {
 				for (int i = 0; i <= dayIndex; i++) {
 					if (i >= 0 && i < GetDayCount()) {
-						if (GetDailyState(i) == DailyState.Available) {
+						if (GetDailyState(i) == DailyState.Rewardable) {
 							SetDailyState(i, DailyState.Rewarded);
 							OnReward(i);
 						}
@@ -118,7 +120,7 @@ namespace Jalrinor {
 			
 			public void RewardOne(int dayIndex) {
 				if (dayIndex >= 0 && dayIndex < GetDayCount()) {
-					if (GetDailyState(dayIndex) == DailyState.Available) {
+					if (GetDailyState(dayIndex) == DailyState.Rewardable) {
 						SetDailyState(dayIndex, DailyState.Rewarded);
 						OnReward(dayIndex);
 					}
@@ -158,17 +160,17 @@ namespace Jalrinor {
 			
 			public List<DailyState> GetDailyStates(bool refresh) {
 				if (dailyStates == null || refresh) {
-					string[] states = UnityEngine.PlayerPrefs.GetString(GetKey() + "_daily", DailyState.Unavailable.ToString()).Split(',');
+					string[] states = UnityEngine.PlayerPrefs.GetString(GetKey() + "_daily", DailyState.UnAvailable.ToString()).Split(',');
 					dailyStates = new List<DailyState>();
 					while(dailyStates.Count < GetDayCount()) {
-						dailyStates.Add(DailyState.Unavailable);
+						dailyStates.Add(DailyState.UnAvailable);
 					}
 					for (int i = 0; i < GetDayCount(); i++) {
 						try {
 							dailyStates[i] = (DailyState)(int) Enum.Parse(typeof(DailyState), states[i]);
 						}
 						catch(Exception e) {
-							dailyStates[i] = DailyState.Unavailable;
+							dailyStates[i] = DailyState.UnAvailable;
 						}
 					}
 				}
@@ -184,7 +186,7 @@ namespace Jalrinor {
 					}
 				}
 				else {
-					states += DailyState.Available.ToString();
+					states += DailyState.Rewardable.ToString();
 				}
 				UnityEngine.PlayerPrefs.SetString(GetKey() + "_daily", states);
 			}
@@ -202,7 +204,7 @@ namespace Jalrinor {
 				List<DailyState> states = GetDailyStates(false);
 				
 				for (int i = states.Count - 1; i >= 0; i--) {
-					if (states[i] == DailyState.Available || states[i] == DailyState.Rewarded) {
+					if (states[i] == DailyState.Rewardable || states[i] == DailyState.Rewarded) {
 						lastDay = i;
 						break;
 					}
