@@ -138,6 +138,15 @@ namespace UnityEngine
 
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type); }
 
+        // Unity 4's AddComponent by class name: the Component type of that name in the loaded assemblies.
+        public Component AddComponent(string className)
+        {
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Type t in a.GetTypes())
+                    if (t.Name == className && typeof(Component).IsAssignableFrom(t)) return AddComponent(t);
+            return null;
+        }
+
         public Component GetComponent(Type type)
         {
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;

@@ -4,7 +4,7 @@ namespace Jalrinor.Components
 {
     public static class ComponentHelper
     {
-        public static T Get<T>(GameObject go) where T : Component
+        public static T Get<T>(this GameObject go) where T : Component
         {
             T component = go.GetComponent<T>();
             if (component == null)

@@ -13,5 +13,14 @@ namespace Jalrinor.GameObjects
             }
             return go;
         }
+
+        public static void SetLayerRecursively(this GameObject go, int layer)
+        {
+            go.layer = layer;
+            foreach (Transform child in go.transform)
+            {
+                child.gameObject.SetLayerRecursively(layer);
+            }
+        }
     }
 }
