@@ -1,0 +1,5 @@
+namespace Jalrinor.Stores {
+    //  No caller names a value yet
+    public enum StoreEventType {
+    }
+}
