@@ -1,0 +1,6 @@
+namespace Jalrinor.Cs.Reflections
+{
+    public interface ICache<TKey, TValue>
+    {
+    }
+}
