@@ -1,0 +1,6 @@
+namespace Jalrinor.UI
+{
+    public interface IUIPage
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Jalrinor.UI
+{
+    public enum UIAction
+    {
+        OpenScene,
+        ShowPanel,
+        HidePanel,
+        ShowPopup,
+        HidePopup
+    }
+}
