@@ -15,6 +15,7 @@ public class UnityHandler : SingletonScript<UnityHandler>
 		onStop = 4,
 		onDestroy = 5,
 		onFullScreenClosed = 6,
+		NETWORK_TIMEOUT = 7,
 	}
 	
 	public void Handle(string message) {
