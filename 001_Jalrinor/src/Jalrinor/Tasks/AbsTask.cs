@@ -48,7 +48,7 @@ namespace Jalrinor.Tasks {
             if (Parent != null) {
                 return Parent.Get<T>(key);
             }
-            return (T)value;
+            return default(T);
         }
 
         public void Set<T>(string key, T value) {
