@@ -5,6 +5,7 @@ using UnityEngine;
 using Jalrinor.Cs;
 using System;
 using com.veltevia.gameserver.shooter;
+using Jalrinor.Excel;
 using System.Linq;
 
 public class PvpShopAdapter : AbsListAdapter<ShooterResponse.Types.ShopItem>
