@@ -283,6 +283,9 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 
+        /// <summary>Unity 4: opens a bundle file; null if there is no such file.</summary>
+        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle() : null; }
+
         public Object LoadAsset(string name)
         {
             Object asset;
