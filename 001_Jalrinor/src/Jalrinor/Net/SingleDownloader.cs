@@ -290,7 +290,7 @@ namespace jalriNor.Net
                     TotalSize = webResponse.ContentLength;
                     CurrentSize = 0;
                     int ratio = 0;
-                    while (CurrentSize < TotalSize)
+                    while (CurrentSize < TotalSize || TotalSize < 0)
                     {
                         if (worker.CancellationPending)
                         {
@@ -302,12 +302,22 @@ namespace jalriNor.Net
                             continue;
                         }
                         int leng = responseStream.Read(bytes, 0, 1024);
+                        if (leng == 0)
+                        {
+                            // 长度已知时提前结束为出错，长度未知(-1)时读到结束为止
+                            if (TotalSize >= 0)
+                            {
+                                throw new EndOfStreamException();
+                            }
+                            TotalSize = CurrentSize;
+                        }
                         fileStream.Write(bytes, 0, leng);
                         CurrentSize += leng;
-                        if (CurrentSize > 0)
+                        if (TotalSize > 0)
                         {
                             ratio = (int)(CurrentSize * 100 / TotalSize);
                         }
+                        Progress = ratio * 0.01f;
                         worker.ReportProgress(ratio);
                     }
                 }
@@ -328,7 +338,7 @@ namespace jalriNor.Net
                         CurrentState = State.ErrorMd5;
                         File.Delete(Dst + SingleDownloader.TMP);
                     }
-                    else
+                    else if (CurrentState != State.Error)
                     {
                         if (File.Exists(Dst))
                         {
@@ -354,7 +364,6 @@ namespace jalriNor.Net
         /// <param name="e">E.</param>
         public void OnDownloadProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            Progress = e.ProgressPercentage * 0.01f;
             if (onProgress != null)
             {
                 onProgress(this);
