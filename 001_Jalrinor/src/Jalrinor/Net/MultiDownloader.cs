@@ -136,7 +136,13 @@ namespace jalriNor.Net
         {
             get
             {
-                return CurrentSize * 1.0f / TotalSize;
+                // 各下载器进度的平均；未收到响应的TotalSize为-1，不能按大小算
+                float progress = 0;
+                for (int i = 0; i < downloaders.Count; i++)
+                {
+                    progress += downloaders[i].Progress;
+                }
+                return progress / downloaders.Count;
             }
             set
             {
@@ -266,9 +272,15 @@ namespace jalriNor.Net
         private void OnChildFinish(IDownloader downloader)
         {
             bool isTotalDone = true;
+            bool isTotalCompleted = true;
             for (int i = 0; i < downloaders.Count; i++)
             {
                 isTotalDone &= downloaders[i].CurrentState == State.Completed || downloaders[i].CurrentState == State.Error || downloaders[i].CurrentState == State.ErrorMd5;
+                isTotalCompleted &= downloaders[i].CurrentState == State.Completed;
+            }
+            if (isTotalDone)
+            {
+                CurrentState = isTotalCompleted ? State.Completed : State.Error;
             }
             if (isTotalDone && onFinish != null)
             {
