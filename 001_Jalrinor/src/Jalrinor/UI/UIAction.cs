@@ -2,6 +2,7 @@ namespace Jalrinor.UI
 {
     public enum UIAction
     {
+        None,
         OpenScene,
         ShowPanel,
         HidePanel,
