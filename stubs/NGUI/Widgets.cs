@@ -17,6 +17,9 @@ public class UIWidget : UIRect
 	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
 	public int depth { get; set; }
 	public virtual Texture mainTexture { get; set; }
+
+	// Sizes nothing: without drawn widgets there is no pixel size to match.
+	public virtual void MakePixelPerfect() { }
 }
 
 public class UIBasicSprite : UIWidget
