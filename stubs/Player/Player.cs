@@ -90,7 +90,7 @@ public static class Player
         }
         if (go == null) go = GameObject.Find(name);
         Type click = Type.GetType("NGUIClick, Shooter");
-        if (message == "OnClick" && Engine.IsPlaceholder(go) && !Engine.HasReceiver(go, "OnClick") && click != null) go.AddComponent(click);
+        if (message != "OnDrag" && Engine.IsPlaceholder(go) && !Engine.HasReceiver(go, message) && click != null) go.AddComponent(click);
         UICamera.Notify(go, message, value);
         Engine.Frame();
     }
