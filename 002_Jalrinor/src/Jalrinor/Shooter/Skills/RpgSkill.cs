@@ -1,0 +1,32 @@
+using UnityEngine;
+using Jalrinor.Cs;
+using Jalrinor.Tasks;
+
+namespace Jalrinor.Shooter.Skills {
+	/// <summary>
+	/// A rocket: the missile flies from the fire position to the target and blows up there,
+	/// then goes back to its place.
+	/// </summary>
+	public class RpgSkill : AbsExplosiveSkill {
+		public const float MISSILE_VELOCITY = 30;
+
+		public Vector3 target;
+		public Transform firePosition;
+		public GameObject missile;
+
+		public RpgSkill() : base(4, "Prefabs/GrenadeProjector") {
+		}
+
+		public override void Start() {
+			Transform missileTransform = missile.transform;
+			Vector3 localPosition = missileTransform.localPosition;
+			Quaternion localRotation = missileTransform.localRotation;
+			Vector3 position = target;
+			Singleton<TaskManager>.Instance.Proccess(new MovingTask(firePosition.position, position, missile, MISSILE_VELOCITY, true), task => {
+				missileTransform.localPosition = localPosition;
+				missileTransform.localRotation = localRotation;
+				Explode(position);
+			});
+		}
+	}
+}
