@@ -31,8 +31,7 @@ namespace Jalrinor.Shooter.Skills {
 		/// Shows the skill's icon ("atlas.sprite") on the sprite of that name.
 		/// </summary>
 		public static void SetSkillIcon(SkillInfo skillInfo, string iconName) {
-			UISprite icon = GameObjectPool.Instance.FindComponent<UISprite>(iconName);
-			icon.spriteName = skillInfo.icon.Substring(skillInfo.icon.LastIndexOf('.') + 1);
+			NGUIRes.SetIcon(iconName, skillInfo.icon);
 		}
 
 		public abstract void Start();
