@@ -32,6 +32,7 @@ public enum CombatantStateType {
 	Disappear = 14,
 	DisappearFailed = 15,
 	TNT = 16,
+	GotoTransform = 17, Idle2 = 18, Lie = 19, Lingzhu = 20,
 }
 
 public enum TimeType {
