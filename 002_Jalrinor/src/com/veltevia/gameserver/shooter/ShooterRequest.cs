@@ -15,6 +15,18 @@ namespace com.veltevia.gameserver.shooter
         private string session_ = "";
         [ProtoMember(3)]
         private ShooterResponse.Types.Consume consume_;
+        [ProtoMember(4)]
+        private string name_ = "";
+        [ProtoMember(5)]
+        private int level_;
+        [ProtoMember(6)]
+        private string weapon1_ = "";
+        [ProtoMember(7)]
+        private string weapon2_ = "";
+        [ProtoMember(8)]
+        private string enemyId_ = "";
+        [ProtoMember(9)]
+        private string result_ = "";
 
         private ShooterRequest()
         {
@@ -40,6 +52,36 @@ namespace com.veltevia.gameserver.shooter
             get { return consume_; }
         }
 
+        public string Name
+        {
+            get { return name_; }
+        }
+
+        public int Level
+        {
+            get { return level_; }
+        }
+
+        public string Weapon1
+        {
+            get { return weapon1_; }
+        }
+
+        public string Weapon2
+        {
+            get { return weapon2_; }
+        }
+
+        public string EnemyId
+        {
+            get { return enemyId_; }
+        }
+
+        public string Result
+        {
+            get { return result_; }
+        }
+
         public sealed class Builder : GeneratedBuilderLite<ShooterRequest, Builder>
         {
             private ShooterRequest result = new ShooterRequest();
@@ -60,6 +102,42 @@ namespace com.veltevia.gameserver.shooter
             {
                 get { return result.consume_; }
                 set { result.consume_ = value; }
+            }
+
+            public string Name
+            {
+                get { return result.name_; }
+                set { result.name_ = value; }
+            }
+
+            public int Level
+            {
+                get { return result.level_; }
+                set { result.level_ = value; }
+            }
+
+            public string Weapon1
+            {
+                get { return result.weapon1_; }
+                set { result.weapon1_ = value; }
+            }
+
+            public string Weapon2
+            {
+                get { return result.weapon2_; }
+                set { result.weapon2_ = value; }
+            }
+
+            public string EnemyId
+            {
+                get { return result.enemyId_; }
+                set { result.enemyId_ = value; }
+            }
+
+            public string Result
+            {
+                get { return result.result_; }
+                set { result.result_ = value; }
             }
 
             public override ShooterRequest Build()
