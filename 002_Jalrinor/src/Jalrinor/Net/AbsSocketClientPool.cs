@@ -58,7 +58,8 @@ namespace jalriNor.Net
             for (int i = 0; i < clients.Count; i++)
             {
                 var client = clients[i];
-                if (client.netWorkState == NetworkState.DISCONNECTED ||
+                if (client.netWorkState == NetworkState.CLOSED ||
+                    client.netWorkState == NetworkState.DISCONNECTED ||
                     client.netWorkState == NetworkState.CONNECTED ||
                     client.netWorkState == NetworkState.ERROR ||
                     client.netWorkState == NetworkState.TIMEOUT)
