@@ -56,8 +56,10 @@ namespace jalriNor.Net {
 				} else {
 					Disconnect();
 					StateObject stateObject = (StateObject)asyncRecv.AsyncState;
+					byte[] received = new byte[stateObject.currentOffset];
+					Array.Copy(stateObject.totalBuffer,received,received.Length);
 					stateObject.currentOffset = 0;
-					var decoded = Decode(stateObject.totalBuffer);
+					var decoded = Decode(received);
 					try {
 						if(null != postDecode) {
 							postDecode(stateObject.totalBuffer,decoded);

@@ -106,7 +106,7 @@ namespace jalriNor.Net {
 			},socket);
 
 			//Timeout check.
-			if(timeoutEvent.WaitOne(timeoutMSec,false)) {
+			if(!timeoutEvent.WaitOne(timeoutMSec * 1000,false)) {
 				if(netWorkState != NetworkState.CONNECTED && netWorkState != NetworkState.ERROR) {
 					NetWorkChanged(NetworkState.TIMEOUT);
 					Dispose();
