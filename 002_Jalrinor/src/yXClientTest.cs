@@ -5,7 +5,8 @@ using jalriNor.Net.Protobuf;
 public class yXClientTest : MonoBehaviour {
 
 	void Start () {
-		ProtocolSocketClient client = new ProtocolSocketClient("key","172.16.8.40",8000,null);
+		string[] server = (System.Environment.GetEnvironmentVariable("YX_CLIENT_SERVER") ?? "172.16.8.40:8000").Split(':');
+		ProtocolSocketClient client = new ProtocolSocketClient("key",server[0],int.Parse(server[1]),null);
 		client.onNetWorkStateChange += delegate(SocketClient client2, NetworkState state) {
 			Debug.Log("state:"+state);
 		};
