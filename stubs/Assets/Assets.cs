@@ -1,9 +1,14 @@
-// Stand-in for the Unity asset scripts the game uses as components (MotionBlur, NightVision, MeshMerger, Mesh Baker's MB2_MeshCombiner; not available here): they keep their state and draw or change nothing.
+// Stand-in for the Unity asset scripts the game uses as components (MotionBlur, BlurEffect, NightVision, MeshMerger, Mesh Baker's MB2_MeshCombiner; not available here): they keep their state and draw or change nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
 // Unity Standard Assets' MotionBlur image effect: keeps enabled, draws nothing.
 public class MotionBlur : MonoBehaviour
+{
+}
+
+// Unity Standard Assets' BlurEffect image effect (the Blur folder's cone-taps blur): keeps enabled, draws nothing.
+public class BlurEffect : MonoBehaviour
 {
 }
 
