@@ -7,5 +7,8 @@ public abstract partial class AbsCommando : ICommando {
 		OnProccess ();
 		OnFinish ();
 	}
+	public virtual void OnStart () {}
+	public virtual void OnProccess () {}
+	public virtual void OnFinish () {}
 	#endregion	
 }

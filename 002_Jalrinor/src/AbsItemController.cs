@@ -27,7 +27,7 @@ public abstract class AbsItemController<TEnum> : AbsItem {
 	/// <summary>
 	/// Delegates invoke before every switch on start and end
 	/// </summary>
-	public delegate void OnItemEvent<TEnum>(AbsItemController<TEnum> item, TEnum itemStateType) where TEnum : struct, IComparable, IFormattable, IConvertible;
+	public delegate void OnItemEvent<TEnum>(AbsItemController<TEnum> item, TEnum itemStateType);
 	public OnItemEvent<TEnum> onItemEvent;
 
 	public virtual TEnum LastEnum {

@@ -52,7 +52,7 @@ public class IntOperator : AbsValueOperator<int> {
 	public IntOperator(string key, int value, ValueType valueType) :base ( key,  value, valueType, null) {
 	}
 	
-	public IntOperator(string key, int value, ValueType valueType, object[] messages) :base ( key,  value, valueType, messages) {
+	public IntOperator(string key, int value, ValueType valueType, params object[] messages) :base ( key,  value, valueType, messages) {
 	}
 
 	public override void Operate (AbsItem item) {

@@ -31,7 +31,7 @@ SingletonScript<BlindageManager>{
 	}
 
 	public	AbsBlindageGroup	FindBlindageGroup(string name){
-		return blindageGroups.FindOne(blindageGroup=>{return blindageGroup.name.Equals(name);});
+		return blindageGroups.Find(blindageGroup=>{return blindageGroup.name.Equals(name);});
 	}
 
 	public	AbsBlindage	FindNearestBlindage(GameObject go){

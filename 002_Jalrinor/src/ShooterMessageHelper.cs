@@ -1,9 +1,9 @@
 using Jalrinor.Cs;
 using Jalrinor.Shooter.Messages;
 
-public class ShooterMessageHelper
+public static class ShooterMessageHelper
 {
-    public static SwitchMessage<MessageType, T> OnMessage<T>(MessageType messageType, params object[] messages)
+    public static SwitchMessage<MessageType, T> OnMessage<T>(this MessageType messageType, params object[] messages)
     {
         return new SwitchMessage<MessageType, T>(messageType, messages);
     }

@@ -8,7 +8,7 @@ public class SoundEffectTask : AbsNormalTask
     private Vector3 position;
     private bool isGetPosition;
 
-    public SoundEffectTask(string name, Vector3 position, bool isGetPosition)
+    public SoundEffectTask(string name, Vector3 position, bool isGetPosition = false)
     {
         this.name = name;
         this.position = position;
