@@ -18,7 +18,7 @@ public class UIPlayerReloadTask : AbsShooterCoroutineTask {
         if (show) {
             AbsCombatantController acc = (AbsCombatantController)GameManager.Instance.inputController;
             switch (acc.weapon.weaponInfo.type) {
-                case WeaponType.Rifle:
+                case (int)WeaponType.Rifle:
                     SingletonScript<ShooterSoundManager>.Instance.PlayEffect("fx_reload2", false);
                     break;
                 default:
