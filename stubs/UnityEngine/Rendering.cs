@@ -58,6 +58,8 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer { }
 
+    public class LineRenderer : Renderer { }
+
     public class SkinnedMeshRenderer : Renderer
     {
         Mesh m_Mesh;
