@@ -1,0 +1,6 @@
+/// <summary>
+/// A thrown grenade (GameManager.GrenadeExplode).
+/// </summary>
+public class GrenadeItem : AbsSkillItem
+{
+}

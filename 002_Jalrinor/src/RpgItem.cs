@@ -1,0 +1,6 @@
+/// <summary>
+/// A fired rocket (GameManager.RpgExplode).
+/// </summary>
+public class RpgItem : AbsSkillItem
+{
+}
