@@ -325,7 +325,7 @@ public class GameManager : SingletonScript<GameManager>
 					playerCamera.transform.localPosition = Vector3.zero;
 					playerCamera.transform.localEulerAngles = Vector3.zero;
         
-					AbsWeapon weapon = player_sector.CurrentWeapon ();
+					AbsWeapon weapon = (AbsWeapon)player_sector.CurrentWeapon ();
 					weapon.gameObject.transform.parent = player_sector.rightInfo.handTrans;
 					weapon.gameObject.transform.localPosition = Vector3.zero;
 					weapon.gameObject.transform.localEulerAngles = Vector3.zero;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Jalrinor.UI;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
+using UnityEngine;
 
 /// <summary>
 /// 玩家失败State

@@ -130,17 +130,17 @@ public class PvpWinState : AbsShooterPanelCoroutineUIState
         {
             if (!"medal".Equals(r1.ItemId) && !"score".Equals(r1.ItemId) && !r1.ItemId.Contains("PVP"))
             {
-                ShooterData.Instance.UpdateItemInfo("Mission", r1.ItemId, r1.ItemCount, save: false, needLoad: false);
+                ShooterData.Instance.UpdateItemInfo("Mission", r1.ItemId, r1.ItemCount, notify: false);
             }
 
             if (!"medal".Equals(r2.ItemId) && !"score".Equals(r2.ItemId) && !r2.ItemId.Contains("PVP"))
             {
-                ShooterData.Instance.UpdateItemInfo("Mission", r2.ItemId, r2.ItemCount, save: false, needLoad: false);
+                ShooterData.Instance.UpdateItemInfo("Mission", r2.ItemId, r2.ItemCount, notify: false);
             }
 
             if (!"medal".Equals(r3.ItemId) && !"score".Equals(r3.ItemId) && !r3.ItemId.Contains("PVP"))
             {
-                ShooterData.Instance.UpdateItemInfo("Mission", r3.ItemId, r3.ItemCount, save: false, needLoad: false);
+                ShooterData.Instance.UpdateItemInfo("Mission", r3.ItemId, r3.ItemCount, notify: false);
             }
         });
 

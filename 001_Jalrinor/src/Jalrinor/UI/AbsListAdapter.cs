@@ -13,7 +13,7 @@ namespace Jalrinor.UI
 
         public List<T> Items;
 
-        protected List<GameObject> views = new List<GameObject>();
+        public List<GameObject> views = new List<GameObject>();
 
         public List<GameObject> Views
         {
