@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Text;
 
-public class StringUtils
+public static class StringUtils
 {
     // "3.0" -> "3"
     public static string FloatStrToIntStr(string floatStr)
@@ -45,7 +45,7 @@ public class StringUtils
     }
 
     // Bytes as "512B", "1.5KB", "2.3MB"
-    public static string ToSize(long size)
+    public static string ToSize(this long size)
     {
         if (size < 1024)
         {

@@ -105,6 +105,11 @@ public abstract partial class AbsBlindage : AbsItemController<BlindageStateType>
     {
 
     }
+    public virtual IEnumerator Init()
+    {
+        yield return null;
+    }
+
     //掩体被摧毁
     public virtual IEnumerator Die(params object[] messageParams)
     {

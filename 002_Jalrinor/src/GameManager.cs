@@ -729,7 +729,7 @@ public class GameManager : SingletonScript<GameManager>
 	}
 	
 	public void GrenadeExplode (GrenadeItem grenade) {
-		UnityEngine.GameObject explode = SingletonScript<EffectsManager>.Instance.Effect (grenade.selfTransform.position, grenade.selfTransform.rotation, EffectsManager.EffectType.FX_Explosion_01, 4);
+		SingletonScript<EffectsManager>.Instance.Effect (grenade.selfTransform.position, grenade.selfTransform.rotation, EffectsManager.EffectType.FX_Explosion_01, 4);
 		SingletonScript<ShooterSoundManager>.Instance.PlayEffect ("fx_explode2", grenade.selfTransform.position);
 		AbsShooterHit[] results = ShooterHitHelper.OverlapSphere (grenade . gameObject.transform.position, grenade.radius);
 		
@@ -745,7 +745,7 @@ public class GameManager : SingletonScript<GameManager>
 	}
 	
 	public void RpgExplode (RpgItem rpg) {
-		UnityEngine.GameObject explode = SingletonScript<EffectsManager>.Instance.Effect (rpg.selfTransform.position, rpg.selfTransform.rotation, EffectsManager.EffectType.FX_Explosion_01, 4);
+		SingletonScript<EffectsManager>.Instance.Effect (rpg.selfTransform.position, rpg.selfTransform.rotation, EffectsManager.EffectType.FX_Explosion_01, 4);
 		SingletonScript<ShooterSoundManager>.Instance.PlayEffect ("fx_explode2", rpg.selfTransform.position);
 		AbsShooterHit[] results = ShooterHitHelper.OverlapSphere (rpg . gameObject.transform.position, rpg.radius);
 		

@@ -4,6 +4,7 @@ using Jalrinor.Tasks;
 using Jalrinor.Cs;
 using Jalrinor.UI;
 using Jalrinor.Shooter.Messages;
+using Jalrinor.Shooter.Skills;
 
 public partial class PlayingTutorialManager
 {

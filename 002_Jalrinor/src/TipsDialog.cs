@@ -15,7 +15,7 @@ public class TipsDialog : MonoBehaviour
         public Action onClose;
         public bool loop;
 
-        public Message(string icon, string title, string content, string positive, Action onPositive, Action onClose, bool loop = false)
+        public Message(string icon, string title, string content, string positive, Action onPositive, Action onClose = null, bool loop = false)
         {
             this.icon = icon;
             this.title = title;
