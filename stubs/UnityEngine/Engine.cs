@@ -181,6 +181,9 @@ namespace UnityEngine
 
         public static bool IsPlaceholder(GameObject go) { return go.isPlaceholder; }
 
+        /// <summary>A root object of a scene that isn't in the repository: the player's scene table names it, the rest of its content is placeholders.</summary>
+        public static GameObject SceneObject(string name) { return NewPlaceholder(name, null); }
+
         /// <summary>Whether a script on the object answers the message.</summary>
         public static bool HasReceiver(GameObject go, string message)
         {
