@@ -89,6 +89,10 @@ public class ShooterData : SqliteOrmModel {
 				if(sInstance == null){
 					sInstance = new ShooterData();
 				}
+				if(!sPrepared){
+					sPrepared = true;
+					sInstance.Prepare();
+				}
 			}
 			return sInstance;
 		}

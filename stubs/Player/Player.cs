@@ -18,6 +18,15 @@ public static class Player
         {
             new GameObject("SceneLoading").AddComponent<SceneLoading>().defaultLoading = R.Scene.ShooterMain;
         };
+        Engine.Scenes[R.Scene.ShooterMain] = () =>
+        {
+            Engine.SceneObject("_UI").AddComponent<MainUIHandler>();
+            Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
+            Engine.SceneObject("MainMenuTutorialManager").AddComponent<MainMenuTutorialManager>();
+            Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
+            Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
+            Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
+        };
     }
 
     public static int Main(string[] args)

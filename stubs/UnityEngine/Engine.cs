@@ -237,30 +237,33 @@ namespace UnityEngine
         }
 
         /// <summary>A component added to a placeholder gets what the unwritten scene would have given its empty serialized fields.</summary>
-        static void FillBlanks(Component c)
+        static void FillBlanks(Component c) { FillBlanks(c, c.GetType(), c.transform); }
+
+        static void FillBlanks(object target, Type type, Transform owner)
         {
             if (fillDepth > 2) return;
             fillDepth++;
             try
             {
-                foreach (FieldInfo f in SerializedFields(c.GetType()))
+                foreach (FieldInfo f in target is Component ? SerializedFields(type) : type.GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (f.DeclaringType.Assembly == typeof(Engine).Assembly || f.GetValue(c) != null) continue;
+                    if ((f.DeclaringType.Assembly == typeof(Engine).Assembly && !f.IsPublic) || f.GetValue(target) != null) continue;
                     Type t = f.FieldType;
                     object value = null;
                     if (t == typeof(string)) value = "";
                     else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);
                     else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
-                    else if (t == typeof(GameObject)) value = NewPlaceholder(f.Name, c.transform);
-                    else if (t == typeof(Transform)) value = NewPlaceholder(f.Name, c.transform).transform;
-                    else if (CanAddBlank(t)) value = NewPlaceholder(f.Name, c.transform).AddComponent(t);
-                    else if (typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                    else if (t == typeof(GameObject)) value = NewPlaceholder(f.Name, owner);
+                    else if (t == typeof(Transform)) value = NewPlaceholder(f.Name, owner).transform;
+                    else if (CanAddBlank(t)) value = NewPlaceholder(f.Name, owner).AddComponent(t);
+                    else if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(t)
+                        && (typeof(Object).IsAssignableFrom(t) || (t.IsSerializable && t.IsClass && !typeof(Delegate).IsAssignableFrom(t))))
                     {
-                        Object asset = (Object)Activator.CreateInstance(t);
-                        asset.name = f.Name;
-                        value = asset;
+                        value = Activator.CreateInstance(t);
+                        if (value is Object) ((Object)value).name = f.Name;
+                        else FillBlanks(value, t, owner);
                     }
-                    if (value != null) f.SetValue(c, value);
+                    if (value != null) f.SetValue(target, value);
                 }
             }
             finally { fillDepth--; }

@@ -10,7 +10,7 @@ using Jalrinor.Excel;
 using UnityEngine;
 using Xunit;
 
-public class DataTests : EngineFixture, IDisposable
+public class DataTests : EngineFixture
 {
     /// <summary>The game's data as the next release ships it: the same tables, a newer data version.</summary>
     class NextRelease : ShooterData
@@ -48,14 +48,6 @@ public class DataTests : EngineFixture, IDisposable
         }
     }
 
-    /// <summary>Leaves no data open and no achievement listening on the shared GameContext for the next test.</summary>
-    void IDisposable.Dispose()
-    {
-        ShooterData.Instance.SelectAll<AchievementInfo>().ForEach(achievement => achievement.StopListening());
-        ShooterData.Instance.CloseConnection();
-        GameContext.Instance.OgReset();
-        base.Dispose();
-    }
 
     [Fact]
     public void FirstStartBuildsTheDbFromTheShippedDataWithRowsMappedToFields()
@@ -306,7 +298,6 @@ public class DataTests : EngineFixture, IDisposable
     {
         ShooterData data = ShooterData.Instance;
         GameContext.Instance.Prepare();
-        data.Prepare();
         MissionInfo first = data.GetMissionInfos()[0];
         Assert.Equal(new[] { "TaskInfo_01", "TaskInfo_02", "TaskInfo_03" }, first.taskInfos.Select(task => task.ID));
         Assert.Equal(40, data.Weapon1().dmg);    // the weapons' lists are read too
@@ -368,7 +359,6 @@ public class DataTests : EngineFixture, IDisposable
     public void AchievementsShowOnceWhenReachedAndOnePerGroupInStarOrder()
     {
         ShooterData data = ShooterData.Instance;
-        data.Prepare();
         List<AchievementInfo> posted = new List<AchievementInfo>();
         Action<AchievementInfo> listener = posted.Add;
         EventManager.Instance.Register(listener);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +21,11 @@ public abstract class EngineFixture : IDisposable
 
     public void Dispose()
     {
+        // the next test starts with a fresh player: no game data left open, no GameContext with this test's listeners
+        ShooterData data = (ShooterData)typeof(ShooterData).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        if (data != null) data.CloseConnection();
+        ShooterData.sPrepared = false;
+        typeof(Jalrinor.Cs.Singleton<GameContext>).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Engine.Reset();
         Engine.Placeholders = true;
         try { Directory.Delete(dataPath, true); } catch (IOException) { }
