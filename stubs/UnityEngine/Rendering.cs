@@ -121,15 +121,16 @@ namespace UnityEngine
         public void Release() { }
     }
 
-    // A blank mesh: one empty sub-mesh.
+    // A mesh of one sub-mesh, blank unless its arrays are set.
     public class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Matrix4x4[] bindposes { get; set; } = new Matrix4x4[0];
         public BoneWeight[] boneWeights { get; set; } = new BoneWeight[0];
+        public int[] triangles { get; set; } = new int[0];
         public int subMeshCount => 1;
-        public int[] GetTriangles(int submesh) => new int[0];
+        public int[] GetTriangles(int submesh) => triangles;
     }
 
     public struct BoneWeight
