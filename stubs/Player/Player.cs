@@ -25,6 +25,7 @@ public static class Player
             Engine.SceneObject("MainMenuTutorialManager").AddComponent<MainMenuTutorialManager>();
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
+            Engine.SceneObject("Settings").AddComponent<SettingAdapter>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
         };
     }
