@@ -1,3 +1,6 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using Jalrinor.Cs;
 using UnityEngine;
@@ -105,5 +108,61 @@ public class UIJobTests : EngineFixture
         Assert.Equal(0.6f, GameContext.Instance.setting_controll, 3);
         Assert.False(GameContext.Instance.setting_music);
         Assert.False(GameContext.Instance.setting_sound);
+    }
+
+    /// <summary>NGUI's click on the positive button of a dialog of the scene.</summary>
+    static void Positive(string dialog)
+    {
+        UICamera.Notify(GameObjectPool.Instance.FindComponent<TipsDialog>(dialog).positiveBtn.gameObject, "OnClick", null);
+        Engine.Frames(15);
+    }
+
+    static string Toast()
+    {
+        return SingletonScript<UIToaster>.Instance.toastLabel.text;
+    }
+
+    [Fact]
+    public void TypedNameIsSavedEmptyOneRefusedAndRenamingCosts500OrAsksForCash()
+    {
+        // the login after a name goes to a closed port of this machine and fails
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        Environment.SetEnvironmentVariable("SHOOTER_SERVER", "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+        listener.Stop();
+        try
+        {
+            Boot();
+            Settle();
+            Run("click mainmenu_01_btn06", "frames 15");
+            Assert.Equal("STATE_NAME_INPUT", this.ui.currentStateName);
+            Assert.StartsWith("Player", Text("pvp_name_txt104"));
+            Run("type !!", "frames 5");
+            Positive("NameInputDialog");
+            Assert.Equal("Name can not be null!", Toast());
+            Assert.Equal("", GameContext.Instance.player_name);
+            Run("type Bob7", "frames 5");
+            Positive("NameInputDialog");
+            Assert.Equal("Bob7", GameContext.Instance.player_name);
+
+            Engine.Frames(30);
+            Run("click pvp_rename", "frames 15", "type Al", "frames 5");
+            Assert.Equal("STATE_NAME_COST", this.ui.currentStateName);
+            Positive("NameCostDialog");
+            Assert.Equal("Al", GameContext.Instance.player_name);
+            Assert.Equal(1500, ShooterData.Instance.GetItemInfo(ShooterData.ID_MONEY).count);
+
+            Engine.Frames(30);
+            ShooterData.Instance.UpdateItemInfo("Use", ShooterData.ID_MONEY, -1100);
+            Run("click pvp_rename", "frames 15", "type Cy", "frames 5");
+            Positive("NameCostDialog");
+            Assert.Equal("Al", GameContext.Instance.player_name);
+            Assert.Equal(400, ShooterData.Instance.GetItemInfo(ShooterData.ID_MONEY).count);
+            Assert.Equal("STATE_CASH", this.ui.currentStateName);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SHOOTER_SERVER", null);
+        }
     }
 }
