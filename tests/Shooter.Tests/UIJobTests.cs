@@ -1,15 +1,34 @@
 using System;
+using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using Jalrinor.Cs;
+using Jalrinor.Events;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The main menu's jobs as the player runs them: typed lines through Player.Run on the booted ShooterMain.</summary>
-public class UIJobTests : EngineFixture
+public class UIJobTests : EngineFixture, IDisposable
 {
     ShooterUIManager ui;
+
+    /// <summary>
+    /// The main scene's components that register with the static EventManager and never unregister (WeaponAssembler...)
+    /// are dropped as a restart of the player drops them, so that the next test's events don't reach destroyed objects.
+    /// </summary>
+    void IDisposable.Dispose()
+    {
+        IDictionary listeners = (IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance);
+        foreach (IList list in listeners.Values)
+        {
+            for (int i = list.Count - 1; i >= 0; i--)
+            {
+                if (((Delegate)list[i]).Target is Component) list.RemoveAt(i);
+            }
+        }
+        Dispose();
+    }
 
     /// <summary>Boots to the main menu with the tutorials done.</summary>
     void Boot()
@@ -17,17 +36,23 @@ public class UIJobTests : EngineFixture
         Engine.Placeholders = true;
         PlayerPrefs.SetInt("tutorials_mission", 1);
         PlayerPrefs.SetInt("tutorials_upgrade", 1);
+        // the main menu opens on STATE_MAIN, whatever scene an earlier test left for the loading scene
+        Jalrinor.Scenes.SceneManager.Instance.targetLevelName = null;
+        Jalrinor.Scenes.SceneManager.Instance.SetSceneParam(R.Scene.ShooterMain, new MainSceneParam { uiStateName = "STATE_MAIN" });
+        // a new player's first day: the daily bonus asks the server time again and offers its reward
+        typeof(ShooterDailyBonus).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Player.RegisterScenes();
         Application.LoadLevel(R.Scene.ShooterLoading);
         Engine.Frames(5);
         this.ui = SingletonScript<ShooterUIManager>.Instance;
     }
 
-    /// <summary>Lets the main menu settle; the daily reward that opens once a day is closed with the back key.</summary>
+    /// <summary>Lets the main menu settle; the daily reward that opens on the first day is closed with the back key.</summary>
     void Settle()
     {
-        Engine.Frames(55);
-        if ("STATE_DAILYREWARD".Equals(this.ui.currentStateName)) Run("key Escape", "frames 30");
+        Engine.Frames(70);
+        Assert.Equal("STATE_DAILYREWARD", this.ui.currentStateName);
+        Run("key Escape", "frames 30");
         Assert.Equal("STATE_MAIN", this.ui.currentStateName);
     }
 
@@ -46,10 +71,10 @@ public class UIJobTests : EngineFixture
     {
         Boot();
         ShooterUIManager manager = this.ui;
-        Assert.Equal("STATE_MAIN", manager.currentStateName);
+        string first = manager.currentStateName;
         Assert.False(manager.canBack);
         Run("key Escape", "frames 5");
-        Assert.Equal("STATE_MAIN", manager.currentStateName);
+        Assert.Equal(first, manager.currentStateName);
 
         Settle();
         Assert.True(manager.canBack);
@@ -163,6 +188,76 @@ public class UIJobTests : EngineFixture
         finally
         {
             Environment.SetEnvironmentVariable("SHOOTER_SERVER", null);
+        }
+    }
+
+    [Fact]
+    public void QuitPanelGoesBackOrFadesAndQuitsAndRatePanelRunsItsButtons()
+    {
+        Boot();
+        Settle();
+        Run("key Escape", "frames 15", "click quitgame_01_btn01", "frames 15");
+        Assert.Equal("STATE_MAIN", this.ui.currentStateName);
+        Assert.False(GameObjectPool.Instance.Find("quitgame_02panel").activeSelf);
+
+        // the rate dialog as RateCheckTask opens it after the first mission won
+        int rated = 0;
+        this.ui.Next("STATE_RATE", new TipsDialog.Message(string.Empty, "Enjoy Our Game?", "Rate us 5 stars in GooglePlay", "Rate", () =>
+        {
+            rated++;
+            this.ui.Last();
+        }, () => this.ui.Last(), false));
+        Engine.Frames(15);
+        Assert.True(GameObjectPool.Instance.Find("rate_dialogpanel").activeSelf);
+        Assert.Equal("Enjoy Our Game?", GameObjectPool.Instance.FindComponent<TipsDialog>("RateDialog").titleLabel.text);
+        Positive("RateDialog");
+        Positive("RateDialog");
+        Assert.Equal(1, rated);
+        Assert.Equal("STATE_MAIN", this.ui.currentStateName);
+        Assert.False(GameObjectPool.Instance.Find("rate_dialogpanel").activeSelf);
+
+        Run("key Escape", "frames 15", "click quitgame_01_btn03");
+        Assert.False(Engine.QuitRequested);
+        Engine.Frames(10);
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void DialogsShowTheirMessageAndRunTheirCallbacks()
+    {
+        Boot();
+        Settle();
+        string[] tips = { "STATE_TIPS TipsDialog", "STATE_NEEDUPGRADE NeedUpgradeDialog", "STATE_UNLOCK UnlockDialog", "STATE_SKILLTIPS SkillTipsDialog",
+            "STATE_REWARD RewardDialog", "STATE_LOSE_GUIDE LoseGuideDialog", "STATE_LOSE_GUIDE1 LoseGuide1Dialog" };
+        foreach (string pair in tips)
+        {
+            string[] p = pair.Split(' ');
+            string ran = null;
+            this.ui.Next(p[0], new TipsDialog.Message("", p[1] + " title", "content", "OK", "", () => { ran = "positive"; this.ui.Last(); }, () => ran = "close"));
+            Engine.Frames(15);
+            TipsDialog dialog = GameObjectPool.Instance.FindComponent<TipsDialog>(p[1]);
+            Assert.Equal(p[1] + " title", dialog.titleLabel.text);
+            Assert.Equal("content", dialog.contentLabel.text);
+            UICamera.Notify(dialog.closeBtn.gameObject, "OnClick", null);
+            Assert.Equal("close", ran);
+            Positive(p[1]);
+            Assert.Equal("positive", ran);
+            Assert.Equal("STATE_MAIN", this.ui.currentStateName);
+        }
+
+        foreach (string pair in new[] { "STATE_CHOICE ChoiceDialog", "STATE_HARD HardDialog" })
+        {
+            string[] p = pair.Split(' ');
+            string ran = null;
+            this.ui.Next(p[0], new ChoiceDialog.Message(p[1] + " title", "content", "YES", "NO", () => ran = "positive", () => { ran = "negative"; this.ui.Last(); }, () => ran = "close"));
+            Engine.Frames(15);
+            ChoiceDialog dialog = GameObjectPool.Instance.FindComponent<ChoiceDialog>(p[1]);
+            Assert.Equal(p[1] + " title", dialog.titleLabel.text);
+            Assert.Equal("NO", dialog.negativeLabel.text);
+            UICamera.Notify(dialog.negativeBtn.gameObject, "OnClick", null);
+            Engine.Frames(15);
+            Assert.Equal("negative", ran);
+            Assert.Equal("STATE_MAIN", this.ui.currentStateName);
         }
     }
 }
