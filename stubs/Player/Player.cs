@@ -26,6 +26,18 @@ public static class Player
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
+            GameObject.Find("_UI").AddComponent<DailyRewardAdapter>();
+            GameObject.Find("_UI").AddComponent<DailyChallengeAdapter>();
+            GameObject.Find("_UI").AddComponent<AchievementAdapter>();
+            SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
+            slyder.gameObject.AddComponent<UISlyder>();
+            for (int i = 0; i < 12; i++)
+            {
+                GameObject view = Engine.SceneObject(i < 4 ? "slyder_collection" + i : "slyder_reward" + i);
+                view.transform.parent = slyder.transform;
+                if (i < 4) slyder.collectionRollViews.Add(new SlyderAdapter.CollectionRollView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
+                else slyder.rewardViews.Add(new SlyderAdapter.RewardView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
+            }
         };
     }
 

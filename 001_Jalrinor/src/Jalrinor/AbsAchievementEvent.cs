@@ -65,8 +65,8 @@ namespace Jalrinor {
 				UnAvailable,
 				Rewardable,
 				Rewarded,
-				Today,
-				Available
+				Today = Rewardable,
+				Available = Rewarded
 			}
 			
 			protected AbsDailyBonusEvent()
