@@ -1,0 +1,147 @@
+using System;
+using System.Reflection;
+using Jalrinor.Achievements;
+using Jalrinor.Cs;
+using Jalrinor.Excel;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 6, jobs 7-9: the reward screens, the lottery and its neighbours, the main-menu tutorials, from the player's start.</summary>
+public class RewardJobTests : EngineFixture
+{
+    public RewardJobTests()
+    {
+        // singletons outside the scene that keep a player's state between runs of the game
+        typeof(ShooterDailyBonus).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(Singleton<DailyChallengeManager>).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    static void Boot(bool tutorialsDone)
+    {
+        Engine.Placeholders = true;
+        if (tutorialsDone)
+        {
+            PlayerPrefs.SetInt("tutorials_mission", 1);
+            PlayerPrefs.SetInt("tutorials_upgrade", 1);
+        }
+        Player.RegisterScenes();
+        Application.LoadLevel(R.Scene.ShooterLoading);
+        Engine.Frames(60);
+    }
+
+    static void Click(string name)
+    {
+        Player.Run("click " + name);
+        Engine.Frames(20);
+    }
+
+    static string State { get { return SingletonScript<ShooterUIManager>.Instance.currentStateName; } }
+
+    static int Count(string itemId) { return ShooterData.Instance.GetItemInfo(itemId).count; }
+
+    static bool Shown<T>(GameObject view, string name) where T : Behaviour { return view.transform.Find(name).GetComponent<T>().enabled; }
+
+    [Fact]
+    public void ServerTimeOpensTheDailyRewardWhoseDayIsClaimedThenAChallengeAndAnAchievementAreClaimed()
+    {
+        PlayerPrefs.SetInt("st_enemy_killed_total", 12);
+        Boot(true);
+
+        // Platform.GetTime answers the server time: day 1 can be claimed and only it shows its claim button
+        Assert.Equal("STATE_DAILYREWARD", State);
+        DailyRewardAdapter daily = GameObject.Find("_UI").GetComponent<DailyRewardAdapter>();
+        Assert.True(Shown<UISprite>(daily.views[0], "dailyreward_01_btn01"));
+        Assert.False(Shown<UISprite>(daily.views[1], "dailyreward_01_btn01"));
+        Click("dailyreward_01_btn01");
+        Assert.Equal(2500, Count("item01"));
+        Assert.Equal(AbsDailyBonusEvent.DailyState.Rewarded, ShooterDailyBonus.Instance.GetDailyState(0));
+        Assert.True(Shown<UISprite>(daily.views[0], "dailyreward_01_item03"));
+        Assert.False(Shown<UISprite>(daily.views[0], "dailyreward_01_btn01"));
+        Click("dailyreward_01_close01");
+        Assert.Equal("STATE_MAIN", State);
+
+        // a challenge follows its counter; once done, its claim pays it once
+        DailyChallengeInfo lucky = Singleton<DailyChallengeManager>.Instance.GetTodayChallenges().Find(c => c.target_key == "st_lottery_spin");
+        GameContext.Instance.st_lottery_spin += 1;
+        Click("mainmenu_01_btn10");
+        Assert.Equal("STATE_DAILYCHALLENGE", State);
+        DailyChallengeAdapter challenges = GameObject.Find("_UI").GetComponent<DailyChallengeAdapter>();
+        GameObject luckyView = challenges.views[challenges.Items.IndexOf(lucky)];
+        Assert.Equal("1/2", luckyView.transform.Find("dailychanllenge_01_txt103").GetComponent<UILabel>().text);
+        GameContext.Instance.st_lottery_spin += 1;
+        challenges.Reset();
+        Assert.True(Shown<UISprite>(luckyView, "dailychanllenge_01_btn01"));
+        UICamera.Notify(luckyView.transform.Find("dailychanllenge_01_btn01").gameObject, "OnClick", null);
+        Assert.True(lucky.is_rewarded);
+        Assert.Equal(1, GameContext.Instance.st_challeng_count);
+        Assert.True(Shown<UILabel>(luckyView, "dailychanllenge_01_txt104"));
+        Click("dailychanllenge_01_close01");
+
+        // achievements: the done one first with its stars and claim button; claimed, the next of its group shows
+        Click("mainmenu_01_btn11");
+        Assert.Equal("STATE_ACHIEVEMENT", State);
+        AchievementAdapter achievements = GameObject.Find("_UI").GetComponent<AchievementAdapter>();
+        GameObject killer = achievements.views[achievements.Items.FindIndex(a => a.name == "Killer I")];
+        Assert.True(killer.transform.Find("achievenment_01_btn01").gameObject.activeSelf);
+        Assert.True(Shown<UISprite>(killer, "achievenment_01_star01"));
+        Assert.True(Shown<UISprite>(killer, "achievenment_01_starframe03"));
+        Assert.False(Shown<UISprite>(killer, "achievenment_01_starframe04"));
+        UICamera.Notify(killer.transform.Find("achievenment_01_btn01").gameObject, "OnClick", null);
+        Assert.Equal(3000, Count("item01"));
+        Assert.Contains(achievements.Items, a => a.name == "Killer II");
+        Assert.DoesNotContain(achievements.Items, a => a.name == "Killer I");
+    }
+
+    [Fact]
+    public void TheDailyRewardOfferedIsTheDayAfterTheLastClaimedOrDayOneAfterAGap()
+    {
+        ShooterDailyBonus bonus = ShooterDailyBonus.Instance;
+        long now = (long)(DateTime.UtcNow - BgTimer.BgTimerItem.sFromTime).TotalSeconds;
+
+        Assert.True(bonus.FromServer(now));
+        Assert.Equal(1, bonus.GetAvailableDay());
+        Assert.False(bonus.FromServer(now));
+        bonus.SetDailyState(0, AbsDailyBonusEvent.DailyState.Rewarded);
+
+        Assert.True(bonus.FromServer(now + 86400));
+        Assert.Equal(2, bonus.GetAvailableDay());
+        Assert.Equal(AbsDailyBonusEvent.DailyState.Rewarded, bonus.GetDailyState(0));
+
+        Assert.True(bonus.FromServer(now + 3 * 86400));
+        Assert.Equal(1, bonus.GetAvailableDay());
+        Assert.Equal(AbsDailyBonusEvent.DailyState.UnAvailable, bonus.GetDailyState(1));
+    }
+
+    [Fact]
+    public void TheFreeRollComesBackTwelveHoursAfterItIsUsedAndThePaidRollCostsGold()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        Click("mainmenu_01_btn02");
+        Assert.Equal("STATE_SLYDER", State);
+
+        Click("freeRollBtn");
+        Assert.Equal(0, Count("free_roll"));
+        BgTimer.BgTimerItem item = BgTimer.Instance.GetItem(FreeRollManager.FREE_ROLL);
+        Assert.InRange((item.time - DateTime.UtcNow).TotalHours, 11.9, 12);
+        Player.Run("wait 35");
+        Assert.Equal("STATE_REWARD", State);
+        Click("positiveBtn");
+        Assert.Equal("STATE_SLYDER", State);
+        Assert.Equal("Free Daily Spin x0", GameObject.Find("freeLabel").GetComponent<UILabel>().text);
+
+        int gold = Count("item02");
+        Click("payRollBtn");
+        Assert.Contains(Count("item02") - gold, new[] { -5, 5, 45 });
+        Player.Run("wait 35");
+        Click("positiveBtn");
+        Assert.Equal(2, GameContext.Instance.st_lottery_spin);
+
+        // twelve hours on, the timer is due: the free roll is back and no new timer runs at the limit
+        item.time = DateTime.UtcNow.AddSeconds(-1);
+        Engine.Frames(30);
+        Assert.Equal(1, Count("free_roll"));
+        Assert.Null(BgTimer.Instance.GetItem(FreeRollManager.FREE_ROLL));
+        Assert.Equal("Free Daily Spin x1", GameObject.Find("freeLabel").GetComponent<UILabel>().text);
+    }
+}
