@@ -144,4 +144,30 @@ public class RewardJobTests : EngineFixture
         Assert.Null(BgTimer.Instance.GetItem(FreeRollManager.FREE_ROLL));
         Assert.Equal("Free Daily Spin x1", GameObject.Find("freeLabel").GetComponent<UILabel>().text);
     }
+
+    [Fact]
+    public void ANewPlayersMainMenuTutorialsAreDoneStepByStepByTheClicksTheyWaitFor()
+    {
+        Boot(false);
+        UILabel guide = UIGuider.Instance.guideContent;
+        Assert.Equal("Click mission button\nto select a mission", guide.text);
+        Assert.Equal("STATE_MAIN", State);
+
+        Click("mainmenu_01_mission01");
+        Engine.Frames(40);
+        Assert.Equal("STATE_LEVEL", State);
+        Assert.Equal("Select a mission!", guide.text);
+
+        Click("missioninfo_01_btn201");
+        Engine.Frames(40);
+        Assert.Equal("STATE_READY", State);
+        Assert.Equal("Ready for the battle, Soldier!", guide.text);
+        Assert.False(GameContext.Instance.tutorials_mission);
+
+        Click("ready_01_start01_guide");
+        Assert.True(GameContext.Instance.tutorials_mission);
+        Assert.Equal(1, GameContext.Instance.st_finish_totourial);
+        Engine.Frames(30);
+        Assert.Equal("ShooterLoadingMission", Application.loadedLevelName);
+    }
 }
