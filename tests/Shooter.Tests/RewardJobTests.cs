@@ -170,4 +170,42 @@ public class RewardJobTests : EngineFixture
         Engine.Frames(30);
         Assert.Equal("ShooterLoadingMission", Application.loadedLevelName);
     }
+
+    [Fact]
+    public void TheSpecialSaleCountsDownItsDayEndsWhenDueAndSellsForItsGold()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        WeaponInfo ak = ShooterData.Instance.GetWeaponInfo("WeaponInfo_03");
+        BgTimer.BgTimerItem sale = SingletonScript<WeaponAssembler>.Instance.AddSpecialSale(ak);
+        Click("mainmenu_01_special_01");
+        Assert.Equal("STATE_SPECIALSALE", State);
+        SpecialSaleAdapter adapter = GameObject.Find("SpecialSaleAdapter").GetComponent<SpecialSaleAdapter>();
+        Assert.Equal("60", adapter.priceAfter.text);
+        Assert.StartsWith("Time Left:\n23:59:5", adapter.time.text);
+
+        // 30 gold is not enough: the gold screen; with enough, the weapon is owned and the sale over
+        UICamera.Notify(adapter.buy.gameObject, "OnClick", null);
+        Engine.Frames(20);
+        Assert.Equal("STATE_GOLD", State);
+        Click("shop_01_close01");
+        Assert.Equal("STATE_SPECIALSALE", State);
+        ShooterData.Instance.UpdateItemInfo("Buy", "item02", 100, true, true);
+        UICamera.Notify(adapter.buy.gameObject, "OnClick", null);
+        Engine.Frames(20);
+        Assert.Equal("STATE_MAIN", State);
+        Assert.Equal(70, Count("item02"));
+        Assert.True(ShooterData.Instance.GetWeaponInfo("WeaponInfo_03").isOwned);
+        Assert.Null(SingletonScript<WeaponAssembler>.Instance.GetSpecialSale());
+
+        // a sale whose day is over closes its screen and is no more on sale
+        WeaponInfo barrett = ShooterData.Instance.GetWeaponInfo("WeaponInfo_04");
+        sale = SingletonScript<WeaponAssembler>.Instance.AddSpecialSale(barrett);
+        Click("mainmenu_01_special_01");
+        Assert.Equal("STATE_SPECIALSALE", State);
+        sale.time = DateTime.UtcNow.AddSeconds(-1);
+        Engine.Frames(30);
+        Assert.Equal("STATE_MAIN", State);
+        Assert.False(ShooterData.Instance.GetWeaponInfo("WeaponInfo_04").isSpecialSale);
+    }
 }
