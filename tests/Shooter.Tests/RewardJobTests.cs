@@ -3,6 +3,7 @@ using System.Reflection;
 using Jalrinor.Achievements;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
+using Jalrinor.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -207,5 +208,37 @@ public class RewardJobTests : EngineFixture
         Engine.Frames(30);
         Assert.Equal("STATE_MAIN", State);
         Assert.False(ShooterData.Instance.GetWeaponInfo("WeaponInfo_04").isSpecialSale);
+    }
+
+    [Fact]
+    public void StartingAMissionOffersItsStrongerTrialWeaponAndAWeaponFarUnderThePowerAskedMustBeUpgraded()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        PlayingSceneParam param = new PlayingSceneParam();
+        ShooterSceneParam.SetSceneParam("ShooterPlaying", param);
+
+        // mission 3 asks 190: the M4A1's 100 is under 70% of it
+        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_03");
+        TaskManager.Instance.Submit(new UIStartMissionCheck(param));
+        Engine.Frames(20);
+        Assert.Equal("STATE_NEEDUPGRADE", State);
+        TipsDialog needUpgrade = GameObject.Find("NeedUpgradeDialog").GetComponent<TipsDialog>();
+        Assert.Contains("100", needUpgrade.contentLabel.text);
+        Assert.Contains("190", needUpgrade.contentLabel.text);
+        UICamera.Notify(needUpgrade.closeBtn.gameObject, "OnClick", null);
+        Engine.Frames(20);
+        Assert.Equal("STATE_MAIN", State);
+
+        // mission 4 lends the AK-47, stronger than the M4A1: it is offered, and taking it starts the mission
+        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_04");
+        TaskManager.Instance.Submit(new UIStartMissionCheck(param));
+        Engine.Frames(20);
+        Assert.Equal("STATE_TRY", State);
+        TryAdapter trial = GameObject.Find("TryAdapter").GetComponent<TryAdapter>();
+        Assert.Equal("AK-47", trial.name.text);
+        UICamera.Notify(trial.buy.gameObject, "OnClick", null);
+        Engine.Frames(60);
+        Assert.Equal("ShooterLoadingMission", Application.loadedLevelName);
     }
 }
