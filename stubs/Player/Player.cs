@@ -29,6 +29,7 @@ public static class Player
             GameObject.Find("_UI").AddComponent<DailyRewardAdapter>();
             GameObject.Find("_UI").AddComponent<DailyChallengeAdapter>();
             GameObject.Find("_UI").AddComponent<AchievementAdapter>();
+            GameObject.Find("_UI").AddComponent<CollectionAdapter>();
             SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
             slyder.gameObject.AddComponent<UISlyder>();
             for (int i = 0; i < 12; i++)

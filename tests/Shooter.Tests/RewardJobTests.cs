@@ -241,4 +241,32 @@ public class RewardJobTests : EngineFixture
         Engine.Frames(60);
         Assert.Equal("ShooterLoadingMission", Application.loadedLevelName);
     }
+
+    [Fact]
+    public void ACompleteCardCollectionIsExchangedForItsReward()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        Click("mainmenu_01_btn13");
+        Assert.Equal("STATE_CARD", State);
+        CollectionAdapter cards = GameObject.Find("_UI").GetComponent<CollectionAdapter>();
+        GameObject first = cards.views[0];
+        Assert.False(Shown<UIWidget>(first, "card_01_btn02"));
+
+        foreach (string card in new[] { "Card_01", "Card_02", "Card_03", "Card_04" })
+        {
+            ShooterData.Instance.UpdateItemInfo("Lottery", card, 1, true, true);
+        }
+        cards.Reset();
+        Assert.Equal("1/1", first.transform.Find("card_01_nub300").GetComponent<UILabel>().text);
+        Assert.True(Shown<UIWidget>(first, "card_01_btn02"));
+        UICamera.Notify(first.transform.Find("card_01_btn02").gameObject, "OnClick", null);
+        Engine.Frames(20);
+        Assert.Equal("STATE_REWARD", State);
+        Assert.Equal(60, Count("item02"));
+        Assert.Equal(0, Count("Card_01"));
+        Assert.Equal("0/1", first.transform.Find("card_01_nub300").GetComponent<UILabel>().text);
+        Click("positiveBtn");
+        Assert.Equal("STATE_CARD", State);
+    }
 }
