@@ -269,4 +269,36 @@ public class RewardJobTests : EngineFixture
         Click("positiveBtn");
         Assert.Equal("STATE_CARD", State);
     }
+
+    [Fact]
+    public void TheEarlyUnlockDialogUnlocksAWeaponForItsPriceAndTakesItIntoTheLoadout()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        ShopWeaponAdapter shop = GameObjectPool.Instance.FindComponent<ShopWeaponAdapter>("ShopAssualtAdapter");
+
+        // the Barrett's 60 gold is more than the 30 held: the gold screen
+        shop.OnUnlockClick(null, ShooterData.Instance.GetWeaponInfo("WeaponInfo_04"));
+        Engine.Frames(20);
+        Assert.Equal("STATE_UNLOCK", State);
+        TipsDialog unlock = GameObject.Find("UnlockDialog").GetComponent<TipsDialog>();
+        Assert.Equal("EARLY UNLOCK", unlock.titleLabel.text);
+        UICamera.Notify(unlock.positiveBtn.gameObject, "OnClick", null);
+        Engine.Frames(20);
+        Assert.Equal("STATE_GOLD", State);
+        Click("shop_01_close01");
+        UICamera.Notify(unlock.closeBtn.gameObject, "OnClick", null);
+        Engine.Frames(20);
+        Assert.Equal("STATE_MAIN", State);
+
+        // the AK-47's 30 gold: unlocked, and it replaces the M4A1 of its kind
+        shop.OnUnlockClick(null, ShooterData.Instance.GetWeaponInfo("WeaponInfo_03"));
+        Engine.Frames(20);
+        UICamera.Notify(unlock.positiveBtn.gameObject, "OnClick", null);
+        Engine.Frames(20);
+        Assert.Equal("STATE_MAIN", State);
+        Assert.Equal(0, Count("item02"));
+        Assert.True(ShooterData.Instance.GetWeaponInfo("WeaponInfo_03").isOwned);
+        Assert.Equal("WeaponInfo_03", GameContext.Instance.player_weapon1);
+    }
 }
