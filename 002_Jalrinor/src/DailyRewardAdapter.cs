@@ -28,7 +28,7 @@ public class DailyRewardAdapter : AbsListAdapter<DailyRewardInfo>
             NGUIRes.SetIcon(GetViewComponent<UISprite>(view, "dailyreward_01_item01"), info.icon, true);
             NGUIRes.SetIcon(GetViewComponent<UISprite>(view, "dailyreward_01_item02"), info.icon2, true);
             switch(ShooterDailyBonus.Instance.GetDailyState(index)) {
-                case AbsDailyBonusEvent.DailyState.Today:
+                case AbsDailyBonusEvent.DailyState.Rewardable:
                     GetViewComponent<UISprite>(view, "dailyreward_01_item03").enabled = false;
                     GetViewComponent<UISprite>(view, "dailyreward_01_btn01").enabled = true;
                     GetViewComponent<UISprite>(view, "dailyreward_01_btn02").enabled = false;
@@ -48,7 +48,7 @@ public class DailyRewardAdapter : AbsListAdapter<DailyRewardInfo>
                     GetViewComponent<UILabel>(view, "dailyreward_01_txt103").enabled = false;
                     GetViewComponent<UILabel>(view, "dailyreward_01_txt104").enabled = false;
                     break;
-                case AbsDailyBonusEvent.DailyState.Available:
+                case AbsDailyBonusEvent.DailyState.Rewarded:
                     GetViewComponent<UISprite>(view, "dailyreward_01_item03").enabled = true;
                     GetViewComponent<UISprite>(view, "dailyreward_01_btn01").enabled = false;
                     GetViewComponent<UISprite>(view, "dailyreward_01_btn02").enabled = true;

@@ -1,20 +1,30 @@
 using System;
+using System.Collections;
 using System.Reflection;
 using Jalrinor.Achievements;
 using Jalrinor.Cs;
+using Jalrinor.Events;
 using Jalrinor.Excel;
 using Jalrinor.Tasks;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Issue 6, jobs 7-9: the reward screens, the lottery and its neighbours, the main-menu tutorials, from the player's start.</summary>
-public class RewardJobTests : EngineFixture
+public class RewardJobTests : EngineFixture, IDisposable
 {
     public RewardJobTests()
     {
         // singletons outside the scene that keep a player's state between runs of the game
         typeof(ShooterDailyBonus).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(Singleton<DailyChallengeManager>).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(Jalrinor.Scenes.SceneManager).GetField("sSceneManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    void IDisposable.Dispose()
+    {
+        // scene scripts that never unregister (WeaponAssembler, FreeRollManager) leave no listener to the next tests
+        ((IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
+        Dispose();
     }
 
     static void Boot(bool tutorialsDone)
@@ -46,6 +56,8 @@ public class RewardJobTests : EngineFixture
     public void ServerTimeOpensTheDailyRewardWhoseDayIsClaimedThenAChallengeAndAnAchievementAreClaimed()
     {
         PlayerPrefs.SetInt("st_enemy_killed_total", 12);
+        PlayerPrefs.SetString(DailyChallengeManager.KEY_CHALLENGE_IDS, "DailyChallengeInfo_01,DailyChallengeInfo_05");
+        PlayerPrefs.SetString(DailyChallengeManager.KEY_CHALLENGE_DATE, AbsDailyBonusEvent.GetToday().ToString());
         Boot(true);
 
         // Platform.GetTime answers the server time: day 1 can be claimed and only it shows its claim button
@@ -62,12 +74,12 @@ public class RewardJobTests : EngineFixture
         Assert.Equal("STATE_MAIN", State);
 
         // a challenge follows its counter; once done, its claim pays it once
-        DailyChallengeInfo lucky = Singleton<DailyChallengeManager>.Instance.GetTodayChallenges().Find(c => c.target_key == "st_lottery_spin");
+        DailyChallengeInfo lucky = Singleton<DailyChallengeManager>.Instance.GetTodayChallenges()[1];
         GameContext.Instance.st_lottery_spin += 1;
         Click("mainmenu_01_btn10");
         Assert.Equal("STATE_DAILYCHALLENGE", State);
         DailyChallengeAdapter challenges = GameObject.Find("_UI").GetComponent<DailyChallengeAdapter>();
-        GameObject luckyView = challenges.views[challenges.Items.IndexOf(lucky)];
+        GameObject luckyView = challenges.views[1];
         Assert.Equal("1/2", luckyView.transform.Find("dailychanllenge_01_txt103").GetComponent<UILabel>().text);
         GameContext.Instance.st_lottery_spin += 1;
         challenges.Reset();

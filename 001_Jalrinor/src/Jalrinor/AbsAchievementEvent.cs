@@ -65,8 +65,8 @@ namespace Jalrinor {
 				UnAvailable,
 				Rewardable,
 				Rewarded,
-				Today = Rewardable,
-				Available = Rewarded
+				Today,
+				Available
 			}
 			
 			protected AbsDailyBonusEvent()
