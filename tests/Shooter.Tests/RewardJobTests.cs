@@ -313,4 +313,24 @@ public class RewardJobTests : EngineFixture, IDisposable
         Assert.True(ShooterData.Instance.GetWeaponInfo("WeaponInfo_03").isOwned);
         Assert.Equal("WeaponInfo_03", GameContext.Instance.player_weapon1);
     }
+
+    [Fact]
+    public void AfterTheFirstMissionTheWeaponScreenTeachesThePartUpgradeByItsTwoClicks()
+    {
+        PlayerPrefs.SetInt("tutorials_mission", 1);
+        Boot(false);
+        Click("dailyreward_01_close01");
+        // what the weapon screen's list does when it shows an owned weapon
+        GameObject.Find("_UI").AddComponent<WeaponGoList>().weaponInfo = ShooterData.Instance.Weapon1();
+        GameObjectPool.Instance.FindComponent<MainMenuTutorialManager>("MainMenuTutorialManager").StartUpgrade();
+        Engine.Frames(10);
+        UILabel guide = UIGuider.Instance.guideContent;
+        Assert.Equal("Each weapon has 4 parts to upgrade", guide.text);
+
+        Click("weapon_01_btn31");
+        Assert.Equal("Upgrade each part to increase\nyour weapon damage", guide.text);
+        Assert.False(GameContext.Instance.tutorials_upgrade);
+        Click("weapon_01_btn10");
+        Assert.True(GameContext.Instance.tutorials_upgrade);
+    }
 }
