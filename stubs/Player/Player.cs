@@ -32,6 +32,9 @@ public static class Player
     public static int Main(string[] args)
     {
         RegisterScenes();
+        // a 1280x720 device: high tier, so the extra mission packs are offered for download
+        Screen.width = 1280;
+        Screen.height = 720;
         Application.LoadLevel(R.Scene.ShooterLoading);
         Engine.Frame();
         string line;

@@ -6,8 +6,8 @@ namespace UnityEngine
     // 854x480 at 240 dpi: the low-end phone that the game's SysInfoManager tells apart.
     public static class Screen
     {
-        public static int width => 854;
-        public static int height => 480;
+        public static int width { get; set; } = 854;     // settable here: the player runs as a bigger device
+        public static int height { get; set; } = 480;
         public static float dpi => 240f;
     }
 

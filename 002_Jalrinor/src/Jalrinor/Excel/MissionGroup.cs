@@ -40,7 +40,7 @@ namespace Jalrinor.Excel
                 string str = strArray[i];
                 if (!DownloadManager.Exists(str))
                 {
-                    IDownloader item = Jalrinor.Cs.Singleton<DownloadManager>.Instance.Download(string.Format("{0}_{1}", this.ID, i), "http://s3.amazonaws.com/folder-sample/EliteKiller/V1/" + str, string.Empty, string.Empty, false, null, null);
+                    IDownloader item = Jalrinor.Cs.Singleton<DownloadManager>.Instance.Download(string.Format("{0}_{1}", this.ID, i), (Environment.GetEnvironmentVariable("SHOOTER_DOWNLOADS") ?? "http://s3.amazonaws.com/folder-sample/EliteKiller/V1/") + str, string.Empty, string.Empty, false, null, null);
                     this.downloaders.Add(item);
                 }
             }
