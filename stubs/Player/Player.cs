@@ -20,7 +20,14 @@ public static class Player
         };
         Engine.Scenes[R.Scene.ShooterMain] = () =>
         {
-            Engine.SceneObject("_UI").AddComponent<MainUIHandler>();
+            GameObject ui = Engine.SceneObject("_UI");
+            ui.AddComponent<MainUIHandler>();
+            // the ready panel's skills: the random roll and the three skills bought by three
+            SkillAdapter skills = ui.AddComponent<SkillAdapter>();
+            skills.randomSkill.buy.name = "ready_01_btn10";
+            skills.skill1.buy.name = "ready_01_panelitem01";
+            skills.skill2.buy.name = "ready_01_panelitem02";
+            skills.skill3.buy.name = "ready_01_panelitem03";
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
             Engine.SceneObject("MainMenuTutorialManager").AddComponent<MainMenuTutorialManager>();
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
