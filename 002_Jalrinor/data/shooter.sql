@@ -333,8 +333,8 @@ INSERT INTO Golds (id, price_dollars, count, icon, adfree) VALUES
 
 CREATE TABLE ItemInfo (ID TEXT PRIMARY KEY, name TEXT, icon TEXT, count INTEGER, count_limit INTEGER, tips TEXT, price TEXT, price_count INTEGER);
 INSERT INTO ItemInfo (ID, name, icon, count, count_limit, tips, price, price_count) VALUES
-('item01', 'Bucks', 'UI/All0.money_02', 2000, 9999999, 'Bucks buy weapons, upgrades and supplies.', '', 0),
-('item02', 'Gold', 'UI/All0.gold_02', 30, 999999, 'Gold buys premium weapons, chests and quick deliveries.', '', 0),
+('item01', 'Bucks', 'UI/All0.money_02', 2000, 9999999, 'Bucks buy weapons, upgrades and supplies.', 'item01', 0),
+('item02', 'Gold', 'UI/All0.gold_02', 30, 999999, 'Gold buys premium weapons, chests and quick deliveries.', 'item02', 0),
 ('item03', 'Energy', 'UI/All0.power_02', 10, 10, 'Each mission costs energy. Refill it to full.', 'item02', 10),
 ('extra_slot', 'Extra Energy Slot', 'UI/All0.power_03', 0, 1, 'One more energy slot, for ever.', 'item02', 50),
 ('medal', 'Medal', 'UI/All0.medal_01', 0, 999999, 'Medals are won in PvP and spent in the PvP shop.', '', 0),

@@ -217,6 +217,7 @@ public class WeaponAssembler : AbsBgTimerTask<WeaponAssembler> {
 				string priceType = weaponInfo.GetQuickPriceType(part);
 				ItemInfo itemInfo = ShooterData.Instance.GetItemInfo(priceType);
 				if (itemInfo != null && itemInfo.count >= price) {
+					 ShooterData.Instance.UpdateItemInfo("Upgrade", itemInfo, -price, true, true);
 					 DeliveryWeapon(item);
 					 BgTimer.Instance.Remove(item);
 					 item = null;

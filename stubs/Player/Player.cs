@@ -28,6 +28,11 @@ public static class Player
             skills.skill1.buy.name = "ready_01_panelitem01";
             skills.skill2.buy.name = "ready_01_panelitem02";
             skills.skill3.buy.name = "ready_01_panelitem03";
+            // the player's first weapon on the main menu and on the ready panel, its button opening the weapons
+            ui.AddComponent<WeaponAdapter>().button.name = "mainmenu_01_btn05";
+            ui.AddComponent<WeaponAdapter>().button.name = "ready_01_btn05";
+            // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart
+            Engine.SceneObject("weapon_01_btn31").transform.parent = Engine.SceneObject("weapon_01_panel51").transform;
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
             Engine.SceneObject("MainMenuTutorialManager").AddComponent<MainMenuTutorialManager>();
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;

@@ -256,7 +256,7 @@ namespace UnityEngine
                     else if (t == typeof(GameObject)) value = NewPlaceholder(f.Name, owner);
                     else if (t == typeof(Transform)) value = NewPlaceholder(f.Name, owner).transform;
                     else if (CanAddBlank(t)) value = NewPlaceholder(f.Name, owner).AddComponent(t);
-                    else if (!t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(t)
+                    else if (!t.IsAbstract && t != typeof(object) && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(t)
                         && (typeof(Object).IsAssignableFrom(t) || (t.IsSerializable && t.IsClass && !typeof(Delegate).IsAssignableFrom(t))))
                     {
                         value = Activator.CreateInstance(t);
