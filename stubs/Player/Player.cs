@@ -31,6 +31,9 @@ public static class Player
             // the player's first weapon on the main menu and on the ready panel, its button opening the weapons
             ui.AddComponent<WeaponAdapter>().button.name = "mainmenu_01_btn05";
             ui.AddComponent<WeaponAdapter>().button.name = "ready_01_btn05";
+            // the shop's packages and chests in their tabs' scroll views, their lists read at the scene's start
+            Engine.SceneObject("ShopAdapter").AddComponent<ShopAdapter>().transform.parent = Engine.SceneObject("special_01_scroll01").transform;
+            Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().transform.parent = Engine.SceneObject("special_01_scroll02").transform;
             // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart
             Engine.SceneObject("weapon_01_btn31").transform.parent = Engine.SceneObject("weapon_01_panel51").transform;
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
