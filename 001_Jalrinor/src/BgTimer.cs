@@ -39,15 +39,21 @@ public class BgTimer : SingletonScript<BgTimer>
 
     public List<BgTimerItem> bgTimerItems = new List<BgTimerItem>();
 
+    // the machine's time when the game started: the timers run on it plus the game's own clock, which on a device keeps pace with the machine's
+    private DateTime startTime;
+
     public override void Awake()
     {
         base.Awake();
+        startTime = DateTime.UtcNow.AddSeconds(-Time.realtimeSinceStartup);
         Load();
     }
 
     void Update()
     {
-        List<BgTimerItem> dueItems = bgTimerItems.FindAll(item => item.time <= DateTime.UtcNow);
+        DateTime now = startTime.AddSeconds(Time.realtimeSinceStartup);
+        if (now < DateTime.UtcNow) now = DateTime.UtcNow;
+        List<BgTimerItem> dueItems = bgTimerItems.FindAll(item => item.time <= now);
         if (dueItems.Count > 0)
         {
             // removed before they are posted, so that a listener may add a new item of the same session

@@ -34,6 +34,12 @@ public static class Player
             // the shop's packages and chests in their tabs' scroll views, their lists read at the scene's start
             Engine.SceneObject("ShopAdapter").AddComponent<ShopAdapter>().transform.parent = Engine.SceneObject("special_01_scroll01").transform;
             Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().transform.parent = Engine.SceneObject("special_01_scroll02").transform;
+            // the energy refill listens to the background timer from the start
+            Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>();
+            // the energy panel's buttons: a full refill and the extra slot
+            EnergyBuyAdapter energy = Engine.SceneObject("EnergyBuyAdapter").AddComponent<EnergyBuyAdapter>();
+            energy.fullEnergyBtn.name = "energy_01_btn11";
+            energy.extraSlotBtn.name = "energy_01_btn12";
             // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart
             Engine.SceneObject("weapon_01_btn31").transform.parent = Engine.SceneObject("weapon_01_panel51").transform;
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
