@@ -28,6 +28,21 @@ public class BgTimer : SingletonScript<BgTimer>
         public TimerType timerType;
         public bool isExtraUpdate;
 
+        // when the item was added, on the machine's clock and on the game's (which on a device keep pace): it is due when either has run to its time
+        internal DateTime addedAt;
+        internal float addedAtGameTime;
+
+        internal void Added()
+        {
+            addedAt = DateTime.UtcNow;
+            addedAtGameTime = Time.realtimeSinceStartup;
+        }
+
+        internal bool IsDue()
+        {
+            return time <= DateTime.UtcNow || time <= addedAt.AddSeconds(Time.realtimeSinceStartup - addedAtGameTime);
+        }
+
         /// <summary>
         /// Milliseconds since 1970-01-01 UTC, as Java counts them.
         /// </summary>
@@ -39,21 +54,15 @@ public class BgTimer : SingletonScript<BgTimer>
 
     public List<BgTimerItem> bgTimerItems = new List<BgTimerItem>();
 
-    // the machine's time when the game started: the timers run on it plus the game's own clock, which on a device keeps pace with the machine's
-    private DateTime startTime;
-
     public override void Awake()
     {
         base.Awake();
-        startTime = DateTime.UtcNow.AddSeconds(-Time.realtimeSinceStartup);
         Load();
     }
 
     void Update()
     {
-        DateTime now = startTime.AddSeconds(Time.realtimeSinceStartup);
-        if (now < DateTime.UtcNow) now = DateTime.UtcNow;
-        List<BgTimerItem> dueItems = bgTimerItems.FindAll(item => item.time <= now);
+        List<BgTimerItem> dueItems = bgTimerItems.FindAll(item => item.IsDue());
         if (dueItems.Count > 0)
         {
             // removed before they are posted, so that a listener may add a new item of the same session
@@ -72,6 +81,7 @@ public class BgTimer : SingletonScript<BgTimer>
     public void Add(BgTimerItem item)
     {
         bgTimerItems.RemoveAll(old => old.session == item.session);
+        item.Added();
         bgTimerItems.Add(item);
         Save();
     }
@@ -119,6 +129,7 @@ public class BgTimer : SingletonScript<BgTimer>
             item.time = new DateTime(long.Parse(fields[2]), DateTimeKind.Utc);
             item.timerType = (TimerType)int.Parse(fields[3]);
             item.isExtraUpdate = bool.Parse(fields[4]);
+            item.Added();
             bgTimerItems.Add(item);
         }
     }

@@ -40,6 +40,8 @@ public static class Player
             EnergyBuyAdapter energy = Engine.SceneObject("EnergyBuyAdapter").AddComponent<EnergyBuyAdapter>();
             energy.fullEnergyBtn.name = "energy_01_btn11";
             energy.extraSlotBtn.name = "energy_01_btn12";
+            // the PvP panel, shown in PvP only
+            Engine.SceneObject("pvppanel").SetActive(false);
             // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart
             Engine.SceneObject("weapon_01_btn31").transform.parent = Engine.SceneObject("weapon_01_panel51").transform;
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
