@@ -16,11 +16,13 @@ using Object = UnityEngine.Object;
 /// <summary>The main-menu jobs of issue 6 (missions, ready, weapons, shop, currencies, energy), played through the player's scene table and clicks.</summary>
 public class MenuJobTests : EngineFixture, IDisposable
 {
-    /// <summary>The event listeners of the scene's objects go with them, as the next test's engine starts afresh.</summary>
+    /// <summary>The event and download listeners of the scene's objects go with them, as the next test's engine starts afresh.</summary>
     static void ClearListeners()
     {
         ((System.Collections.IDictionary)typeof(Jalrinor.Events.EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance)
             .GetValue(Jalrinor.Events.EventManager.Instance)).Clear();
+        typeof(DownloadManager).GetField("onFinish", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(DownloadManager.Instance, null);
+        typeof(DownloadManager).GetField("onProgress", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(DownloadManager.Instance, null);
     }
 
     void IDisposable.Dispose()
@@ -333,10 +335,11 @@ public class MenuJobTests : EngineFixture, IDisposable
         Click("chestreward5_dialog_btn01");
 
         // the starter package costs 100 gold: the gold screen
+        Give("item02", 50 - Count("item02"));
         Click("special_01_btnshop");
         Click(BuyButton(GameObject.Find("ShopAdapter").GetComponent<ShopAdapter>(), 0));
         Assert.Equal("STATE_GOLD", State);
-        Assert.Equal(30, Count("item02"));
+        Assert.Equal(50, Count("item02"));
     }
 
     [Fact]
