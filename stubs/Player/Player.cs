@@ -20,7 +20,30 @@ public static class Player
         };
         Engine.Scenes[R.Scene.ShooterMain] = () =>
         {
-            Engine.SceneObject("_UI").AddComponent<MainUIHandler>();
+            GameObject ui = Engine.SceneObject("_UI");
+            ui.AddComponent<MainUIHandler>();
+            // the ready panel's skills: the random roll and the three skills bought by three
+            SkillAdapter skills = ui.AddComponent<SkillAdapter>();
+            skills.randomSkill.buy.name = "ready_01_btn10";
+            skills.skill1.buy.name = "ready_01_panelitem01";
+            skills.skill2.buy.name = "ready_01_panelitem02";
+            skills.skill3.buy.name = "ready_01_panelitem03";
+            // the player's first weapon on the main menu and on the ready panel, its button opening the weapons
+            ui.AddComponent<WeaponAdapter>().button.name = "mainmenu_01_btn05";
+            ui.AddComponent<WeaponAdapter>().button.name = "ready_01_btn05";
+            // the shop's packages and chests in their tabs' scroll views, their lists read at the scene's start
+            Engine.SceneObject("ShopAdapter").AddComponent<ShopAdapter>().transform.parent = Engine.SceneObject("special_01_scroll01").transform;
+            Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().transform.parent = Engine.SceneObject("special_01_scroll02").transform;
+            // the energy refill listens to the background timer from the start
+            Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>();
+            // the energy panel's buttons: a full refill and the extra slot
+            EnergyBuyAdapter energy = Engine.SceneObject("EnergyBuyAdapter").AddComponent<EnergyBuyAdapter>();
+            energy.fullEnergyBtn.name = "energy_01_btn11";
+            energy.extraSlotBtn.name = "energy_01_btn12";
+            // the PvP panel, shown in PvP only
+            Engine.SceneObject("pvppanel").SetActive(false);
+            // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart
+            Engine.SceneObject("weapon_01_btn31").transform.parent = Engine.SceneObject("weapon_01_panel51").transform;
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
             Engine.SceneObject("MainMenuTutorialManager").AddComponent<MainMenuTutorialManager>();
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
@@ -46,6 +69,9 @@ public static class Player
     public static int Main(string[] args)
     {
         RegisterScenes();
+        // a 1280x720 device: high tier, so the extra mission packs are offered for download
+        Screen.width = 1280;
+        Screen.height = 720;
         Application.LoadLevel(R.Scene.ShooterLoading);
         Engine.Frame();
         string line;
