@@ -13,6 +13,10 @@ public class GameObjectPool : SingletonScript<GameObjectPool>
     public GameObject Find(string name)
     {
         GameObject go;
+        if (name == null)
+        {
+            return null;
+        }
         if (gameObjects.TryGetValue(name, out go) && go != null)
         {
             return go;
@@ -37,7 +41,8 @@ public class GameObjectPool : SingletonScript<GameObjectPool>
 
     public T FindComponent<T>(string name) where T : Component
     {
-        return Find(name).GetComponent<T>();
+        GameObject go = Find(name);
+        return go == null ? null : go.GetComponent<T>();
     }
 
     public Component FindComponent(string name, Type type)

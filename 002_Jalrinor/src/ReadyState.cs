@@ -27,7 +27,7 @@ public class ReadyState : AbsShooterMainCoroutineUIState
         if (pParam.missionInfo.type != 5)
         {
             WeaponInfo LockedWeapon = ShooterData.Instance.GetTriedWeaponInfo(pParam.missionInfo);
-            if (!Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed_showed && !Jalrinor.Cs.Singleton<GameContext>.Instance.og_win && sMain.uiStateName == "STATE_READY" && !lastMission.ID.Equals("MissionInfo_01") && Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed > 0 && (Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed - 1) % 2 == 0)
+            if (!Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed_showed && !Jalrinor.Cs.Singleton<GameContext>.Instance.og_win && sMain.uiStateName == "STATE_READY" && lastMission != null && !lastMission.ID.Equals("MissionInfo_01") && Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed > 0 && (Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed - 1) % 2 == 0)
             {
                 Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed_showed = true;
                 if (Random.value < 0.5f)

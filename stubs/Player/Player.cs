@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using Jalrinor.Excel;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -26,7 +27,52 @@ public static class Player
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
+            Engine.SceneObject("_Handler").AddComponent<Handler>().IsDontDestroy = true;
         };
+        Engine.Scenes[R.Scene.ShooterLoadingMission] = () =>
+        {
+            Engine.SceneObject("SceneLoading").AddComponent<SceneLoading>();
+            Engine.SceneObject("UIStateChanger").AddComponent<UIStateChanger>().stateName = "STATE_LOADING_MISSION";
+        };
+        // Each terrain scene holds a LoadPlaying naming the prefabs of its missions' MissionInfo.
+        foreach (FieldInfo f in typeof(R.Scene).GetFields())
+        {
+            if (!f.Name.StartsWith("Terrain_")) continue;
+            Engine.Scenes[(string)f.GetValue(null)] = () =>
+            {
+                MissionInfo m = ShooterSceneParam.GetSceneParam<PlayingSceneParam>("ShooterPlaying").missionInfo;
+                LoadPlaying loadPlaying = Engine.SceneObject("LoadPlaying").AddComponent<LoadPlaying>();
+                loadPlaying.sceneStatic = m.mission_static;
+                loadPlaying.sceneDynamic = m.mission_dynamic;
+                loadPlaying.sceneBlindage = m.mission_blindage;
+                loadPlaying.sceneTerrain = m.mission_terrain;
+                // its spawn points, ahead of the player's camera
+                HashSet<string> points = new HashSet<string>();
+                foreach (AIInfo ai in ShooterData.Instance.GetMissionAIInfos(m.ID))
+                {
+                    if (!points.Add(ai.spawn_id)) continue;
+                    MissionPoint point = new GameObject(ai.spawn_id).AddComponent<MissionPoint>();
+                    point.tag = ai.spawn_id;
+                    point.transform.position = new Vector3(0f, 0f, 20f);
+                }
+            };
+        }
+        // What prefabs hold that no code creates.
+        GameObject global = Resources.Load<GameObject>("Prefabs/_Global");
+        global.AddComponent<PlayingUIHandler>();
+        global.AddComponent<UIStateChanger>().stateName = "STATE_PLAYING";
+        foreach (string enemy in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03" })
+        {
+            GameObject soldier = Resources.Load<GameObject>(enemy);
+            soldier.AddComponent<AISoldierController>();
+            soldier.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        }
+        GameObject game = Resources.Load<GameObject>("Prefabs/Game");
+        game.AddComponent<GameManager>();
+        GameCommander commander = game.AddComponent<GameCommander>();
+        commander.campCommanders.Add(game.AddComponent<PlayerCampCommader>());
+        commander.campCommanders.Add(game.AddComponent<AICampCommander>());
+        Resources.Load<GameObject>("Prefabs/Skill/WP_RPG_01").AddComponent<Rpg>().weaponInfo = new WeaponInfo();
     }
 
     public static int Main(string[] args)
