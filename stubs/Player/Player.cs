@@ -64,14 +64,19 @@ public static class Player
         foreach (string enemy in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03" })
         {
             GameObject soldier = Resources.Load<GameObject>(enemy);
+            soldier.AddComponent<AISoldierBehaviorTree>();
             soldier.AddComponent<AISoldierController>();
             soldier.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
         }
+        GameObject player = Resources.Load<GameObject>("Prefabs/NormalMission/PlayerWithCamera").transform.Find("player").gameObject;
+        player.AddComponent<InputBehaviorTree>();
+        player.AddComponent<InputSoldierController>();
         GameObject game = Resources.Load<GameObject>("Prefabs/Game");
         game.AddComponent<GameManager>();
-        GameCommander commander = game.AddComponent<GameCommander>();
-        commander.campCommanders.Add(game.AddComponent<PlayerCampCommader>());
-        commander.campCommanders.Add(game.AddComponent<AICampCommander>());
+        GameObject commanders = game.transform.Find("_GameCommander").gameObject;
+        GameCommander commander = commanders.AddComponent<GameCommander>();
+        commander.campCommanders.Add(commanders.AddComponent<PlayerCampCommader>());
+        commander.campCommanders.Add(commanders.AddComponent<AICampCommander>());
         Resources.Load<GameObject>("Prefabs/Skill/WP_RPG_01").AddComponent<Rpg>().weaponInfo = new WeaponInfo();
     }
 

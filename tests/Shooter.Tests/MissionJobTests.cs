@@ -1,10 +1,22 @@
+using System;
+using System.Collections;
+using System.Reflection;
 using Jalrinor.Cs;
+using Jalrinor.Events;
+using Jalrinor.Excel;
 using Jalrinor.Tasks;
 using UnityEngine;
 using Xunit;
 
-public class MissionJobTests : EngineFixture
+public class MissionJobTests : EngineFixture, IDisposable
 {
+    /// <summary>The main scene's singletons stay registered with the EventManager (they never unregister): the next test starts without them.</summary>
+    void IDisposable.Dispose()
+    {
+        ((IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
+        Dispose();
+    }
+
     static void Run(params string[] lines)
     {
         foreach (string line in lines) Player.Run(line);
@@ -15,25 +27,26 @@ public class MissionJobTests : EngineFixture
         return SingletonScript<ShooterUIManager>.Instance.currentState.Key();
     }
 
-    /// <summary>The player boots with the main-menu tutorials done and starts the first mission from its ready screen.</summary>
-    static void StartFirstMission()
+    /// <summary>From the ready screen: the start button, the tough-mission choice, the loading and terrain scenes, the game started.</summary>
+    static void StartMission()
     {
+        Run("click ready_01_start01", "frames 30", "click positiveBtn", "frames 270");
+        Assert.Equal("Terrain_Cargo_1-Cargo_3", Application.loadedLevelName);
+        Assert.True(GameManager.Instance.gameTimer.isRunning);
+        Assert.Equal("STATE_PLAYING", State());
+    }
+
+    [Fact]
+    public void TheFirstMissionIsLostOnTimeOutThenPlayedAgainToAWinThatUnlocksAndSavesTheNext()
+    {
+        // the player boots with the main-menu tutorials done and opens the first mission's ready screen
         Engine.Placeholders = true;
         PlayerPrefs.SetInt(GameContext.TUTORIALS_ALL, 0);
         Player.RegisterScenes();
         Application.LoadLevel(R.Scene.ShooterLoading);
-        Run("frames 60", "click dailyreward_01_close01", "frames 30", "click mainmenu_01_mission01", "frames 30",
-            "click missioninfo_01_btn201", "frames 30", "click ready_01_start01", "frames 30", "click positiveBtn", "frames 270");
-    }
-
-    [Fact]
-    public void AMissionStartsFromTheReadyScreenPausesAndResumesIsLostOnTimeOutAndQuitsToTheReadyScreen()
-    {
-        StartFirstMission();
-        Assert.Equal("Terrain_Cargo_1-Cargo_3", Application.loadedLevelName);
+        Run("frames 60", "click dailyreward_01_close01", "frames 30", "click mainmenu_01_mission01", "frames 30", "click missioninfo_01_btn201", "frames 30");
+        StartMission();
         Timer timer = GameManager.Instance.gameTimer;
-        Assert.True(timer.isRunning);
-        Assert.Equal("STATE_PLAYING", State());
 
         Run("click war_01_pause_01", "frames 30");
         Assert.Equal("STATE_PAUSE", State());
@@ -50,5 +63,25 @@ public class MissionJobTests : EngineFixture
         Run("frames 60", "click lose_01_btn02", "frames 200");
         Assert.Equal(R.Scene.ShooterMain, Application.loadedLevelName);
         Assert.Equal("STATE_READY", State());
+
+        StartMission();
+        // aim, then hold the trigger: the enemies come in groups to their spawn points ahead of the camera
+        for (int i = 0; i < 30 && GameContext.Instance.og_enemy_killed < 6; i++)
+            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30");
+        Assert.Equal(6, GameContext.Instance.og_enemy_killed);
+        Run("wait 10");
+        Assert.Equal("STATE_RATE", State()); // the first win asks for a rating over the win screen
+        Run("click closeBtn", "frames 30");
+        Assert.Equal("STATE_WIN", State());
+        Assert.False(GameManager.Instance.gameTimer.isRunning);
+        ShooterData data = ShooterData.Instance;
+        Assert.True(data.GetDataItem<MissionInfo>("MissionInfo_01").isTried);
+        Assert.False(data.GetDataItem<MissionInfo>("MissionInfo_02").is_locked);
+        Assert.Equal(2, data.GetMissionStarCount()); // won with full health, no headshots
+
+        Run("frames 60", "click win_01_btn01", "frames 300");
+        Assert.Equal(R.Scene.ShooterMain, Application.loadedLevelName);
+        Assert.Equal("STATE_READY", State());
+        Assert.Equal("MissionInfo_02", ShooterSceneParam.GetSceneParam<PlayingSceneParam>("ShooterPlaying").missionInfo.ID);
     }
 }
