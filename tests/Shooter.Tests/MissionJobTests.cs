@@ -17,6 +17,16 @@ public class MissionJobTests : EngineFixture, IDisposable
         Dispose();
     }
 
+    /// <summary>The statics a new player process starts with, which the tests before may have left set.</summary>
+    static void FreshStatics()
+    {
+        typeof(UIStartMission).GetField("lastTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+        typeof(InputSoldierController).GetField("sLastHitTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+        typeof(InputSoldierController).GetField("aimCamera", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        InputSoldierController.ForceHit(false);
+        typeof(Jalrinor.Scenes.SceneManager).GetField("sSceneManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
     static void Run(params string[] lines)
     {
         foreach (string line in lines) Player.Run(line);
@@ -40,6 +50,7 @@ public class MissionJobTests : EngineFixture, IDisposable
     public void TheFirstMissionIsLostOnTimeOutThenPlayedAgainToAWinThatUnlocksAndSavesTheNext()
     {
         // the player boots with the main-menu tutorials done and opens the first mission's ready screen
+        FreshStatics();
         Engine.Placeholders = true;
         PlayerPrefs.SetInt(GameContext.TUTORIALS_ALL, 0);
         Player.RegisterScenes();
