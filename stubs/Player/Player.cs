@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using Jalrinor.Excel;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -63,7 +64,57 @@ public static class Player
                 if (i < 4) slyder.collectionRollViews.Add(new SlyderAdapter.CollectionRollView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
                 else slyder.rewardViews.Add(new SlyderAdapter.RewardView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
             }
+            Engine.SceneObject("_Handler").AddComponent<Handler>().IsDontDestroy = true;
         };
+        Engine.Scenes[R.Scene.ShooterLoadingMission] = () =>
+        {
+            Engine.SceneObject("SceneLoading").AddComponent<SceneLoading>();
+            Engine.SceneObject("UIStateChanger").AddComponent<UIStateChanger>().stateName = "STATE_LOADING_MISSION";
+        };
+        // Each terrain scene holds a LoadPlaying naming the prefabs of its missions' MissionInfo.
+        foreach (FieldInfo f in typeof(R.Scene).GetFields())
+        {
+            if (!f.Name.StartsWith("Terrain_")) continue;
+            Engine.Scenes[(string)f.GetValue(null)] = () =>
+            {
+                MissionInfo m = ShooterSceneParam.GetSceneParam<PlayingSceneParam>("ShooterPlaying").missionInfo;
+                LoadPlaying loadPlaying = Engine.SceneObject("LoadPlaying").AddComponent<LoadPlaying>();
+                loadPlaying.sceneStatic = m.mission_static;
+                loadPlaying.sceneDynamic = m.mission_dynamic;
+                loadPlaying.sceneBlindage = m.mission_blindage;
+                loadPlaying.sceneTerrain = m.mission_terrain;
+                // its spawn points, ahead of the player's camera
+                HashSet<string> points = new HashSet<string>();
+                foreach (AIInfo ai in ShooterData.Instance.GetMissionAIInfos(m.ID))
+                {
+                    if (!points.Add(ai.spawn_id)) continue;
+                    MissionPoint point = new GameObject(ai.spawn_id).AddComponent<MissionPoint>();
+                    point.tag = ai.spawn_id;
+                    point.transform.position = new Vector3(0f, 0f, 20f);
+                }
+            };
+        }
+        // What prefabs hold that no code creates.
+        GameObject global = Resources.Load<GameObject>("Prefabs/_Global");
+        global.AddComponent<PlayingUIHandler>();
+        global.AddComponent<UIStateChanger>().stateName = "STATE_PLAYING";
+        foreach (string enemy in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03" })
+        {
+            GameObject soldier = Resources.Load<GameObject>(enemy);
+            soldier.AddComponent<AISoldierBehaviorTree>();
+            soldier.AddComponent<AISoldierController>();
+            soldier.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        }
+        GameObject player = Resources.Load<GameObject>("Prefabs/NormalMission/PlayerWithCamera").transform.Find("player").gameObject;
+        player.AddComponent<InputBehaviorTree>();
+        player.AddComponent<InputSoldierController>();
+        GameObject game = Resources.Load<GameObject>("Prefabs/Game");
+        game.AddComponent<GameManager>();
+        GameObject commanders = game.transform.Find("_GameCommander").gameObject;
+        GameCommander commander = commanders.AddComponent<GameCommander>();
+        commander.campCommanders.Add(commanders.AddComponent<PlayerCampCommader>());
+        commander.campCommanders.Add(commanders.AddComponent<AICampCommander>());
+        Resources.Load<GameObject>("Prefabs/Skill/WP_RPG_01").AddComponent<Rpg>().weaponInfo = new WeaponInfo();
     }
 
     public static int Main(string[] args)
