@@ -26,11 +26,15 @@ public static class Player
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
+            Engine.SceneObject(R.GameObject.PvpPlayerAdapter).AddComponent<PvpPlayerAdapter>();
+            Engine.SceneObject(R.GameObject.PvpEnemiesAdapter).AddComponent<PvpEnemiesAdapter>();
         };
     }
 
     public static int Main(string[] args)
     {
+        // The PvP server stand-in on this machine, unless SHOOTER_SERVER names a server already.
+        if (Environment.GetEnvironmentVariable("SHOOTER_SERVER") == null) Environment.SetEnvironmentVariable("SHOOTER_SERVER", "127.0.0.1:" + ShooterServer.Start(0).Port);
         RegisterScenes();
         Application.LoadLevel(R.Scene.ShooterLoading);
         Engine.Frame();
