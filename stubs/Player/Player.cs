@@ -28,6 +28,8 @@ public static class Player
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
             Engine.SceneObject(R.GameObject.PvpPlayerAdapter).AddComponent<PvpPlayerAdapter>();
             Engine.SceneObject(R.GameObject.PvpEnemiesAdapter).AddComponent<PvpEnemiesAdapter>();
+            Engine.SceneObject(R.GameObject.PvpShopAdapter).AddComponent<PvpShopAdapter>();
+            Engine.SceneObject(R.GameObject.PvpRewardAdapter).AddComponent<PvpRewardAdapter>();
         };
     }
 

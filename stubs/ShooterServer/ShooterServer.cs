@@ -38,11 +38,11 @@ public class ShooterServer : IDisposable
 
     // Shop items: item id (an ItemInfo of the game), title, icon, count, price in medals.
     static readonly object[][] SHOP = {
-        new object[] { "item02", "Gold", "UI/All0.gold_02", 10, 50 },
         new object[] { "Fragment3", "Part 3", "UI/All0.part_03", 1, 20 },
         new object[] { "Fragment4", "Part 4", "UI/All0.part_04", 1, 20 },
         new object[] { "Fragment5", "Part 5", "UI/All0.part_05", 1, 30 },
         new object[] { "Fragment6", "Part 6", "UI/All0.part_06", 1, 30 },
+        new object[] { "item02", "Gold", "UI/All0.gold_02", 10, 50 },
     };
 
     // The weekly prize by rank band (first and last place, 1-based): title, and three rewards of item id, icon, count.
