@@ -18,6 +18,10 @@ public class PvpJobTests : EngineFixture, IDisposable
 
     public PvpJobTests()
     {
+        // The dispatcher the scene holds (kept over the scene loads); it hands the pool's answers to this test's thread.
+        GameObject dispatcher = new GameObject("MainThreadDispatcher");
+        UnityEngine.Object.DontDestroyOnLoad(dispatcher);
+        dispatcher.AddComponent<UniRx.MainThreadDispatcher>();
         Environment.SetEnvironmentVariable("SHOOTER_SERVER", "127.0.0.1:" + server.Port);
         NewPool();
         // A fresh player: the daily bonus asks the time again and its dialog opens at the start.
@@ -77,8 +81,11 @@ public class PvpJobTests : EngineFixture, IDisposable
         Player.RegisterScenes();
         Application.LoadLevel(R.Scene.ShooterLoading);
         Player.Run("frames 60");
-        Player.Run("click dailyreward_01_close01");
-        Player.Run("frames 30");
+        for (int i = 0; i < 3 && State == "STATE_DAILYREWARD"; i++)
+        {
+            Player.Run("click dailyreward_01_close01");
+            Player.Run("frames 30");
+        }
         Player.Run("click mainmenu_01_btn06");
         Player.Run("frames 30");
         Player.Run("click positiveBtn");
