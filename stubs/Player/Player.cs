@@ -65,6 +65,10 @@ public static class Player
                 else slyder.rewardViews.Add(new SlyderAdapter.RewardView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
             }
             Engine.SceneObject("_Handler").AddComponent<Handler>().IsDontDestroy = true;
+            Engine.SceneObject(R.GameObject.PvpPlayerAdapter).AddComponent<PvpPlayerAdapter>();
+            Engine.SceneObject(R.GameObject.PvpEnemiesAdapter).AddComponent<PvpEnemiesAdapter>();
+            Engine.SceneObject(R.GameObject.PvpShopAdapter).AddComponent<PvpShopAdapter>();
+            Engine.SceneObject(R.GameObject.PvpRewardAdapter).AddComponent<PvpRewardAdapter>();
         };
         Engine.Scenes[R.Scene.ShooterLoadingMission] = () =>
         {
@@ -119,6 +123,8 @@ public static class Player
 
     public static int Main(string[] args)
     {
+        // The PvP server stand-in on this machine, unless SHOOTER_SERVER names a server already.
+        if (Environment.GetEnvironmentVariable("SHOOTER_SERVER") == null) Environment.SetEnvironmentVariable("SHOOTER_SERVER", "127.0.0.1:" + ShooterServer.Start(0).Port);
         RegisterScenes();
         // a 1280x720 device: high tier, so the extra mission packs are offered for download
         Screen.width = 1280;

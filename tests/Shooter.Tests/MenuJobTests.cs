@@ -225,7 +225,7 @@ public class MenuJobTests : EngineFixture, IDisposable
         int energy = Count("item03") - (GameContext.Instance.tmp_energy_free ? 0 : 1);
         Click("ready_01_start01");
         Engine.Frames(60);
-        Assert.Equal("ShooterLoadingMission", Application.loadedLevelName);
+        Assert.StartsWith("Terrain_", Application.loadedLevelName);    // through ShooterLoadingMission to the mission's terrain
         Assert.Equal(energy, Count("item03"));
     }
 

@@ -181,7 +181,7 @@ public class RewardJobTests : EngineFixture, IDisposable
         Assert.True(GameContext.Instance.tutorials_mission);
         Assert.Equal(1, GameContext.Instance.st_finish_totourial);
         Engine.Frames(30);
-        Assert.Equal("ShooterLoadingMission", Application.loadedLevelName);
+        Assert.StartsWith("Terrain_", Application.loadedLevelName);    // through ShooterLoadingMission to the mission's terrain
     }
 
     [Fact]
@@ -251,7 +251,7 @@ public class RewardJobTests : EngineFixture, IDisposable
         Assert.Equal("AK-47", trial.name.text);
         UICamera.Notify(trial.buy.gameObject, "OnClick", null);
         Engine.Frames(60);
-        Assert.Equal("ShooterLoadingMission", Application.loadedLevelName);
+        Assert.StartsWith("Terrain_", Application.loadedLevelName);    // through ShooterLoadingMission to the mission's terrain
     }
 
     [Fact]
