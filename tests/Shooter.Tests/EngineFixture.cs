@@ -16,8 +16,16 @@ public abstract class EngineFixture : IDisposable
         Engine.Reset();
         Engine.Scenes.Clear();
         Engine.Placeholders = false;
+        // what the game keeps in statics for the whole process starts as in a fresh player
+        ((System.Collections.IDictionary)Field(typeof(Jalrinor.Events.EventManager), "listeners").GetValue(Jalrinor.Events.EventManager.Instance)).Clear();
+        foreach (FieldInfo f in new[] { Field(typeof(Jalrinor.Scenes.SceneManager), "sSceneManager"), Field(typeof(ShooterDailyBonus), "sInstance"),
+            Field(typeof(Jalrinor.Cs.Singleton<DailyChallengeManager>), "sInstance"), Field(typeof(ShooterClientPool), "instance"),
+            Field(typeof(UIStartMission), "lastTime"), Field(typeof(InputSoldierController), "sLastHitTime"), Field(typeof(InputSoldierController), "aimCamera") })
+            f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
         Application.persistentDataPath = dataPath;
     }
+
+    static FieldInfo Field(Type type, string name) { return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static); }
 
     public void Dispose()
     {
