@@ -8,25 +8,8 @@ using Jalrinor.Tasks;
 using UnityEngine;
 using Xunit;
 
-public class MissionJobTests : EngineFixture, IDisposable
+public class MissionJobTests : EngineFixture
 {
-    /// <summary>The main scene's singletons stay registered with the EventManager (they never unregister): the next test starts without them.</summary>
-    void IDisposable.Dispose()
-    {
-        ((IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
-        Dispose();
-    }
-
-    /// <summary>The statics a new player process starts with, which the tests before may have left set.</summary>
-    static void FreshStatics()
-    {
-        typeof(UIStartMission).GetField("lastTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
-        typeof(InputSoldierController).GetField("sLastHitTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
-        typeof(InputSoldierController).GetField("aimCamera", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        InputSoldierController.ForceHit(false);
-        typeof(Jalrinor.Scenes.SceneManager).GetField("sSceneManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     static void Run(params string[] lines)
     {
         foreach (string line in lines) Player.Run(line);
@@ -50,7 +33,7 @@ public class MissionJobTests : EngineFixture, IDisposable
     public void TheFirstMissionIsLostOnTimeOutThenPlayedAgainToAWinThatUnlocksAndSavesTheNext()
     {
         // the player boots with the main-menu tutorials done and opens the first mission's ready screen
-        FreshStatics();
+        InputSoldierController.ForceHit(false);
         Engine.Placeholders = true;
         PlayerPrefs.SetInt(GameContext.TUTORIALS_ALL, 0);
         Player.RegisterScenes();

@@ -24,16 +24,12 @@ public class PvpJobTests : EngineFixture, IDisposable
         dispatcher.AddComponent<UniRx.MainThreadDispatcher>();
         Environment.SetEnvironmentVariable("SHOOTER_SERVER", "127.0.0.1:" + server.Port);
         NewPool();
-        // A fresh player: the daily bonus asks the time again and its dialog opens at the start.
-        typeof(ShooterDailyBonus).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     public new void Dispose()
     {
         server.Dispose();
         Environment.SetEnvironmentVariable("SHOOTER_SERVER", null);
-        // The game's handlers stay registered with the process-wide EventManager; cleared so that later tests don't get them.
-        ((System.Collections.IDictionary)typeof(Jalrinor.Events.EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Jalrinor.Events.EventManager.Instance)).Clear();
         base.Dispose();
     }
 

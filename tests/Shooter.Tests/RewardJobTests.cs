@@ -10,23 +10,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Issue 6, jobs 7-9: the reward screens, the lottery and its neighbours, the main-menu tutorials, from the player's start.</summary>
-public class RewardJobTests : EngineFixture, IDisposable
+public class RewardJobTests : EngineFixture
 {
-    public RewardJobTests()
-    {
-        // singletons outside the scene that keep a player's state between runs of the game
-        typeof(ShooterDailyBonus).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(Singleton<DailyChallengeManager>).GetField("sInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(Jalrinor.Scenes.SceneManager).GetField("sSceneManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
-    void IDisposable.Dispose()
-    {
-        // scene scripts that never unregister (WeaponAssembler, FreeRollManager) leave no listener to the next tests
-        ((IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance)).Clear();
-        Dispose();
-    }
-
     static void Boot(bool tutorialsDone)
     {
         Engine.Placeholders = true;

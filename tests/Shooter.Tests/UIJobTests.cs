@@ -9,26 +9,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The main menu's jobs as the player runs them: typed lines through Player.Run on the booted ShooterMain.</summary>
-public class UIJobTests : EngineFixture, IDisposable
+public class UIJobTests : EngineFixture
 {
     ShooterUIManager ui;
-
-    /// <summary>
-    /// The main scene's components that register with the static EventManager and never unregister (WeaponAssembler...)
-    /// are dropped as a restart of the player drops them, so that the next test's events don't reach destroyed objects.
-    /// </summary>
-    void IDisposable.Dispose()
-    {
-        IDictionary listeners = (IDictionary)typeof(EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(EventManager.Instance);
-        foreach (IList list in listeners.Values)
-        {
-            for (int i = list.Count - 1; i >= 0; i--)
-            {
-                if (((Delegate)list[i]).Target is Component) list.RemoveAt(i);
-            }
-        }
-        Dispose();
-    }
 
     /// <summary>Boots to the main menu with the tutorials done.</summary>
     void Boot()
