@@ -87,7 +87,10 @@ public static class Player
                 loadPlaying.sceneDynamic = m.mission_dynamic;
                 loadPlaying.sceneBlindage = m.mission_blindage;
                 loadPlaying.sceneTerrain = m.mission_terrain;
-                // its spawn points, ahead of the player's camera
+                // the player's first cover, where the player starts
+                PlayerBlindageGroup group = Engine.SceneObject("_PlayerBlindageGroup").AddComponent<PlayerBlindageGroup>();
+                group.defaultBlindage = group.playerStart.gameObject.AddComponent<BaseBlindage>();
+                // its spawn points, ahead of the player's camera, each a cover the enemy takes there
                 HashSet<string> points = new HashSet<string>();
                 foreach (AIInfo ai in ShooterData.Instance.GetMissionAIInfos(m.ID))
                 {
@@ -95,9 +98,14 @@ public static class Player
                     MissionPoint point = new GameObject(ai.spawn_id).AddComponent<MissionPoint>();
                     point.tag = ai.spawn_id;
                     point.transform.position = new Vector3(0f, 0f, 20f);
+                    BaseBlindage cover = point.gameObject.AddComponent<BaseBlindage>();
+                    cover.shirkerPosition = point.transform;
+                    cover.blindageInfo = new AbsBlindage.BlindageInfo();
                 }
             };
         }
+        // The soldiers' skinned-mesh hit colliders are art that isn't here: shots hit their box colliders.
+        Engine.NotInScenes.Add(typeof(SmcHandler));
         // What prefabs hold that no code creates.
         GameObject global = Resources.Load<GameObject>("Prefabs/_Global");
         global.AddComponent<PlayingUIHandler>();
@@ -106,12 +114,18 @@ public static class Player
         {
             GameObject soldier = Resources.Load<GameObject>(enemy);
             soldier.AddComponent<AISoldierBehaviorTree>();
-            soldier.AddComponent<AISoldierController>();
+            AISoldierController ai = soldier.AddComponent<AISoldierController>();
             soldier.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            soldier.layer = LayerMask.NameToLayer("Enermy");
+            // the bone that DummyLookAt turns holds the hands, so the weapon points where the soldier aims
+            ai.leftInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
+            ai.rightInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
         }
         GameObject player = Resources.Load<GameObject>("Prefabs/NormalMission/PlayerWithCamera").transform.Find("player").gameObject;
         player.AddComponent<InputBehaviorTree>();
         player.AddComponent<InputSoldierController>();
+        player.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        player.layer = LayerMask.NameToLayer("Player");
         GameObject game = Resources.Load<GameObject>("Prefabs/Game");
         game.AddComponent<GameManager>();
         GameObject commanders = game.transform.Find("_GameCommander").gameObject;

@@ -150,7 +150,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-            if (isPlaceholder && Engine.CanAddBlank(type)) return AddComponent(type);
+            if (isPlaceholder && Engine.CanAddBlank(type) && !Engine.NotInScenes.Contains(type)) return AddComponent(type);
             return null;
         }
 

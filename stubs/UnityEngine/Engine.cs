@@ -17,6 +17,8 @@ namespace UnityEngine
         public static readonly List<string> SceneOrder = new List<string>();
         /// <summary>Whether lookups of unknown scene content give blank placeholders (DESIGN.md).</summary>
         public static bool Placeholders = true;
+        /// <summary>Component types that no placeholder holds (their content is art that isn't here): a lookup on a placeholder finds none.</summary>
+        public static readonly HashSet<Type> NotInScenes = new HashSet<Type>();
         public static bool QuitRequested;
         public static Action<string, LogType> LogHandler = (message, type) => Console.Out.WriteLine(type == LogType.Log ? message : type + ": " + message);
 
@@ -255,7 +257,12 @@ namespace UnityEngine
                     else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(t);
                     else if (t == typeof(GameObject)) value = NewPlaceholder(f.Name, owner);
                     else if (t == typeof(Transform)) value = NewPlaceholder(f.Name, owner).transform;
-                    else if (CanAddBlank(t)) value = NewPlaceholder(f.Name, owner).AddComponent(t);
+                    else if (CanAddBlank(t))
+                    {
+                        value = NewPlaceholder(f.Name, owner).AddComponent(t);
+                        // a blank collider has no known shape: it stays out of the physics queries
+                        if (value is Collider) ((Collider)value).enabled = false;
+                    }
                     else if (!t.IsAbstract && t != typeof(object) && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(t)
                         && (typeof(Object).IsAssignableFrom(t) || (t.IsSerializable && t.IsClass && !typeof(Delegate).IsAssignableFrom(t))))
                     {
@@ -416,8 +423,15 @@ namespace UnityEngine
                 foreach (object item in (IList)value) copy.Add(Remap(item, map));
                 return copy;
             }
-            return t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) ? value : null;
+            if (!t.IsSerializable || typeof(Delegate).IsAssignableFrom(t)) return null;
+            // a serializable class is copied with the component, its references into the copied tree remapped
+            object clone = memberwiseClone.Invoke(value, null);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (Serialized(f)) f.SetValue(clone, Remap(f.GetValue(value), map));
+            return clone;
         }
+
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         // ---- messages ----
 
