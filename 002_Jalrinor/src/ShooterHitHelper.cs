@@ -16,7 +16,7 @@ public class ShooterHitHelper
 
     public static bool Raycast(Ray ray, out AbsShooterHit shooterHit)
     {
-        return Raycast(ray, out shooterHit, 999);
+        return Raycast(ray, out shooterHit, 999F);
     }
 
     public static bool Raycast(Ray ray, out AbsShooterHit shooterHit, float distance, int layerMask)

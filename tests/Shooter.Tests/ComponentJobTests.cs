@@ -116,4 +116,92 @@ public class ComponentJobTests : EngineFixture
         Assert.Equal(3f, test.transform.position.z, 3);
         Assert.Equal(30f, test.transform.eulerAngles.y, 2);
     }
+
+    // ---- mesh colliders: what ShooterHitHelper hits on an enemy (layer Enermy) ----
+
+    static GameObject Enemy(out SmcHandler handler)
+    {
+        GameObject enemy = new GameObject("enemy");
+        enemy.layer = LayerMask.NameToLayer("Enermy");
+        enemy.transform.position = new Vector3(0, 0, 5);
+        enemy.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+        handler = enemy.AddComponent<SmcHandler>();
+        handler.skinnedMeshColliders = new List<SkinnedMeshCollider>();
+        handler.staticMeshColliders = new List<StaticMeshCollider>();
+        return enemy;
+    }
+
+    // one face towards -z: A(-1,-1) B(-1,1) C(1,-1), uv A(0,0) B(0,1) C(1,0)
+    static Mesh Triangle(float z)
+    {
+        Mesh mesh = new Mesh();
+        mesh.vertices = new[] { new Vector3(-1, -1, z), new Vector3(-1, 1, z), new Vector3(1, -1, z) };
+        mesh.uv = new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 0) };
+        mesh.triangles = new[] { 0, 1, 2 };
+        return mesh;
+    }
+
+    [Fact]
+    public void SkinnedMeshHitFollowsTheBoneAndIsNamedByTheTextureRegionAtItsUv()
+    {
+        SmcHandler handler;
+        GameObject enemy = Enemy(out handler);
+        GameObject bone = new GameObject("bone");
+        bone.transform.position = new Vector3(0, 0, 5);
+        GameObject body = new GameObject("body");
+        body.transform.parent = enemy.transform;
+        SkinnedMeshRenderer skin = body.AddComponent<SkinnedMeshRenderer>();
+        skin.sharedMesh = Triangle(0);
+        skin.sharedMesh.bindposes = new[] { Matrix4x4.identity };
+        skin.sharedMesh.boneWeights = new BoneWeight[3];
+        for (int i = 0; i < 3; i++) skin.sharedMesh.boneWeights[i].weight0 = 1;
+        skin.bones = new[] { bone.transform };
+        TextureMap map = body.AddComponent<TextureMap>();
+        map.mapTexture = new Texture2D();
+        typeof(TextureMap).GetField("regions", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(map, new List<TextureMap.Reigon>
+        {
+            new TextureMap.Reigon { nameTag = "Body", ColorTag = Color.black },
+            new TextureMap.Reigon { nameTag = "Head", ColorTag = Color.white },
+        });
+        handler.skinnedMeshColliders.Add(body.AddComponent<SkinnedMeshCollider>());
+        Engine.Frame();
+
+        AbsShooterHit hit;
+        Assert.True(ShooterHitHelper.Raycast(new Ray(new Vector3(-0.5f, 0, -10), Vector3.forward), out hit));
+        ShooterSkinnedMeshHit skinHit = Assert.IsType<ShooterSkinnedMeshHit>(hit);
+        Assert.Equal("Head", skinHit.hitTag);
+        Assert.Equal(5f, skinHit.point.z, 3);
+        Assert.Equal(15f, skinHit.distance, 3);
+        Assert.Equal(0.25f, skinHit.uv.x, 3);
+        Assert.Equal(0.5f, skinHit.uv.y, 3);
+    }
+
+    [Fact]
+    public void StaticMeshHitGivesTheFacesUvAndIgnoresItsBackFaceAndAPlainHitIsOnAnyLayer()
+    {
+        SmcHandler handler;
+        GameObject enemy = Enemy(out handler);
+        GameObject hull = new GameObject("hull");
+        hull.transform.parent = enemy.transform;
+        hull.AddComponent<MeshFilter>().sharedMesh = Triangle(5);
+        handler.staticMeshColliders.Add(hull.AddComponent<StaticMeshCollider>());
+        Engine.Frame();
+
+        AbsShooterHit hit;
+        Assert.True(ShooterHitHelper.Raycast(new Ray(new Vector3(0, -0.5f, -10), Vector3.forward), out hit));
+        ShooterStaticMeshHit meshHit = Assert.IsType<ShooterStaticMeshHit>(hit);
+        Assert.Same(hull, meshHit.gameObject);
+        Assert.Equal(0.5f, meshHit.hit.uv.x, 3);
+        Assert.Equal(0.25f, meshHit.hit.uv.y, 3);
+
+        Assert.False(ShooterHitHelper.Raycast(new Ray(new Vector3(0, -0.5f, 20), Vector3.back), out hit));
+
+        // the plain raycast takes every layer, not 999 as a layer mask
+        GameObject wall = new GameObject("wall");
+        wall.layer = 31;
+        wall.transform.position = new Vector3(10, 0, 5);
+        wall.AddComponent<BoxCollider>();
+        Assert.True(ShooterHitHelper.Raycast(new Ray(new Vector3(10, 0, -10), Vector3.forward), out hit));
+        Assert.Same(wall, hit.gameObject);
+    }
 }
