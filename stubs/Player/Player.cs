@@ -185,7 +185,7 @@ public static class Player
         foreach (Object o in Resources.FindObjectsOfTypeAll(typeof(GameObject)))
         {
             GameObject g = (GameObject)o;
-            if (g.name != name) continue;
+            if (!Named(g.transform, name)) continue;
             if (g.activeInHierarchy) { go = g; break; }
             if (go == null) go = g;
         }
@@ -199,6 +199,17 @@ public static class Player
         if (message != "OnDrag" && Engine.IsPlaceholder(go) && !Engine.HasReceiver(go, message) && click != null) go.AddComponent(click);
         UICamera.Notify(go, message, value);
         Engine.Frame();
+    }
+
+    /// <summary>The object's name, or with slashes the ends of its path (parent/child), as GameObject.Find takes them.</summary>
+    static bool Named(Transform t, string name)
+    {
+        string[] parts = name.Split('/');
+        for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+        {
+            if (t == null || t.name != parts[i]) return false;
+        }
+        return true;
     }
 
     static void Dump()
