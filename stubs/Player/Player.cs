@@ -32,9 +32,11 @@ public static class Player
             // the player's first weapon on the main menu and on the ready panel, its button opening the weapons
             ui.AddComponent<WeaponAdapter>().button.name = "mainmenu_01_btn05";
             ui.AddComponent<WeaponAdapter>().button.name = "ready_01_btn05";
-            // the shop's packages and chests in their tabs' scroll views, their lists read at the scene's start
+            // the shop's packages, chests and weapons in their tabs' scroll views, their lists read at the scene's start
             Engine.SceneObject("ShopAdapter").AddComponent<ShopAdapter>().transform.parent = Engine.SceneObject("special_01_scroll01").transform;
             Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().transform.parent = Engine.SceneObject("special_01_scroll02").transform;
+            Engine.SceneObject("ShopAssualtAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll03").transform;
+            Engine.SceneObject("ShopSniperAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll04").transform;
             // the energy refill listens to the background timer from the start
             Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>();
             // the energy panel's buttons: a full refill and the extra slot
