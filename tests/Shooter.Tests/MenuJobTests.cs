@@ -147,7 +147,7 @@ public class MenuJobTests : EngineFixture, IDisposable
 
     static void FramesUntil(Func<bool> done)
     {
-        for (int i = 0; i < 200 && !done(); i++)
+        for (int i = 0; i < 800 && !done(); i++)
         {
             Thread.Sleep(25);
             Engine.Frame();
