@@ -102,7 +102,7 @@ public static class Player
         GameObject global = Resources.Load<GameObject>("Prefabs/_Global");
         global.AddComponent<PlayingUIHandler>();
         global.AddComponent<UIStateChanger>().stateName = "STATE_PLAYING";
-        foreach (string enemy in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03" })
+        foreach (string enemy in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03", "Prefabs/Enemies/enemy_pvp" })
         {
             GameObject soldier = Resources.Load<GameObject>(enemy);
             soldier.AddComponent<AISoldierBehaviorTree>();
@@ -119,6 +119,8 @@ public static class Player
         commander.campCommanders.Add(commanders.AddComponent<PlayerCampCommader>());
         commander.campCommanders.Add(commanders.AddComponent<AICampCommander>());
         Resources.Load<GameObject>("Prefabs/Skill/WP_RPG_01").AddComponent<Rpg>().weaponInfo = new WeaponInfo();
+        // the bullet time's particles, put out when the bullet hits
+        Resources.Load<GameObject>("Prefabs/BulletTime").transform.Find("particle").gameObject.AddComponent<ParticleTimer>();
     }
 
     public static int Main(string[] args)

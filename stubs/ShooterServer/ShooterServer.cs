@@ -31,6 +31,8 @@ public class ShooterServer : IDisposable
         public int Medal;
         public string Weapon1 = "WeaponInfo_01";
         public string Weapon2 = "WeaponInfo_02";
+        public string Weapon1Levels = "1,1,1,1";
+        public string Weapon2Levels = "1,1,1,1";
         public List<string> Challengers = new List<string>();
         public List<Types.Reward> Prize;
         public long PrizeRank;
@@ -299,6 +301,8 @@ public class ShooterServer : IDisposable
         message.Challengers = string.Join(",", user.Challengers.ToArray());
         message.Weapon1 = user.Weapon1;
         message.Weapon2 = user.Weapon2;
+        message.Weapon1Levels = user.Weapon1Levels;
+        message.Weapon2Levels = user.Weapon2Levels;
         if (player != null)
         {
             Tuple<int, string> band = Band(user);

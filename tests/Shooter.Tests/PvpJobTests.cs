@@ -130,38 +130,67 @@ public class PvpJobTests : EngineFixture, IDisposable
         Assert.Empty(received);
     }
 
+    // The first enemy's fire button, the ready screen's start: the loading and terrain scenes, the enemy spawned.
+    static void StartFight()
+    {
+        Player.Run("click pvp_enemyfire1Button");
+        Player.Run("frames 30");
+        Assert.Equal("STATE_READY", State);
+        Player.Run("click ready_01_start01");
+        Player.Run("frames 300");
+        Assert.Equal("STATE_PLAYING", State);
+    }
+
     [Fact]
-    public void FiringAtAnEnemyReadiesThePvpMissionAndTheResultIsSentWithMedals()
+    public void APvpFightIsWonByKillingTheEnemyAndLostOnTimeOutTheResultsSentWithFight()
+    {
+        // the player's device (1280x720, high tier): the last shot in bullet time; the game keeps the tier and the aim point (the screen's centre) in statics
+        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
+        FieldInfo aim = typeof(InputSoldierController).GetField("aimPosition", BindingFlags.NonPublic | BindingFlags.Static);
+        Screen.width = 1280;
+        Screen.height = 720;
+        inited.SetValue(null, false);
+        aim.SetValue(null, Vector2.zero);
+        try { Fight(); }
+        finally
+        {
+            Screen.width = 854;
+            Screen.height = 480;
+            inited.SetValue(null, false);
+            aim.SetValue(null, Vector2.zero);
+        }
+    }
+
+    void Fight()
     {
         EnterPvp();
         ShooterResponse.Types.ShooterUser enemy = received[0].Enemies.EnemiesList.OrderBy(e => e.Rank).First();
+        StartFight();
+        Assert.Equal((int)MissionType.PVP, ShooterSceneParam.GetSceneParam<PlayingSceneParam>("ShooterPlaying").missionInfo.type);
+        AISoldierController soldier = UnityEngine.Object.FindObjectOfType<AISoldierController>();
+        Assert.Equal(enemy.Name, soldier.characterInfo.name);
+        Assert.Equal(enemy.Level, soldier.characterInfo.level);
 
-        Player.Run("click pvp_enemyfire1Button");
-        Engine.Frames(30);
-
-        Assert.Equal("STATE_READY", State);
-        PlayingSceneParam param = ShooterSceneParam.GetSceneParam<PlayingSceneParam>("ShooterPlaying");
-        Assert.Equal((int)MissionType.PVP, param.missionInfo.type);
-        Assert.StartsWith("Terrain_", param.missionInfo.mission_scene);
-        Assert.Equal(enemy.PublicId, param.enemyInfo.PublicId);
-        Assert.Equal(enemy.Name, Text("enemyName"));
-
-        // What GameManager does when the PvP mission is won (the mission itself is played in the playing scene).
-        ShooterClientPool.Instance.SendRequest(ShooterClientPool.Instance.Fight(param.enemyInfo.PublicId, ShooterClient.FIGHT_WIN));
-        ShooterUIManager.Instance.Next("STATE_PVP_WIN");
-
-        Assert.True(FramesUntil(() => received.Count == 2 && State == "STATE_PVP_WIN"), State);
-        Assert.Equal(ShooterClient.SHOOTER_FIGHT, received[1].Code);
-        Assert.Equal(ShooterServer.START_MEDALS + enemy.MedalReward, received[1].Player.Medal);
-        Assert.Equal((ShooterServer.START_MEDALS + enemy.MedalReward).ToString(), Text("playerMedal"));
+        // aim, then hold the trigger until the enemy falls (the player has the HP to outlast its fire)
+        for (int i = 0; i < 20 && soldier.characterInfo.currentHp > 0; i++)
+            foreach (string line in new[] { "press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30" }) Player.Run(line);
+        // the enemy falls in bullet time; the win screen comes when the slow motion is over
+        Assert.True(FramesUntil(() => State == "STATE_PVP_WIN"), State);
+        ShooterResponse fight = received.First(r => r.Code == ShooterClient.SHOOTER_FIGHT);
+        Assert.Equal(ShooterServer.START_MEDALS + enemy.MedalReward, fight.Player.Medal);
         Assert.Equal("You Win!", Text("pvpwin_01_rank"));
         Assert.Equal(enemy.MedalReward.ToString(), Text("pvpwin_01_txt01"));
 
-        ShooterClientPool.Instance.SendRequest(ShooterClientPool.Instance.Fight(param.enemyInfo.PublicId, ShooterClient.FIGHT_LOSE));
-        ShooterUIManager.Instance.Next("STATE_PVP_LOSE");
+        // back in PvP, the medals the server holds; the same enemy again, the time let run out
+        Player.Run("frames 60");
+        Player.Run("click pvpwin_01_btn01");
+        Assert.True(FramesUntil(() => State == "STATE_PVP" && Text("playerMedal") == received.Last().Player.Medal.ToString()), State);
+        int medals = received.Last().Player.Medal, fights = received.Count(r => r.Code == ShooterClient.SHOOTER_FIGHT);
+        StartFight();
+        Player.Run("wait " + (GameManager.Instance.gameTimer.targetTime + 1));
 
-        Assert.True(FramesUntil(() => received.Count == 3 && State == "STATE_PVP_LOSE"), State);
-        Assert.Equal(received[1].Player.Medal, received[2].Player.Medal);
+        Assert.True(FramesUntil(() => received.Count(r => r.Code == ShooterClient.SHOOTER_FIGHT) == fights + 1 && State == "STATE_PVP_LOSE"), State);
+        Assert.Equal(medals, received.Last().Player.Medal);
         Assert.Equal("You Lose!", Text("pvplose_01_rank"));
     }
 
