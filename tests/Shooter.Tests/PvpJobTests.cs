@@ -123,10 +123,9 @@ public class PvpJobTests : EngineFixture, IDisposable
 
         ClickPvp();
 
-        // NetState's error path: the toast, and back from the network screen (to the menu when the error comes after
-        // the screen is up; a refusal that comes while it is still opening goes back twice, to the quit dialog).
+        // NetState's error path: the toast, and back once from the network screen to the menu it came from
         Assert.True(FramesUntil(() => Toast == "Connect server failed!"));
-        Assert.NotEqual("STATE_NET", State);
+        Assert.Equal("STATE_MAIN", State);
         Assert.Empty(received);
     }
 
