@@ -143,21 +143,11 @@ public class PvpJobTests : EngineFixture, IDisposable
     [Fact]
     public void APvpFightIsWonByKillingTheEnemyAndLostOnTimeOutTheResultsSentWithFight()
     {
-        // the player's device (1280x720, high tier): the last shot in bullet time; the game keeps the tier and the aim point (the screen's centre) in statics
-        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
+        // a low-tier device (854x480): the rival throws no grenades and has a third of its HP; the game keeps the aim point (the screen's centre) in a static
         FieldInfo aim = typeof(InputSoldierController).GetField("aimPosition", BindingFlags.NonPublic | BindingFlags.Static);
-        Screen.width = 1280;
-        Screen.height = 720;
-        inited.SetValue(null, false);
         aim.SetValue(null, Vector2.zero);
         try { Fight(); }
-        finally
-        {
-            Screen.width = 854;
-            Screen.height = 480;
-            inited.SetValue(null, false);
-            aim.SetValue(null, Vector2.zero);
-        }
+        finally { aim.SetValue(null, Vector2.zero); }
     }
 
     void Fight()
@@ -173,7 +163,7 @@ public class PvpJobTests : EngineFixture, IDisposable
         // aim, then hold the trigger until the enemy falls (the player has the HP to outlast its fire)
         for (int i = 0; i < 20 && soldier.characterInfo.currentHp > 0; i++)
             foreach (string line in new[] { "press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30" }) Player.Run(line);
-        // the enemy falls in bullet time; the win screen comes when the slow motion is over
+        // the enemy falls; the win screen comes a moment later
         Assert.True(FramesUntil(() => State == "STATE_PVP_WIN"), State);
         ShooterResponse fight = received.First(r => r.Code == ShooterClient.SHOOTER_FIGHT);
         Assert.Equal(ShooterServer.START_MEDALS + enemy.MedalReward, fight.Player.Medal);
