@@ -5,10 +5,10 @@ CREATE TABLE AIInfo (ID TEXT PRIMARY KEY, MissionInfo_ID TEXT, character_id TEXT
 INSERT INTO AIInfo (ID, MissionInfo_ID, character_id, group_id, spawn_id, gen_condition, ai_event, ai_action, tag) VALUES
 ('AIInfo_01', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_01', 'og_time_used >= 1', '0', 'Point_01', ''),
 ('AIInfo_02', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_02', 'og_time_used >= 1', '0', 'Point_02', ''),
-('AIInfo_03', 'MissionInfo_01', 'CharacterInfo01', '2', 'Point_03', 'group_1_killed >= 2', '0', 'Point_03', ''),
+('AIInfo_03', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_03', 'og_time_used >= 1', '0', 'Point_03', ''),
 ('AIInfo_04', 'MissionInfo_01', 'CharacterInfo02', '2', 'Point_04', 'group_1_killed >= 2', '0', 'Point_04', ''),
-('AIInfo_05', 'MissionInfo_01', 'CharacterInfo02', '3', 'Point_05', 'group_2_killed >= 2', '0', 'Point_05', ''),
-('AIInfo_06', 'MissionInfo_01', 'CharacterInfo03', '3', 'Point_06', 'group_2_killed >= 2', '0', 'Point_06', ''),
+('AIInfo_05', 'MissionInfo_01', 'CharacterInfo02', '3', 'Point_05', 'group_2_killed >= 1', '0', 'Point_05', ''),
+('AIInfo_06', 'MissionInfo_01', 'CharacterInfo03', '3', 'Point_06', 'group_2_killed >= 1', '0', 'Point_06', ''),
 ('AIInfo_07', 'MissionInfo_02', 'CharacterInfo07', '0', 'Point_01', 'og_time_used >= 1', '0', 'Point_01', ''),
 ('AIInfo_08', 'MissionInfo_02', 'CharacterInfo01', '1', 'Point_02', 'og_time_used >= 1', '0', 'Point_02', ''),
 ('AIInfo_09', 'MissionInfo_02', 'CharacterInfo01', '1', 'Point_03', 'og_time_used >= 1', '0', 'Point_03', ''),

@@ -90,6 +90,10 @@ public static class Player
                 // the player's first cover, where the player starts
                 PlayerBlindageGroup group = Engine.SceneObject("_PlayerBlindageGroup").AddComponent<PlayerBlindageGroup>();
                 group.defaultBlindage = group.playerStart.gameObject.AddComponent<BaseBlindage>();
+                // the first missions' in-game tutorials
+                Engine.SceneObject(R.GameObject.PlayingTutorialManager).AddComponent<PlayingTutorialManager>();
+                // the fire button is the game's button (its copy the tutorial shows presses as it does)
+                Engine.SceneObject("war_01_fire_01").AddComponent<NGUIClick>();
                 // its spawn points, ahead of the player's camera, each a cover the enemy takes there
                 HashSet<string> points = new HashSet<string>();
                 foreach (AIInfo ai in ShooterData.Instance.GetMissionAIInfos(m.ID))
