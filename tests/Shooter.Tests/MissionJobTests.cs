@@ -29,8 +29,17 @@ public class MissionJobTests : EngineFixture
         Assert.Equal("STATE_PLAYING", State());
     }
 
+    /// <summary>Aim, then hold the trigger: the enemies come in groups to their spawn points ahead of the camera.</summary>
+    static void Win()
+    {
+        for (int i = 0; i < 30 && GameContext.Instance.og_enemy_killed < 6; i++)
+            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30");
+        Assert.Equal(6, GameContext.Instance.og_enemy_killed);
+        Run("wait 10");
+    }
+
     [Fact]
-    public void TheFirstMissionIsLostOnTimeOutThenPlayedAgainToAWinThatUnlocksAndSavesTheNext()
+    public void TheFirstMissionIsLostByDeathThenOnTimeOutThenWonTwiceToALevelUpAndTheNextMission()
     {
         // the player boots with the main-menu tutorials done and opens the first mission's ready screen
         InputSoldierController.ForceHit(false);
@@ -51,19 +60,36 @@ public class MissionJobTests : EngineFixture
         Assert.Equal("STATE_PLAYING", State());
         Assert.True(timer.CurrentTime > paused);
 
-        Run("wait " + (timer.targetTime + 1));
+        // a passive player is killed by the enemies long before the time is out
+        InputSoldierController player = (InputSoldierController)GameManager.Instance.inputController;
+        for (int i = 0; i < 40 && State() != "STATE_LOSE"; i++) Run("wait 10");
         Assert.Equal("STATE_LOSE", State());
+        Assert.True(player.characterInfo.currentHp <= 0);
+        Assert.True(timer.CurrentTime < timer.targetTime);
         Assert.False(timer.isRunning);
+        MissionInfo mission = ShooterSceneParam.GetSceneParam<PlayingSceneParam>("ShooterPlaying").missionInfo;
+        Assert.Equal(mission.taskInfos[0].name, GameObjectPool.Instance.FindComponent<UILabel>("lose_01_txt01").text); // the tasks not done
+
+        // retried from the lose screen, the mission shortened through its MissionInfo before the start: the time runs out first
+        float time = mission.time;
+        mission.time = 10f;
+        Run("frames 60", "click lose_01_btn01", "frames 300");
+        Assert.Equal("Terrain_Cargo_1-Cargo_3", Application.loadedLevelName);
+        Assert.Equal("STATE_PLAYING", State());
+        mission.time = time;
+        timer = GameManager.Instance.gameTimer;
+        player = (InputSoldierController)GameManager.Instance.inputController;
+        Assert.Equal(20f, timer.targetTime); // the low tier doubles the mission's time
+        Run("wait " + (timer.targetTime + 5));
+        Assert.Equal("STATE_LOSE", State());
+        Assert.Equal(timer.targetTime, timer.CurrentTime);
+        Assert.True(player.characterInfo.currentHp > 0);
         Run("frames 60", "click lose_01_btn02", "frames 200");
         Assert.Equal(R.Scene.ShooterMain, Application.loadedLevelName);
         Assert.Equal("STATE_READY", State());
 
         StartMission();
-        // aim, then hold the trigger: the enemies come in groups to their spawn points ahead of the camera
-        for (int i = 0; i < 30 && GameContext.Instance.og_enemy_killed < 6; i++)
-            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30");
-        Assert.Equal(6, GameContext.Instance.og_enemy_killed);
-        Run("wait 10");
+        Win();
         Assert.Equal("STATE_RATE", State()); // the first win asks for a rating over the win screen
         Run("click closeBtn", "frames 30");
         Assert.Equal("STATE_WIN", State());
@@ -72,6 +98,20 @@ public class MissionJobTests : EngineFixture
         Assert.True(data.GetDataItem<MissionInfo>("MissionInfo_01").isTried);
         Assert.False(data.GetDataItem<MissionInfo>("MissionInfo_02").is_locked);
         Assert.Equal(2, data.GetMissionStarCount()); // won with full health, no headshots
+
+        // retried from the win screen and won again: the experience of the two wins (85 each) passes level 1's 100
+        Assert.Equal(new[] { 85, 1 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level });
+        int gold = data.GetItemInfo(ShooterData.ID_GOLD).count;
+        Run("frames 60", "click win_01_btn03", "frames 300");
+        Assert.Equal("STATE_PLAYING", State());
+        Assert.Equal("MissionInfo_01", GameManager.Instance.playingSceneParam.missionInfo.ID);
+        Win();
+        Assert.Equal("STATE_LEVELUP", State());
+        Assert.Equal(new[] { 170, 2, 350 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level, GameContext.Instance.player_hp });
+        Assert.Equal(gold + 6, data.GetItemInfo(ShooterData.ID_GOLD).count); // level 2's reward: 6 gold
+        Assert.Equal("+ 6", GameObjectPool.Instance.FindComponent<LevelupAdapter>("_UI").rewardCount.text);
+        Run("click levelup_01_btn01", "frames 30");
+        Assert.Equal("STATE_WIN", State());
 
         Run("frames 60", "click win_01_btn01", "frames 300");
         Assert.Equal(R.Scene.ShooterMain, Application.loadedLevelName);
