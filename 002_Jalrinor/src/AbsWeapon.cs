@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Jalrinor.Excel;
+using Jalrinor.Cs;
 using Jalrinor.Res;
 using jalriNor.Net;
 
@@ -60,12 +61,12 @@ public abstract class AbsWeapon : MonoBehaviour, IWeapon
     }
 
     /// <summary>
-    /// The weapon's stats; it comes with a full clip
+    /// The weapon's own copy of the stats (its clip is not another weapon's of the same row); it comes with a full clip
     /// </summary>
     public void SetWeaponInfo(WeaponInfo weaponInfo)
     {
-        this.weaponInfo = weaponInfo;
-        weaponInfo.currentCart = weaponInfo.cart;
+        this.weaponInfo = weaponInfo.DeepClone();
+        this.weaponInfo.currentCart = this.weaponInfo.cart;
     }
 
     /// <summary>

@@ -90,6 +90,19 @@ public static class Player
                 // the player's first cover, where the player starts
                 PlayerBlindageGroup group = Engine.SceneObject("_PlayerBlindageGroup").AddComponent<PlayerBlindageGroup>();
                 group.defaultBlindage = group.playerStart.gameObject.AddComponent<BaseBlindage>();
+                // the camera's turn ranges there, and the covers on its left and right the player runs to
+                group.defaultBlindage.blindageInfo = new AbsBlindage.BlindageInfo { idleEulerXRange = new Vector2(-20f, 20f), idleEulerYRange = new Vector2(-40f, 40f),
+                    aimEulerXRange = new Vector2(-20f, 20f), aimEulerYRange = new Vector2(-40f, 40f), sniperEulerXRange = new Vector2(-20f, 20f), sniperEulerYRange = new Vector2(-40f, 40f) };
+                for (int side = -1; side <= 1; side += 2)
+                {
+                    BaseBlindage cover = Engine.SceneObject(side < 0 ? "playerBlindage1" : "playerBlindage3").AddComponent<BaseBlindage>();
+                    cover.transform.position = new Vector3(3f * side, 0f, 0f);
+                    cover.blindageInfo = group.defaultBlindage.blindageInfo;
+                    if (side < 0) { group.defaultBlindage.lastBlindage = cover; cover.nextBlindage = group.defaultBlindage; }
+                    else { group.defaultBlindage.nextBlindage = cover; cover.lastBlindage = group.defaultBlindage; }
+                }
+                // the screen area that turns the aim when dragged
+                Engine.SceneObject("player_drag").AddComponent<PlayerDrag>();
                 // its spawn points, ahead of the player's camera, each a cover the enemy takes there
                 HashSet<string> points = new HashSet<string>();
                 foreach (AIInfo ai in ShooterData.Instance.GetMissionAIInfos(m.ID))
@@ -121,9 +134,15 @@ public static class Player
             ai.leftInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
             ai.rightInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
         }
+        // the oil drum, standing a step in front of its spawn point's cover
+        GameObject drum = Resources.Load<GameObject>("Prefabs/Items/oildrum_01");
+        drum.AddComponent<OilDrumController>();
+        BoxCollider drumBox = drum.AddComponent<BoxCollider>();
+        drumBox.center = new Vector3(0f, 0f, -1.5f);
+        drumBox.size = new Vector3(1f, 1.2f, 1f);
         GameObject player = Resources.Load<GameObject>("Prefabs/NormalMission/PlayerWithCamera").transform.Find("player").gameObject;
         player.AddComponent<InputBehaviorTree>();
-        player.AddComponent<InputSoldierController>();
+        player.AddComponent<InputSoldierController>().weaponIndex = 0; // the first weapon in hand at the start
         player.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
         player.layer = LayerMask.NameToLayer("Player");
         GameObject game = Resources.Load<GameObject>("Prefabs/Game");

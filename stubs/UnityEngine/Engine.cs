@@ -67,6 +67,7 @@ namespace UnityEngine
             }
             CallAll("FixedUpdate");
             CallAll("Update");
+            NavMeshAgent.Walk(Step);
             RunRoutines(false);
             CallAll("LateUpdate");
             RunRoutines(true);

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine's NavMeshAgent (Unity 4, namespace UnityEngine; Unity is not available here): keeps the destination, moves nothing.
+// Stand-in for UnityEngine's NavMeshAgent (Unity 4, namespace UnityEngine; Unity is not available here): keeps the destination and walks the object there in a straight line at its speed.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class NavMeshAgent : Behaviour
@@ -21,7 +23,19 @@ namespace UnityEngine
         public bool SetDestination(Vector3 target)
         {
             destination = target;
+            walking.Add(this);
             return true;
+        }
+
+        static readonly List<NavMeshAgent> walking = new List<NavMeshAgent>();
+
+        /// <summary>Each frame the enabled agents step toward their destinations; one that arrives or is destroyed stops.</summary>
+        internal static void Walk(float dt)
+        {
+            walking.RemoveAll(a => a.destroyed || a.remainingDistance <= 0f);
+            foreach (NavMeshAgent a in walking)
+                if (a.enabled && a.gameObject.activeInHierarchy)
+                    a.transform.position = Vector3.Lerp(a.transform.position, a.m_Destination, Mathf.Min(1f, a.speed * dt / a.remainingDistance));
         }
     }
 

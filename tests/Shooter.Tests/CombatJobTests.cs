@@ -1,0 +1,138 @@
+using System.Linq;
+using System.Reflection;
+using Jalrinor.Cs;
+using Jalrinor.Excel;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The player's combat in a mission, from the playing screen's buttons: on foot, the skills, the oil drum.</summary>
+public class CombatJobTests : EngineFixture
+{
+    static void Run(params string[] lines)
+    {
+        foreach (string line in lines) Player.Run(line);
+    }
+
+    static ItemInfo Item(string id) { return ShooterData.Instance.GetItemInfo(id); }
+
+    /// <summary>A player with the main-menu tutorials done, on the main menu.</summary>
+    static void Boot()
+    {
+        InputSoldierController.ForceHit(false);
+        Engine.Placeholders = true;
+        PlayerPrefs.SetInt(GameContext.TUTORIALS_ALL, 0);
+        Player.RegisterScenes();
+        Application.LoadLevel(R.Scene.ShooterLoading);
+        Run("frames 60", "click dailyreward_01_close01", "frames 30");
+    }
+
+    /// <summary>The first mission started from its ready screen (its tough-mission choice taken): the player in hand.</summary>
+    static InputSoldierController StartFirstMission()
+    {
+        Boot();
+        Run("click mainmenu_01_mission01", "frames 30", "click missioninfo_01_btn201", "frames 30", "click ready_01_start01", "frames 30", "click positiveBtn", "frames 270");
+        Assert.Equal("STATE_PLAYING", SingletonScript<ShooterUIManager>.Instance.currentState.Key());
+        return (InputSoldierController)GameManager.Instance.inputController;
+    }
+
+    [Fact]
+    public void OnFootThePlayerAimsByDragFiresHidesReloadsRunsBetweenCoversAndZoomsWithTheSniper()
+    {
+        InputSoldierController player = StartFirstMission();
+        Assert.Equal("WeaponInfo_01", player.weapon.weaponInfo.ID);
+        Assert.Equal(30, player.weapon.weaponInfo.currentCart); // the enemies' rifles of the same row don't empty the player's clip
+        IdleAction idle = (IdleAction)CameraAction.Instance.currentAction;
+        Vector3 euler = idle.euler;
+        Run("drag player_drag 100 100", "frames 5");
+        Assert.True(idle.euler.y > euler.y && idle.euler.x < euler.x); // right and up, within the cover's ranges
+
+        // aim, fire a burst, hide
+        Run("press war_01_fire_01", "frames 30");
+        Assert.Equal(CombatantStateType.Aim, player.CurrentEnum);
+        Assert.IsType<AimAction>(CameraAction.Instance.currentAction);
+        Run("press war_01_fire_01", "frames 20", "release war_01_fire_01", "frames 10", "press war_01_crouch_01", "frames 30");
+        Assert.True(player.weapon.weaponInfo.currentCart < 30);
+        Assert.Equal(CombatantStateType.Crouch, player.CurrentEnum);
+        Assert.IsType<IdleAction>(CameraAction.Instance.currentAction);
+        Run("press war_01_reload_01", "frames 5");
+        Assert.Equal(CombatantStateType.Reload, player.CurrentEnum);
+        Run("wait 3");
+        Assert.Equal(30, player.weapon.weaponInfo.currentCart);
+        Assert.Equal(CombatantStateType.Crouch, player.CurrentEnum);
+
+        // the covers on the left and right
+        Run("press war_01_btn52", "wait 2");
+        Assert.Equal("playerBlindage1", player.blindage.name);
+        Assert.Equal(-3f, player.transform.position.x, 2);
+        Run("press war_01_btn51", "wait 2", "press war_01_btn51", "wait 2");
+        Assert.Equal("playerBlindage3", player.blindage.name);
+        Assert.Equal(3f, player.transform.position.x, 2);
+
+        // the second weapon is the sniper rifle: aiming with it zooms in, a shot takes one round
+        Run("press war_01_change_01", "wait 2");
+        Assert.Equal("WeaponInfo_02", player.weapon.weaponInfo.ID);
+        Run("press war_01_fire_01", "frames 30");
+        Assert.IsType<SniperAction>(CameraAction.Instance.currentAction);
+        Run("press war_01_fire_01", "frames 5", "release war_01_fire_01", "frames 30");
+        Assert.Equal(4, player.weapon.weaponInfo.currentCart);
+        Run("press war_01_crouch_01", "frames 30");
+        Assert.IsType<IdleAction>(CameraAction.Instance.currentAction);
+    }
+
+    [Fact]
+    public void TheSkillButtonsThrowAGrenadeHealAndCallABomberEachFromItsStockWhenReady()
+    {
+        InputSoldierController player = StartFirstMission();
+        Run("click war_01_item_bg_01", "wait 3");
+        Assert.Equal(2, Item("SkillInfo_01").count);
+        Assert.Equal(2, GameContext.Instance.og_enemy_killed); // the first two, at their spawn point
+        Run("click war_01_item_bg_01", "wait 1");
+        Assert.Equal(2, Item("SkillInfo_01").count);          // cooling down: not thrown
+
+        player.characterInfo.currentHp = 100;
+        Run("click war_01_item_bg_02", "frames 2");
+        Assert.Equal(100 + 90, player.characterInfo.currentHp); // 30 % of 300
+        Assert.Equal(2, Item("SkillInfo_02").count);
+
+        Run("wait 2", "click war_01_item_bg_03", "wait 3");
+        Assert.Equal(0, Item("SkillInfo_03").count);
+        Assert.Equal(4, GameContext.Instance.og_enemy_killed);
+    }
+
+    [Fact]
+    public void ShootingTheOilDrumOfTheSecondMissionBlowsUpTheEnemiesAroundIt()
+    {
+        // a high-tier device (the low tier leaves the drums out), with weapons strong enough for the second mission
+        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
+        FieldInfo level = typeof(SysInfoManager).GetField("sSysLevel", BindingFlags.NonPublic | BindingFlags.Static);
+        inited.SetValue(null, true);
+        level.SetValue(null, SysInfoManager.SysLevel.High);
+        try
+        {
+            Boot();
+            GameContext.Instance.player_weapon1 = "WeaponInfo_03";
+            GameContext.Instance.player_weapon2 = "WeaponInfo_04";
+            MissionInfo second = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_02");
+            second.is_locked = false;
+            ShooterData.Instance.Update(second);
+            Run("click mainmenu_01_mission01", "frames 30");
+            GameObject button = Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().First(g => g.name == "missioninfo_01_btn201" && g.GetComponent<NGUIClick>().obj == second);
+            UICamera.Notify(button, "OnClick", null);
+            Run("frames 30", "click ready_01_start01", "frames 300");
+            Assert.Equal("Terrain_City_1-City_3", Application.loadedLevelName);
+            OilDrumController drum = (OilDrumController)Object.FindObjectOfType(typeof(OilDrumController));
+            AbsCombatantController[] enemies = GameCommander.Instance.Enemies(ShooterCamp.SELF).Cast<AbsCombatantController>().ToArray();
+            Assert.Equal(3, enemies.Length);
+
+            // three rounds into the drum before its soldiers: it explodes
+            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01");
+            while (drum.gameObject.activeSelf) Run("frames 1");
+            Assert.Equal(3, GameContext.Instance.og_shot_count);
+            Assert.All(enemies, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum));
+        }
+        finally
+        {
+            inited.SetValue(null, false);
+        }
+    }
+}
