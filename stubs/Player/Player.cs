@@ -145,6 +145,10 @@ public static class Player
         player.AddComponent<InputSoldierController>().weaponIndex = 0; // the first weapon in hand at the start
         player.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
         player.layer = LayerMask.NameToLayer("Player");
+        // the convoy mission's carrier holds its gatling
+        GameObject carrier = Resources.Load<GameObject>("Prefabs/CarrierMission/PlayerWithCamera").transform.Find("_PlayerCarrier/player").gameObject;
+        carrier.AddComponent<InputCarrierController>().weapon = carrier.AddComponent<AbsGun>();
+        carrier.GetComponent<AbsGun>().weaponInfo = new WeaponInfo { cart = 300, spe = 10 };
         GameObject game = Resources.Load<GameObject>("Prefabs/Game");
         game.AddComponent<GameManager>();
         GameObject commanders = game.transform.Find("_GameCommander").gameObject;

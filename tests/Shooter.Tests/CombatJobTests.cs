@@ -5,7 +5,7 @@ using Jalrinor.Excel;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The player's combat in a mission, from the playing screen's buttons: on foot, the skills, the oil drum.</summary>
+/// <summary>The player's combat in a mission, from the playing screen's buttons: on foot, the skills, the oil drum, the carrier's shield.</summary>
 public class CombatJobTests : EngineFixture
 {
     static void Run(params string[] lines)
@@ -14,6 +14,8 @@ public class CombatJobTests : EngineFixture
     }
 
     static ItemInfo Item(string id) { return ShooterData.Instance.GetItemInfo(id); }
+
+    static AbsCombatantController[] Enemies() { return GameCommander.Instance.Enemies(ShooterCamp.SELF).Cast<AbsCombatantController>().ToArray(); }
 
     /// <summary>A player with the main-menu tutorials done, on the main menu.</summary>
     static void Boot()
@@ -33,6 +35,21 @@ public class CombatJobTests : EngineFixture
         Run("click mainmenu_01_mission01", "frames 30", "click missioninfo_01_btn201", "frames 30", "click ready_01_start01", "frames 30", "click positiveBtn", "frames 270");
         Assert.Equal("STATE_PLAYING", SingletonScript<ShooterUIManager>.Instance.currentState.Key());
         return (InputSoldierController)GameManager.Instance.inputController;
+    }
+
+    /// <summary>A later mission, opened and started by a player whose weapons (an AK-47, a Barrett M82) are strong enough to go in.</summary>
+    static void StartStrongerMission(string id)
+    {
+        Boot();
+        GameContext.Instance.player_weapon1 = "WeaponInfo_03";
+        GameContext.Instance.player_weapon2 = "WeaponInfo_04";
+        MissionInfo mission = ShooterData.Instance.GetDataItem<MissionInfo>(id);
+        mission.is_locked = false;
+        ShooterData.Instance.Update(mission);
+        Run("click mainmenu_01_mission01", "frames 30");
+        GameObject button = Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().First(g => g.name == "missioninfo_01_btn201" && g.GetComponent<NGUIClick>().obj == mission);
+        UICamera.Notify(button, "OnClick", null);
+        Run("frames 30", "click ready_01_start01", "frames 300");
     }
 
     [Fact]
@@ -83,45 +100,40 @@ public class CombatJobTests : EngineFixture
     public void TheSkillButtonsThrowAGrenadeHealAndCallABomberEachFromItsStockWhenReady()
     {
         InputSoldierController player = StartFirstMission();
+        AbsCombatantController[] first = Enemies();
         Run("click war_01_item_bg_01", "wait 3");
         Assert.Equal(2, Item("SkillInfo_01").count);
-        Assert.Equal(2, GameContext.Instance.og_enemy_killed); // the first two, at their spawn point
+        Assert.All(first, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum)); // at their spawn point
         Run("click war_01_item_bg_01", "wait 1");
-        Assert.Equal(2, Item("SkillInfo_01").count);          // cooling down: not thrown
+        Assert.Equal(2, Item("SkillInfo_01").count);                                 // cooling down: not thrown
 
         player.characterInfo.currentHp = 100;
         Run("click war_01_item_bg_02", "frames 2");
-        Assert.Equal(100 + 90, player.characterInfo.currentHp); // 30 % of 300
+        Assert.Equal(100 + 90, player.characterInfo.currentHp);                      // 30 % of 300
         Assert.Equal(2, Item("SkillInfo_02").count);
 
-        Run("wait 2", "click war_01_item_bg_03", "wait 3");
+        Run("wait 2");
+        AbsCombatantController[] next = Enemies();
+        Assert.NotEmpty(next);
+        Run("click war_01_item_bg_03", "wait 3");
         Assert.Equal(0, Item("SkillInfo_03").count);
-        Assert.Equal(4, GameContext.Instance.og_enemy_killed);
+        Assert.All(next, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum));
     }
 
     [Fact]
     public void ShootingTheOilDrumOfTheSecondMissionBlowsUpTheEnemiesAroundIt()
     {
-        // a high-tier device (the low tier leaves the drums out), with weapons strong enough for the second mission
+        // a high-tier device: the low tier leaves the drums out
         FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
         FieldInfo level = typeof(SysInfoManager).GetField("sSysLevel", BindingFlags.NonPublic | BindingFlags.Static);
         inited.SetValue(null, true);
         level.SetValue(null, SysInfoManager.SysLevel.High);
         try
         {
-            Boot();
-            GameContext.Instance.player_weapon1 = "WeaponInfo_03";
-            GameContext.Instance.player_weapon2 = "WeaponInfo_04";
-            MissionInfo second = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_02");
-            second.is_locked = false;
-            ShooterData.Instance.Update(second);
-            Run("click mainmenu_01_mission01", "frames 30");
-            GameObject button = Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().First(g => g.name == "missioninfo_01_btn201" && g.GetComponent<NGUIClick>().obj == second);
-            UICamera.Notify(button, "OnClick", null);
-            Run("frames 30", "click ready_01_start01", "frames 300");
+            StartStrongerMission("MissionInfo_02");
             Assert.Equal("Terrain_City_1-City_3", Application.loadedLevelName);
             OilDrumController drum = (OilDrumController)Object.FindObjectOfType(typeof(OilDrumController));
-            AbsCombatantController[] enemies = GameCommander.Instance.Enemies(ShooterCamp.SELF).Cast<AbsCombatantController>().ToArray();
+            AbsCombatantController[] enemies = Enemies();
             Assert.Equal(3, enemies.Length);
 
             // three rounds into the drum before its soldiers: it explodes
@@ -134,5 +146,20 @@ public class CombatJobTests : EngineFixture
         {
             inited.SetValue(null, false);
         }
+    }
+
+    [Fact]
+    public void TheCarriersShieldTakesMostOfTheDamageForItsTimeThenCoolsDown()
+    {
+        StartStrongerMission("MissionInfo_03");
+        Run("click positiveBtn", "frames 300"); // the convoy mission's gatling is under its power: the tough-mission choice
+        InputCarrierController carrier = (InputCarrierController)GameManager.Instance.inputController;
+        int hp = carrier.characterInfo.currentHp;
+        Run("press war_01_shield_01", "frames 5");
+        new IntOperator(ValueDict.CURRENT_HP, -100, ValueType.Value, new object[] { carrier }).Operate(carrier);
+        Assert.Equal(hp - 19, carrier.characterInfo.currentHp);  // 80 % off, the float product cut to an int
+        Run("wait 3", "press war_01_shield_01", "frames 5");     // down again, and cooling down for 15 s
+        new IntOperator(ValueDict.CURRENT_HP, -100, ValueType.Value, new object[] { carrier }).Operate(carrier);
+        Assert.Equal(hp - 119, carrier.characterInfo.currentHp);
     }
 }
