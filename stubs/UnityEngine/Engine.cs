@@ -67,7 +67,7 @@ namespace UnityEngine
             }
             CallAll("FixedUpdate");
             CallAll("Update");
-            NavMeshAgent.Walk(Step);
+            NavMeshAgent.Walk();
             RunRoutines(false);
             CallAll("LateUpdate");
             RunRoutines(true);

@@ -23,19 +23,19 @@ namespace UnityEngine
         public bool SetDestination(Vector3 target)
         {
             destination = target;
-            walking.Add(this);
+            if (!walking.Contains(this)) walking.Add(this);
             return true;
         }
 
         static readonly List<NavMeshAgent> walking = new List<NavMeshAgent>();
 
-        /// <summary>Each frame the enabled agents step toward their destinations; one that arrives or is destroyed stops.</summary>
-        internal static void Walk(float dt)
+        /// <summary>Each frame (of game time) the enabled agents step toward their destinations; one that arrives or is destroyed stops.</summary>
+        internal static void Walk()
         {
             walking.RemoveAll(a => a.destroyed || a.remainingDistance <= 0f);
             foreach (NavMeshAgent a in walking)
                 if (a.enabled && a.gameObject.activeInHierarchy)
-                    a.transform.position = Vector3.Lerp(a.transform.position, a.m_Destination, Mathf.Min(1f, a.speed * dt / a.remainingDistance));
+                    a.transform.position = Vector3.Lerp(a.transform.position, a.m_Destination, Mathf.Min(1f, a.speed * Time.deltaTime / a.remainingDistance));
         }
     }
 
