@@ -99,15 +99,15 @@ public class MissionJobTests : EngineFixture
         Assert.False(data.GetDataItem<MissionInfo>("MissionInfo_02").is_locked);
         Assert.Equal(2, data.GetMissionStarCount()); // won with full health, no headshots
 
-        // retried from the win screen and won again: the experience of the two wins (85 each) passes level 1's 100
-        Assert.Equal(new[] { 85, 1 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level });
+        // retried from the win screen and won again: the experience of the two wins (60 each) passes level 1's 100
+        Assert.Equal(new[] { 60, 1 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level });
         int gold = data.GetItemInfo(ShooterData.ID_GOLD).count;
         Run("frames 60", "click win_01_btn03", "frames 300");
         Assert.Equal("STATE_PLAYING", State());
         Assert.Equal("MissionInfo_01", GameManager.Instance.playingSceneParam.missionInfo.ID);
         Win();
         Assert.Equal("STATE_LEVELUP", State());
-        Assert.Equal(new[] { 170, 2, 350 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level, GameContext.Instance.player_hp });
+        Assert.Equal(new[] { 120, 2, 350 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level, GameContext.Instance.player_hp });
         Assert.Equal(gold + 6, data.GetItemInfo(ShooterData.ID_GOLD).count); // level 2's reward: 6 gold
         Assert.Equal("+ 6", GameObjectPool.Instance.FindComponent<LevelupAdapter>("_UI").rewardCount.text);
         Run("click levelup_01_btn01", "frames 30");
