@@ -102,6 +102,20 @@ public static class Player
                     cover.shirkerPosition = point.transform;
                     cover.blindageInfo = new AbsBlindage.BlindageInfo();
                 }
+                // the shield button the carrier mission enables: its collider is under the UI root, away from the terrain's line of fire
+                Engine.SceneObject("war_01_shield_01").transform.position = new Vector3(0f, 1000f, 0f);
+                // the boss-coming warning, hidden until a task shows it
+                Engine.SceneObject("warningpanel").AddComponent<UIPanel>().enabled = false;
+                // the boss's covers, among which it moves, beside the spawn points
+                BossBlindageGroup boss = Engine.SceneObject("_BossBlindageGroup").AddComponent<BossBlindageGroup>();
+                for (int i = 0; i < 2; i++)
+                {
+                    BaseBlindage cover = new GameObject("BossBlindage" + i).AddComponent<BaseBlindage>();
+                    cover.transform.parent = boss.transform;
+                    cover.transform.position = new Vector3(0f, 0f, 20f);
+                    cover.shirkerPosition = cover.transform;
+                    cover.blindageInfo = new AbsBlindage.BlindageInfo();
+                }
             };
         }
         // The soldiers' skinned-mesh hit colliders are art that isn't here: shots hit their box colliders.
@@ -121,6 +135,34 @@ public static class Player
             ai.leftInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
             ai.rightInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
         }
+        // the boss, the hostage, the carrier and the UAV that missions' CharacterInfo.path names, shot at on their box colliders
+        foreach (string path in new[] { "Prefabs/Enemies/enemy_04", "Prefabs/Enemies/boss_01", "Prefabs/Enemies/hostage_01", "Prefabs/Carriers/carrier_01", "Prefabs/Carriers/uav_01" })
+        {
+            GameObject enemy = Resources.Load<GameObject>(path);
+            enemy.AddComponent<AISoldierBehaviorTree>();
+            enemy.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            enemy.layer = LayerMask.NameToLayer("Enermy");
+            if (path.Contains("Carriers"))
+            {
+                AICarrierController carrier = path.Contains("uav") ? enemy.AddComponent<AIUavController>() : enemy.AddComponent<AICarrierController>();
+                carrier.weapon = enemy.AddComponent<AbsGun>();
+                carrier.weapon.weaponInfo = Gun(1);
+                carrier.weapon.firePosition.parent = carrier.weaponTrans;
+                enemy.GetComponent<BoxCollider>().size = path.Contains("uav") ? new Vector3(0.5f, 0.5f, 0.5f) : new Vector3(3f, 2f, 6f);
+                continue;
+            }
+            AISoldierController ai = path.Contains("boss") ? enemy.AddComponent<BossSoldierController>() : path.Contains("hostage") ? enemy.AddComponent<AIHostageController>() : enemy.AddComponent<AISoldierController>();
+            ai.leftInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
+            ai.rightInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
+        }
+        // the carrier mission's player: the gatling on the carrier
+        GameObject gunner = Resources.Load<GameObject>("Prefabs/CarrierMission/PlayerWithCamera").transform.Find("_PlayerCarrier/player").gameObject;
+        gunner.AddComponent<InputBehaviorTree>();
+        InputCarrierController gatling = gunner.AddComponent<InputCarrierController>();
+        gatling.weapon = gunner.AddComponent<AbsGun>();
+        gatling.weapon.weaponInfo = Gun(10);
+        gunner.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+        gunner.layer = LayerMask.NameToLayer("Player");
         GameObject player = Resources.Load<GameObject>("Prefabs/NormalMission/PlayerWithCamera").transform.Find("player").gameObject;
         player.AddComponent<InputBehaviorTree>();
         player.AddComponent<InputSoldierController>();
@@ -133,6 +175,12 @@ public static class Player
         commander.campCommanders.Add(commanders.AddComponent<PlayerCampCommader>());
         commander.campCommanders.Add(commanders.AddComponent<AICampCommander>());
         Resources.Load<GameObject>("Prefabs/Skill/WP_RPG_01").AddComponent<Rpg>().weaponInfo = new WeaponInfo();
+    }
+
+    /// <summary>A vehicle gun's stats, as its prefab holds them: shots a second from a belt of 300 (the player's gatling 10, an enemy vehicle's gun 1).</summary>
+    static WeaponInfo Gun(int spe)
+    {
+        return new WeaponInfo { type = WeaponInfo.TYPE_MACHINEGUN, spe = spe, cart = 300, dmgList = new[] { 40 }, dmgExtraList = new[] { 0 }, criList = new[] { 0.05f }, rldList = new[] { 2f }, accList = new[] { 80 } };
     }
 
     public static int Main(string[] args)

@@ -1,0 +1,144 @@
+using System;
+using System.Linq;
+using Jalrinor.Cs;
+using Jalrinor.Excel;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>Issue 7 job 4 beyond the plain soldiers: the hostage, the boss, the UAV and the carrier mission, each mission opened through ShooterData and played from its ready screen.</summary>
+public class AiJobTests : EngineFixture
+{
+    static void Run(params string[] lines)
+    {
+        foreach (string line in lines) Player.Run(line);
+    }
+
+    static string State()
+    {
+        return SingletonScript<ShooterUIManager>.Instance.currentState.Key();
+    }
+
+    /// <summary>A player with the tutorials done, the mission opened and the weapons strong enough for it, starts it from its ready screen.</summary>
+    static MissionInfo StartMission(string id)
+    {
+        Engine.Placeholders = true;
+        PlayerPrefs.SetInt(GameContext.TUTORIALS_ALL, 0);
+        Player.RegisterScenes();
+        Application.LoadLevel(R.Scene.ShooterLoading);
+        Run("frames 60", "click dailyreward_01_close01", "frames 30");
+        ShooterData data = ShooterData.Instance;
+        MissionInfo mission = data.GetDataItem<MissionInfo>(id);
+        mission.is_locked = false;
+        data.Weapon1().power_init = data.Weapon2().power_init = 2000;
+        SingletonScript<ShooterUIManager>.Instance.Next("STATE_LEVEL", mission);
+        Engine.Frames(30);
+        GameObject button = Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
+            .First(go => go.name == "missioninfo_01_btn201" && go.GetComponent<NGUIClick>().obj == mission);
+        UICamera.Notify(button, "OnClick", null);
+        Run("frames 30", "click ready_01_start01", "frames 300");
+        Assert.Equal(mission.mission_scene, Application.loadedLevelName);
+        return mission;
+    }
+
+    static T Spawned<T>(string name) where T : AbsCombatantController
+    {
+        return Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(c => c.name == name);
+    }
+
+    static void Fire(Func<bool> until)
+    {
+        // aim, then hold the trigger for five seconds at a time
+        for (int i = 0; i < 60 && !until(); i++)
+        {
+            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01");
+            for (int j = 0; j < 15 && !until(); j++) Run("frames 10");
+            Run("release war_01_fire_01", "frames 2");
+        }
+        Assert.True(until());
+    }
+
+    [Fact]
+    public void ATeammateAtItsCoverTakesAnEnemyAsTargetAndKillsItWhileThePlayerHoldsFire()
+    {
+        StartMission("MissionInfo_01");
+        // a teammate as a scene holds it: its tree, its controller and gun in the hand the aiming bone turns, its cover
+        GameObject mate = Engine.SceneObject("teammate");
+        mate.SetActive(false);
+        mate.AddComponent<TeammateBehaviorTree>();
+        TeammateSoldierController teammate = mate.AddComponent<TeammateSoldierController>();
+        teammate.characterInfo.rage = 0.5f;
+        teammate.leftInfo.handTrans.parent = teammate.dummyLookAt.parentTrans;
+        teammate.weapon = Engine.SceneObject("gun").AddComponent<AbsGun>();
+        teammate.weapon.SetWeaponInfo(ShooterData.Instance.GetWeaponInfo("WeaponInfo_01").DeepClone<WeaponInfo>());
+        teammate.weapon.transform.parent = teammate.leftInfo.handTrans;
+        Engine.SceneObject("_TeammateBlindageGroup").AddComponent<TeammateBlindageGroup>().defaultBlindage = mate.AddComponent<BaseBlindage>();
+        mate.SetActive(true);
+
+        for (int i = 0; i < 60 && GameContext.Instance.og_enemy_killed == 0; i++) Run("wait 1");
+        Assert.Equal(1, GameContext.Instance.og_enemy_killed);
+        Assert.Equal(0, GameContext.Instance.og_shot_count);
+        Assert.IsType<AISoldierController>(teammate.Target);
+        Assert.Equal(CombatantStateType.Die, ((AbsCombatantController)Object.FindObjectsOfType(typeof(AISoldierController)).Cast<AISoldierController>().First(c => c.CurrentEnum == CombatantStateType.Die)).CurrentEnum);
+    }
+
+    [Fact]
+    public void ShootingTheHostageLosesTheRescueMission()
+    {
+        StartMission("MissionInfo_21");
+        AIHostageController hostage = Spawned<AIHostageController>("AIInfo_99");
+        Fire(() => hostage.CurrentEnum == CombatantStateType.Die);
+        Assert.Equal("Hostage", GameContext.Instance.GetKv<string>("tmp_event_trigger", ""));
+        Assert.False(GameManager.Instance.gameTimer.isRunning);
+        Run("wait 40");
+        Assert.Equal("STATE_LOSE", State());
+        Assert.Equal("Hostage has been killed", SingletonScript<UIToaster>.Instance.toastLabel.text);
+    }
+
+    [Fact]
+    public void TheBossComesWithItsWarningAfterTheFirstGroupAndTakesACoverOfItsOwn()
+    {
+        StartMission("MissionInfo_05");
+        UIPanel warning = GameObjectPool.Instance.FindComponent<UIPanel>("warningpanel");
+        Assert.False(warning.enabled);
+        Fire(() => Spawned<BossSoldierController>("AIInfo_26") != null);
+        BossSoldierController boss = Spawned<BossSoldierController>("AIInfo_26");
+        Run("frames 2");
+        Assert.True(warning.enabled);
+        // from its spawn point the boss goes to a cover of its own group, not the spawn point's
+        Assert.Equal("Point_03", boss.Info.spawn_id);
+        Assert.Contains(boss.CurrentBlindage, AbsSingletonBlindageGroup<BossBlindageGroup>.Instance.blindages);
+        Run("wait 6");
+        Assert.False(warning.enabled);
+    }
+
+    [Fact]
+    public void TheUavComesOnTheSecondInfantryKillAndTakesTheCoverOfItsPoint()
+    {
+        StartMission("MissionInfo_03");
+        Fire(() => Spawned<AIUavController>("AIInfo_17") != null);
+        Assert.Equal(2, GameContext.Instance.GetKv<int>("group_2_killed", 0));
+        AIUavController uav = Spawned<AIUavController>("AIInfo_17");
+        Run("wait 1");
+        // it flew to the cover of its point and fights there in the enemies' camp
+        Assert.Equal("Point_05", ((Component)uav.CurrentBlindage).name);
+        Assert.NotEqual(CombatantStateType.Goto, uav.CurrentEnum);
+        Assert.Contains(uav, GameObjectPool.Instance.FindComponent<AICampCommander>("_GameCommander").combatants);
+    }
+
+    [Fact]
+    public void TheConvoyDrivesInDropsItsInfantryThatTheGatlingKillsAndOutgunsThePlayer()
+    {
+        StartMission("MissionInfo_03");
+        InputCarrierController gunner = (InputCarrierController)GameManager.Instance.inputController;
+        Assert.True(GameManager.Instance.gameTimer.isRunning);
+        Run("wait 2");
+        AICarrierController carrier = Spawned<AICarrierController>("AIInfo_13");
+        Assert.Equal(1500, carrier.characterInfo.currentHp);
+        Fire(() => GameContext.Instance.GetKv<int>("group_2_killed", 0) >= 1);
+        Assert.Equal("AIInfo_13", GameContext.Instance.GetKv<string>("carrier_gen", ""));
+        Run("wait 30");
+        Assert.Equal(CombatantStateType.Die, gunner.CurrentEnum);
+        Assert.Equal("STATE_LOSE", State());
+    }
+}
