@@ -154,12 +154,13 @@ public class CombatJobTests : EngineFixture
         StartStrongerMission("MissionInfo_03");
         Run("click positiveBtn", "frames 300"); // the convoy mission's gatling is under its power: the tough-mission choice
         InputCarrierController carrier = (InputCarrierController)GameManager.Instance.inputController;
-        int hp = carrier.characterInfo.currentHp;
         Run("press war_01_shield_01", "frames 5");
+        int hp = carrier.characterInfo.currentHp;  // read just before each hit: the enemy vehicles fire too
         new IntOperator(ValueDict.CURRENT_HP, -100, ValueType.Value, new object[] { carrier }).Operate(carrier);
         Assert.Equal(hp - 19, carrier.characterInfo.currentHp);  // 80 % off, the float product cut to an int
         Run("wait 3", "press war_01_shield_01", "frames 5");     // down again, and cooling down for 15 s
+        hp = carrier.characterInfo.currentHp;
         new IntOperator(ValueDict.CURRENT_HP, -100, ValueType.Value, new object[] { carrier }).Operate(carrier);
-        Assert.Equal(hp - 119, carrier.characterInfo.currentHp);
+        Assert.Equal(hp - 100, carrier.characterInfo.currentHp);
     }
 }
