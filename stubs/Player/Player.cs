@@ -117,9 +117,7 @@ public static class Player
                     MissionPoint point = new GameObject(ai.spawn_id).AddComponent<MissionPoint>();
                     point.tag = ai.spawn_id;
                     point.transform.position = new Vector3(0f, 0f, 20f);
-                    BaseBlindage cover = point.gameObject.AddComponent<BaseBlindage>();
-                    cover.shirkerPosition = point.transform;
-                    cover.blindageInfo = new AbsBlindage.BlindageInfo();
+                    Cover(point.gameObject);
                 }
                 // the shield button the carrier mission enables: its collider is under the UI root, away from the terrain's line of fire
                 Engine.SceneObject("war_01_shield_01").transform.position = new Vector3(0f, 1000f, 0f);
@@ -129,11 +127,10 @@ public static class Player
                 BossBlindageGroup boss = Engine.SceneObject("_BossBlindageGroup").AddComponent<BossBlindageGroup>();
                 for (int i = 0; i < 2; i++)
                 {
-                    BaseBlindage cover = new GameObject("BossBlindage" + i).AddComponent<BaseBlindage>();
+                    GameObject cover = new GameObject("BossBlindage" + i);
                     cover.transform.parent = boss.transform;
                     cover.transform.position = new Vector3(0f, 0f, 20f);
-                    cover.shirkerPosition = cover.transform;
-                    cover.blindageInfo = new AbsBlindage.BlindageInfo();
+                    Cover(cover);
                 }
             };
         }
@@ -143,25 +140,15 @@ public static class Player
         GameObject global = Resources.Load<GameObject>("Prefabs/_Global");
         global.AddComponent<PlayingUIHandler>();
         global.AddComponent<UIStateChanger>().stateName = "STATE_PLAYING";
-        foreach (string enemy in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03", "Prefabs/Enemies/enemy_pvp" })
-        {
-            GameObject soldier = Resources.Load<GameObject>(enemy);
-            soldier.AddComponent<AISoldierBehaviorTree>();
-            AISoldierController ai = soldier.AddComponent<AISoldierController>();
-            soldier.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-            soldier.layer = LayerMask.NameToLayer("Enermy");
-            // the bone that DummyLookAt turns holds the hands, so the weapon points where the soldier aims
-            ai.leftInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
-            ai.rightInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
-        }
         // the oil drum, standing a step in front of its spawn point's cover
         GameObject drum = Resources.Load<GameObject>("Prefabs/Items/oildrum_01");
         drum.AddComponent<OilDrumController>();
         BoxCollider drumBox = drum.AddComponent<BoxCollider>();
         drumBox.center = new Vector3(0f, 0f, -1.5f);
         drumBox.size = new Vector3(1f, 1.2f, 1f);
-        // the boss, the hostage, the carrier and the UAV that missions' CharacterInfo.path names, shot at on their box colliders
-        foreach (string path in new[] { "Prefabs/Enemies/enemy_04", "Prefabs/Enemies/boss_01", "Prefabs/Enemies/hostage_01", "Prefabs/Carriers/carrier_01", "Prefabs/Carriers/uav_01" })
+        // the soldiers, the boss, the hostage, the carrier and the UAV that missions' CharacterInfo.path names, shot at on their box colliders
+        foreach (string path in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03", "Prefabs/Enemies/enemy_04", "Prefabs/Enemies/enemy_pvp",
+            "Prefabs/Enemies/boss_01", "Prefabs/Enemies/hostage_01", "Prefabs/Carriers/carrier_01", "Prefabs/Carriers/uav_01" })
         {
             GameObject enemy = Resources.Load<GameObject>(path);
             enemy.AddComponent<AISoldierBehaviorTree>();
@@ -177,6 +164,7 @@ public static class Player
                 continue;
             }
             AISoldierController ai = path.Contains("boss") ? enemy.AddComponent<BossSoldierController>() : path.Contains("hostage") ? enemy.AddComponent<AIHostageController>() : enemy.AddComponent<AISoldierController>();
+            // the bone that DummyLookAt turns holds the hands, so the weapon points where the soldier aims
             ai.leftInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
             ai.rightInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
         }
@@ -202,6 +190,14 @@ public static class Player
         Resources.Load<GameObject>("Prefabs/Skill/WP_RPG_01").AddComponent<Rpg>().weaponInfo = new WeaponInfo();
         // the bullet time's particles, put out when the bullet hits
         Resources.Load<GameObject>("Prefabs/BulletTime").transform.Find("particle").gameObject.AddComponent<ParticleTimer>();
+    }
+
+    /// <summary>A cover at the object's place, where its shirker stands.</summary>
+    static void Cover(GameObject go)
+    {
+        BaseBlindage cover = go.AddComponent<BaseBlindage>();
+        cover.shirkerPosition = go.transform;
+        cover.blindageInfo = new AbsBlindage.BlindageInfo();
     }
 
     /// <summary>A vehicle gun's stats, as its prefab holds them: shots a second from a belt of 300 (the player's gatling 10, an enemy vehicle's gun 1).</summary>
