@@ -9,11 +9,6 @@ using Object = UnityEngine.Object;
 /// <summary>Issue 7 job 4 beyond the plain soldiers: a teammate, the hostage, the boss, the UAV and the convoy, each mission opened through ShooterData and played from its ready screen.</summary>
 public class AiJobTests : EngineFixture
 {
-    static void Run(params string[] lines)
-    {
-        foreach (string line in lines) Player.Run(line);
-    }
-
     static string State()
     {
         return SingletonScript<ShooterUIManager>.Instance.currentState.Key();

@@ -8,11 +8,6 @@ using Xunit;
 /// <summary>The player's combat in a mission, from the playing screen's buttons: on foot, the skills, the oil drum, the carrier's shield.</summary>
 public class CombatJobTests : EngineFixture
 {
-    static void Run(params string[] lines)
-    {
-        foreach (string line in lines) Player.Run(line);
-    }
-
     static ItemInfo Item(string id) { return ShooterData.Instance.GetItemInfo(id); }
 
     static AbsCombatantController[] Enemies() { return GameCommander.Instance.Enemies(ShooterCamp.SELF).Cast<AbsCombatantController>().ToArray(); }

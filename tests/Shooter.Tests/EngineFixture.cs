@@ -25,6 +25,12 @@ public abstract class EngineFixture : IDisposable
         Application.persistentDataPath = dataPath;
     }
 
+    /// <summary>Typed lines to the player, one after the other.</summary>
+    protected static void Run(params string[] lines)
+    {
+        foreach (string line in lines) Player.Run(line);
+    }
+
     static FieldInfo Field(Type type, string name) { return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static); }
 
     public void Dispose()

@@ -10,11 +10,6 @@ using Xunit;
 
 public class MissionJobTests : EngineFixture
 {
-    static void Run(params string[] lines)
-    {
-        foreach (string line in lines) Player.Run(line);
-    }
-
     static string State()
     {
         return SingletonScript<ShooterUIManager>.Instance.currentState.Key();

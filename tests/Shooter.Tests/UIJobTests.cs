@@ -39,11 +39,6 @@ public class UIJobTests : EngineFixture
         Assert.Equal("STATE_MAIN", this.ui.currentStateName);
     }
 
-    static void Run(params string[] lines)
-    {
-        foreach (string line in lines) Player.Run(line);
-    }
-
     static string Text(string name)
     {
         return GameObjectPool.Instance.FindComponent<UILabel>(name).text;
