@@ -35,10 +35,6 @@ public class MenuJobTests : EngineFixture, IDisposable
     static void Boot()
     {
         Engine.Placeholders = true;
-        // what a previous run left in the statics: the scene to load and the main menu's state, the last start's time
-        Jalrinor.Scenes.SceneManager.Instance.targetLevelName = null;
-        Jalrinor.Scenes.SceneManager.Instance.SetSceneParam(R.Scene.ShooterMain, ShooterSceneParam.GetSceneParamDebug<MainSceneParam>(R.Scene.ShooterMain));
-        typeof(UIStartMission).GetField("lastTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
         ClearListeners();
         PlayerPrefs.SetInt(GameContext.TUTORIALS_ALL, 0);
         PlayerPrefs.SetInt(GameContext.TUTORIALS_MISSION, 1);
