@@ -64,9 +64,7 @@ namespace Jalrinor {
 			public enum DailyState {
 				UnAvailable,
 				Rewardable,
-				Rewarded,
-				Today,
-				Available
+				Rewarded
 			}
 			
 			protected AbsDailyBonusEvent()

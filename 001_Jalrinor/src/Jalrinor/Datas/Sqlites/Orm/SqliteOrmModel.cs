@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Mono.Data.Sqlite;
 using UnityEngine;
+using Jalrinor.Cs;
 using Jalrinor.Datas.Sqlites.Orm.Attributes;
 
 namespace Jalrinor.Datas.Sqlites.Orm
@@ -174,7 +175,7 @@ namespace Jalrinor.Datas.Sqlites.Orm
 
         private static ColumnAttribute Column(FieldInfo field)
         {
-            return (ColumnAttribute)Attribute.GetCustomAttribute(field, typeof(ColumnAttribute)) ?? new ColumnAttribute();
+            return ClassHelper.GetAttribute<ColumnAttribute>(field) ?? new ColumnAttribute();
         }
     }
 }
