@@ -1,12 +1,6 @@
-using Jalrinor.Cs;
-
 /// <summary>
-/// The player's carrier puts up its shield (the Space key).
+/// The player's carrier puts up its shield (the Space key), as the shield button does.
 /// </summary>
-public class PlayerShield : AbsShooterNormalTask
+public class PlayerShield : PlayerShieldTask
 {
-    public override void OnProccess()
-    {
-        ((InputCarrierController)SingletonScript<GameManager>.Instance.inputController).Shield();
-    }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Res;
@@ -56,16 +55,9 @@ namespace Jalrinor.Shooter.Skills {
 			SingletonScript<EffectsManager>.Instance.Effect(position, Quaternion.identity, EffectsManager.EffectType.FX_Explosion_01, 4);
 			SingletonScript<ShooterSoundManager>.Instance.PlayEffect("fx_explode2", position);
 			AbsItem source = (AbsItem)user;
-			List<AbsItem> items = new List<AbsItem>();
-			AbsShooterHit[] hits = ShooterHitHelper.OverlapSphere(position, radius);
-			for (int i = 0; i < hits.Length; i++) {
-				AbsItem item = hits[i].gameObject.GetComponent<AbsItem>();
-				if (item != null && !items.Contains(item)) {
-					items.Add(item);
-				}
-			}
-			Singleton<TaskManager>.Instance.Submit(new ValueOperatorTask(new IntOperator(ValueDict.CURRENT_HP, -(int)skillInfo.num, ValueType.Value, new object[] { this }),
-				ValueOperatorTask.SourceType.OtherCamp, source, items));
+			Singleton<TaskManager>.Instance.Submit(new HitsInSphereTask(position, radius, false, null),
+				new ValueOperatorTask(new IntOperator(ValueDict.CURRENT_HP, -(int)skillInfo.num, ValueType.Value, new object[] { this }),
+				ValueOperatorTask.SourceType.OtherCamp, source));
 			SingletonScript<GameManager>.Instance.inputController.Handle(source, MessageType.Explode, position);
 		}
 	}
