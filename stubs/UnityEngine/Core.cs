@@ -316,10 +316,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == methodName && m.GetParameters().Length == (value == null ? 0 : 1))
-                        return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
+            MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1);
+            if (m != null) return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
             Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
             return null;
         }

@@ -28,7 +28,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> pending = new List<MonoBehaviour>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int deferDepth, fillDepth;
         static bool copying;
         static string pendingScene;
@@ -117,9 +117,7 @@ namespace UnityEngine
             Application.loadedLevelName = scene;
             Application.loadedLevel = SceneOrder.IndexOf(scene);
             Debug.Log("Loading scene " + scene);
-            Action build;
-            if (!Scenes.TryGetValue(scene, out build)) Debug.LogWarning("Scene '" + scene + "' is not in the player's table: its content is placeholders");
-            Defer(() => { if (build != null) build(); });
+            Application.LoadLevelAdditive(scene);
             if (pendingScene == scene) { pendingScene = null; pendingOp = null; }
             op.isDone = true;
             op.progress = 1f;
@@ -436,9 +434,9 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        static MethodInfo FindMethod(Type type, string name, int parameters)
+        internal static MethodInfo FindMethod(Type type, string name, int parameters)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + ":" + parameters;
+            (Type, string, int) key = (type, name, parameters);
             MethodInfo found;
             lock (methods)
             {

@@ -158,9 +158,7 @@ namespace UnityEngine
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
                 if (c == null || !c.enabled) continue;
-                GameObject go = c.gameObject;
-                if (go == null || !go.activeInHierarchy) continue;
-                if ((layerMask & (1 << go.layer)) == 0) continue;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 result.Add(c);
             }
             return result;
