@@ -53,10 +53,10 @@ public static class Player
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
             Engine.SceneObject("Settings").AddComponent<SettingAdapter>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
-            GameObject.Find("_UI").AddComponent<DailyRewardAdapter>();
-            GameObject.Find("_UI").AddComponent<DailyChallengeAdapter>();
-            GameObject.Find("_UI").AddComponent<AchievementAdapter>();
-            GameObject.Find("_UI").AddComponent<CollectionAdapter>();
+            ui.AddComponent<DailyRewardAdapter>();
+            ui.AddComponent<DailyChallengeAdapter>();
+            ui.AddComponent<AchievementAdapter>();
+            ui.AddComponent<CollectionAdapter>();
             SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
             slyder.gameObject.AddComponent<UISlyder>();
             for (int i = 0; i < 12; i++)
@@ -280,8 +280,7 @@ public static class Player
             return;
         }
         if (go == null) go = GameObject.Find(name);
-        Type click = Type.GetType("NGUIClick, Shooter");
-        if (message != "OnDrag" && Engine.IsPlaceholder(go) && !Engine.HasReceiver(go, message) && click != null) go.AddComponent(click);
+        if (message != "OnDrag" && Engine.IsPlaceholder(go) && !Engine.HasReceiver(go, message)) go.AddComponent<NGUIClick>();
         UICamera.Notify(go, message, value);
         Engine.Frame();
     }

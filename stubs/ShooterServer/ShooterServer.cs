@@ -107,7 +107,7 @@ public class ShooterServer : IDisposable
 
     static long Now()
     {
-        return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+        return BgTimer.BgTimerItem.DateTimeToJavaTimeStamp(DateTime.UtcNow);
     }
 
     static byte[] Read(Stream stream, int count)
