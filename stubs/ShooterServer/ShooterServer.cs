@@ -34,7 +34,7 @@ public class ShooterServer : IDisposable
         public string Weapon1Levels = "1,1,1,1";
         public string Weapon2Levels = "1,1,1,1";
         public List<string> Challengers = new List<string>();
-        public List<Types.Reward> Prize;
+        public Types.Rewards Prize;
         public long PrizeRank;
     }
 
@@ -224,8 +224,8 @@ public class ShooterServer : IDisposable
                         return response.Build();
                     }
                     // Medals and score are the server's to give; the game gives itself the items (MainUIHandler.CheckReward).
-                    user.Medal += user.Prize.Where(r => r.ItemId == "medal").Sum(r => r.ItemCount);
-                    user.Score += user.Prize.Where(r => r.ItemId == "score").Sum(r => r.ItemCount);
+                    user.Medal += user.Prize.RewardList.Where(r => r.ItemId == "medal").Sum(r => r.ItemCount);
+                    user.Score += user.Prize.RewardList.Where(r => r.ItemId == "score").Sum(r => r.ItemCount);
                     user.Prize = null;
                     response.Code = ShooterClient.SHOOTER_REWARDED;
                     response.Player = ToMessage(user, null);
@@ -247,7 +247,7 @@ public class ShooterServer : IDisposable
                 long rank = Rank(user);
                 object[] band = PRIZES.FirstOrDefault(p => rank + 1 >= (int)p[0] && rank + 1 <= (int)p[1]);
                 if (band == null) continue;
-                user.Prize = Rewards(band, 3).RewardList.ToList();
+                user.Prize = Rewards(band, 3);
                 user.PrizeRank = rank;
             }
             weekStart = weekEnd;
@@ -368,9 +368,7 @@ public class ShooterServer : IDisposable
         response.ShopItems = ShopItems();
         if (user.Prize != null)
         {
-            Types.Rewards.Builder prize = new Types.Rewards.Builder();
-            foreach (Types.Reward reward in user.Prize) prize.AddReward(reward);
-            response.Rewards = prize.Build();
+            response.Rewards = user.Prize;
             response.RewardRank = user.PrizeRank;
         }
         return response.Build();
