@@ -14,6 +14,8 @@ public class ShooterUIManager : AbsUIManager<ShooterUIManager>
 
     public override void Init()
     {
+        // a loading scene's later copy goes: the states (NetState listens to the pool) are made once, by the kept manager
+        if (Instance != this) return;
         this.uiStates = new Dictionary<string, AbsUIState>();
         // Every state class of the game (each has a constructor without parameters), under its Key().
         foreach (Type type in typeof(ShooterUIManager).Assembly.GetTypes())

@@ -18,6 +18,10 @@ public static class Player
         Engine.Scenes[R.Scene.ShooterLoading] = () =>
         {
             new GameObject("SceneLoading").AddComponent<SceneLoading>().defaultLoading = R.Scene.ShooterMain;
+            // the UI manager, kept from the first scene on (a later copy goes), here in its loading state
+            ShooterUIManager uiManager = Engine.SceneObject("_ShooterUIManager").AddComponent<ShooterUIManager>();
+            uiManager.IsDontDestroy = uiManager.IsDestroyGameObject = true;
+            Engine.SceneObject("UIStateChanger").AddComponent<UIStateChanger>().stateName = "STATE_LOADING";
         };
         Engine.Scenes[R.Scene.ShooterMain] = () =>
         {
