@@ -173,7 +173,7 @@ public class ReadyState : AbsShooterMainCoroutineUIState
     {
         get
         {
-            if (base.LastState == null || base.LastState.Key() == "STATE_LOADING" || base.LastState.Key() == "STATE_LOADING_MISSION")
+            if (lastState == null || lastState.Key() == "STATE_LOADING" || lastState.Key() == "STATE_LOADING_MISSION")
             {
                 if (Key() != "STATE_MAIN")
                 {

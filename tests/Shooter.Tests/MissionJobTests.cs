@@ -33,16 +33,38 @@ public class MissionJobTests : EngineFixture
         Run("wait 10");
     }
 
-    [Fact]
-    public void TheFirstMissionIsLostByDeathThenOnTimeOutThenWonTwiceToALevelUpAndTheNextMission()
+    /// <summary>The player boots with the main-menu tutorials done and opens the first mission's ready screen.</summary>
+    static void ReadyScreen()
     {
-        // the player boots with the main-menu tutorials done and opens the first mission's ready screen
         InputSoldierController.ForceHit(false);
         Engine.Placeholders = true;
         PlayerPrefs.SetInt(GameContext.TUTORIALS_ALL, 0);
         Player.RegisterScenes();
         Application.LoadLevel(R.Scene.ShooterLoading);
         Run("frames 60", "click dailyreward_01_close01", "frames 30", "click mainmenu_01_mission01", "frames 30", "click missioninfo_01_btn201", "frames 30");
+    }
+
+    [Fact]
+    public void APausedMissionQuitLeavesAWorkingReadyScreen()
+    {
+        ReadyScreen();
+        StartMission();
+        Run("click war_01_pause_01", "frames 30", "click pause_01_btn03", "frames 200");
+        Assert.Equal(R.Scene.ShooterMain, Application.loadedLevelName);
+        Assert.Equal("STATE_READY", State());
+        // the back key to the mission list, and the mission started again for one energy
+        Run("key Escape", "frames 30");
+        Assert.Equal("STATE_LEVEL", State());
+        int energy = ShooterData.Instance.GetEnergyInfo().count;
+        Run("click missioninfo_01_btn201", "frames 30");
+        StartMission();
+        Assert.Equal(energy - 1, ShooterData.Instance.GetEnergyInfo().count);
+    }
+
+    [Fact]
+    public void TheFirstMissionIsLostByDeathThenOnTimeOutThenWonTwiceToALevelUpAndTheNextMission()
+    {
+        ReadyScreen();
         StartMission();
         Timer timer = GameManager.Instance.gameTimer;
 
