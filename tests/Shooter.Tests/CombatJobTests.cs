@@ -5,7 +5,7 @@ using Jalrinor.Excel;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The player's combat in a mission, from the playing screen's buttons: on foot, the skills, the oil drum, the carrier's shield.</summary>
+/// <summary>The player's combat in a mission, from the playing screen's buttons: on foot, the skills, the oil drum, bullet time, the carrier's shield.</summary>
 public class CombatJobTests : EngineFixture
 {
     static ItemInfo Item(string id) { return ShooterData.Instance.GetItemInfo(id); }
@@ -136,6 +136,31 @@ public class CombatJobTests : EngineFixture
             while (drum.gameObject.activeSelf) Run("frames 1");
             Assert.Equal(3, GameContext.Instance.og_shot_count);
             Assert.All(enemies, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum));
+        }
+        finally
+        {
+            inited.SetValue(null, false);
+        }
+    }
+
+    [Fact]
+    public void OnTheHighTierTheLastKillFliesInBulletTimeAndTheWinScreenFollowsInTheCodesRealSeconds()
+    {
+        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
+        FieldInfo level = typeof(SysInfoManager).GetField("sSysLevel", BindingFlags.NonPublic | BindingFlags.Static);
+        inited.SetValue(null, true);
+        level.SetValue(null, SysInfoManager.SysLevel.High);
+        try
+        {
+            StartFirstMission();
+            for (int i = 0; i < 30 && Object.FindObjectOfType<BulletTime>() == null; i++)
+                Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30");
+            Assert.NotNull(Object.FindObjectOfType<BulletTime>()); // the last enemy's shot
+
+            // slow motion through the flight (4.3 s), then the win's delays: 0.3 s, 2 s, 4.2 s (the player's win animation), 1 s
+            Run("wait 13");
+            Assert.Equal(6, GameContext.Instance.og_enemy_killed);
+            Assert.Equal("STATE_RATE", SingletonScript<ShooterUIManager>.Instance.currentState.Key()); // over the win screen
         }
         finally
         {
