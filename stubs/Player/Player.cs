@@ -263,26 +263,46 @@ public static class Player
         }
     }
 
-    /// <summary>What NGUI's UICamera does when the player touches the widget of that name.</summary>
+    /// <summary>What NGUI's UICamera does when the player touches the widget of that name: only a shown one takes the touch,
+    /// and NAME#N is the Nth shown object of that name (a row of a list), as dump numbers them.</summary>
     static void Notify(string name, string message, object value)
     {
+        int row = 1;
+        int hash = name.LastIndexOf('#');
+        if (hash >= 0)
+        {
+            row = int.Parse(name.Substring(hash + 1), CultureInfo.InvariantCulture);
+            name = name.Substring(0, hash);
+        }
         GameObject go = null;
+        GameObject hidden = null;
+        int shown = 0;
         foreach (Object o in Resources.FindObjectsOfTypeAll(typeof(GameObject)))
         {
             GameObject g = (GameObject)o;
             if (!Named(g.transform, name)) continue;
-            if (g.activeInHierarchy) { go = g; break; }
-            if (go == null) go = g;
+            if (Shown(g)) { if (++shown == row) { go = g; break; } }
+            else if (hidden == null || !hidden.activeInHierarchy) hidden = g;
         }
-        if (go != null && !go.activeInHierarchy)
+        if (go == null && (shown > 0 || hidden != null))
         {
-            Console.Out.WriteLine("? " + name + " is not active");
+            Console.Out.WriteLine("? " + name + (shown > 0 ? ": " + shown + " shown, no #" + row : hidden.activeInHierarchy ? " is not shown" : " is not active"));
             return;
         }
         if (go == null) go = GameObject.Find(name);
         if (message != "OnDrag" && Engine.IsPlaceholder(go) && !Engine.HasReceiver(go, message)) go.AddComponent<NGUIClick>();
         UICamera.Notify(go, message, value);
         Engine.Frame();
+    }
+
+    /// <summary>Whether the user sees the object, as NGUI draws and touches it: active, its widgets enabled, and no disabled panel over it.</summary>
+    static bool Shown(GameObject go)
+    {
+        if (!go.activeInHierarchy) return false;
+        foreach (UIWidget widget in go.GetComponents<UIWidget>()) if (!widget.enabled) return false;
+        for (Transform t = go.transform; t != null; t = t.parent)
+            foreach (UIPanel panel in t.GetComponents<UIPanel>()) if (!panel.enabled) return false;
+        return true;
     }
 
     /// <summary>The object's name, or with slashes the ends of its path (parent/child), as GameObject.Find takes them.</summary>
@@ -296,15 +316,30 @@ public static class Player
         return true;
     }
 
+    /// <summary>The active objects: a hidden one is marked and shows no text; a name shown more than once is numbered as NAME#N takes it.</summary>
     static void Dump()
     {
+        Object[] all = Object.FindObjectsOfType(typeof(GameObject));
+        Dictionary<string, int> shown = new Dictionary<string, int>();
+        foreach (Object o in all) if (Shown((GameObject)o)) shown[o.name] = shown.ContainsKey(o.name) ? shown[o.name] + 1 : 1;
+        Dictionary<string, int> numbered = new Dictionary<string, int>();
         StringBuilder b = new StringBuilder();
-        foreach (Object o in Object.FindObjectsOfType(typeof(GameObject)))
+        foreach (Object o in all)
         {
             GameObject go = (GameObject)o;
             int depth = 0;
             for (Transform t = go.transform.parent; t != null; t = t.parent) depth++;
             b.Append(' ', depth * 2).Append(go.name);
+            if (!Shown(go))
+            {
+                b.Append("  (hidden)\n");
+                continue;
+            }
+            if (shown[go.name] > 1)
+            {
+                numbered[go.name] = numbered.ContainsKey(go.name) ? numbered[go.name] + 1 : 1;
+                b.Append('#').Append(numbered[go.name]);
+            }
             foreach (UILabel label in go.GetComponents<UILabel>()) b.Append("  \"").Append(label.text).Append('"');
             foreach (UISprite sprite in go.GetComponents<UISprite>()) b.Append("  [").Append(sprite.spriteName).Append(']');
             b.Append('\n');

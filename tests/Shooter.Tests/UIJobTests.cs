@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using Jalrinor.Cs;
 using Jalrinor.Events;
+using Jalrinor.Excel;
 using UnityEngine;
 using Xunit;
 
@@ -86,6 +87,27 @@ public class UIJobTests : EngineFixture
         GameObjectPool.Instance.FindComponent<MainUIHandler>("_UI").canClick = false;
         Run("click mainmenu_01_btn01", "frames 15");
         Assert.Equal("STATE_MAIN", this.ui.currentStateName);
+    }
+
+    [Fact]
+    public void OnDayTwoOnlyTheShownClaimTakesTheTouchAndTheSecondMissionIsTouchedByItsRow()
+    {
+        Boot();
+        Run("frames 70", "click dailyreward_01_btn01", "frames 20", "click dailyreward_01_close01", "frames 30");
+
+        // the server's time a day later offers day 2: day 1's claim is hidden and takes no touch, day 2's pays its 5 gold
+        long now = (long)(DateTime.UtcNow - BgTimer.BgTimerItem.sFromTime).TotalSeconds;
+        SingletonScript<UnityHandler>.Instance.GetServerTime((now + 86400).ToString());
+        Run("frames 30", "click dailyreward_01_btn01", "frames 20");
+        Assert.Equal(35, ShooterData.Instance.GetItemInfo(ShooterData.ID_GOLD).count);
+        Run("click dailyreward_01_close01", "frames 30");
+
+        // mission 2, unlocked as a win of mission 1 unlocks it, is the list's second row
+        MissionInfo second = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_02");
+        second.is_locked = false;
+        Run("click mainmenu_01_mission01", "frames 30", "click missioninfo_01_btn201#2", "frames 30");
+        Assert.Equal("STATE_READY", this.ui.currentStateName);
+        Assert.Equal("MissionInfo_02", GameContext.Instance.tmp_current_mission);
     }
 
     [Fact]
