@@ -26,7 +26,8 @@ public static class Platform
     public static void Rate(string packageName) { }
 
     // Answers unpaid: the native store would call UnityHandler.PurchaseSuccess("id") on a paid purchase; this one never does.
-    public static void Purchase(int id) { }
+    // The log line stands for the store's dialog, so that a run shows which pack was asked.
+    public static void Purchase(int id) { UnityEngine.Debug.Log("Platform.Purchase(" + id + "): unpaid"); }
 
     public static void ClearNotification() { }
 
