@@ -652,7 +652,7 @@ public class WeaponGoList : AbsGameObjectList<WeaponInfo> {
 
 		// 下载
 		if (SysInfoManager.IsSysLevelHigh && !string.IsNullOrEmpty(weaponInfo.download_url) && !DownloadManager.Exists(weaponInfo.download_url)) {
-			Singleton<DownloadManager>.Instance.Download(weaponInfo.ID, "http://cdn.example/EliteKiller/V1/" + weaponInfo.download_url);
+			Singleton<DownloadManager>.Instance.Download(weaponInfo.ID, (Environment.GetEnvironmentVariable("SHOOTER_DOWNLOADS") ?? "http://cdn.example/EliteKiller/V1/") + weaponInfo.download_url);
 			Reset(weaponInfo);
 		}
 
