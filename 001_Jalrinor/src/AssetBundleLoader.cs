@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using Jalrinor.Cs;
 using jalriNor.Net;
+using Jalrinor.Excel;
 
 /// <summary>
-/// 从下载目录加载AssetBundle，一个物体一个包，包名即物体名
+/// 从下载目录加载AssetBundle，关卡包里的物体在关卡的包（MissionInfo.pkg_name）里，其余一个物体一个包，包名即物体名
 /// </summary>
 public class AssetBundleLoader : Singleton<AssetBundleLoader>
 {
@@ -16,6 +17,13 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
 
     public string GetAssetBundleName(string objName)
     {
+        foreach (MissionInfo m in ShooterData.Instance.SelectAll<MissionInfo>())
+        {
+            if (!string.IsNullOrEmpty(m.pkg_name) && Array.Exists(new string[] { m.mission_static, m.mission_dynamic, m.mission_blindage, m.mission_terrain }, path => path.EndsWith("/" + objName)))
+            {
+                return m.pkg_name.Replace(EXT, string.Empty);
+            }
+        }
         return objName;
     }
 

@@ -89,6 +89,7 @@ public static class Player
                 loadPlaying.sceneDynamic = m.mission_dynamic;
                 loadPlaying.sceneBlindage = m.mission_blindage;
                 loadPlaying.sceneTerrain = m.mission_terrain;
+                loadPlaying.packageName = m.pkg_name;
                 // the player's first cover, where the player starts
                 PlayerBlindageGroup group = Engine.SceneObject("_PlayerBlindageGroup").AddComponent<PlayerBlindageGroup>();
                 group.defaultBlindage = group.playerStart.gameObject.AddComponent<BaseBlindage>();

@@ -263,6 +263,11 @@ public class DownloadResourceTests : EngineFixture
         File.WriteAllBytes(DownloadManager.DIR + AssetBundleLoader.Instance.GetAssetBundleNameWithExt("Static_Cargo_3"), new byte[1]);
         ResManager.InstantiateAsync(path, o => remote = (GameObject)o);
         Assert.Equal("Static_Cargo_3(Clone)", remote.name);
+
+        // an object of a chapter's downloaded missions comes from the chapter's pack (MissionInfo.pkg_name)
+        File.WriteAllBytes(DownloadManager.DIR + "chapter5.unity3d", new byte[1]);
+        ResManager.InstantiateAsync("r://" + AssetBundleLoader.Instance.GetAssetBundleName("terrain") + ".terrain", o => remote = (GameObject)o);
+        Assert.Equal("terrain(Clone)", remote.name);
     }
 
     [Fact]

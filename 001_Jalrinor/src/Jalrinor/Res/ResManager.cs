@@ -241,7 +241,7 @@ namespace Jalrinor.Res
             {
                 AssetBundleLoader.Instance.LoadByName<T>(objName, delegate(AssetBundle abundle2)
                 {
-                    GameObject obj = abundle2.LoadAsset(assetBundleName) as GameObject;
+                    GameObject obj = abundle2.LoadAsset(objName) as GameObject;
                     if (obj != null)
                     {
                         onLoaded.Invoke(obj as T);
