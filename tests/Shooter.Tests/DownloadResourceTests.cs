@@ -194,6 +194,32 @@ public class DownloadResourceTests : EngineFixture
     }
 
     [Fact]
+    public void SingleDownloaderStoppedWhilePausedIsNotCompletedAndLeavesNoFile()
+    {
+        ManualResetEvent release = new ManualResetEvent(false);
+        using (Server server = new Server(c =>
+        {
+            c.Response.ContentLength64 = 10;
+            c.Response.OutputStream.Write(new byte[1], 0, 1);
+            c.Response.OutputStream.Flush();
+            release.WaitOne(10000);
+        }))
+        {
+            string dst = dataPath + "/d/stopped.bin";
+            ManualResetEvent finished = new ManualResetEvent(false);
+            SingleDownloader downloader = new SingleDownloader("id", server.url + "stopped.bin", dst, "");
+            downloader.Start(d => finished.Set(), null, 5);
+            downloader.Pause();
+            Assert.True(WaitFor(() => File.Exists(dst + ".tmp")));
+            downloader.Stop();
+            Assert.True(finished.WaitOne(10000));
+            release.Set();
+            Assert.NotEqual(State.Completed, downloader.CurrentState);
+            Assert.False(File.Exists(dst));
+        }
+    }
+
+    [Fact]
     public void MultiDownloaderReportsTotalProgressAndFinishesOnceAllAreDone()
     {
         byte[] a = Bytes(3000, 5), b = Bytes(2000, 6);

@@ -338,7 +338,7 @@ namespace jalriNor.Net
                         CurrentState = State.ErrorMd5;
                         File.Delete(Dst + SingleDownloader.TMP);
                     }
-                    else if (CurrentState != State.Error)
+                    else if (CurrentState != State.Error && !e.Cancel)
                     {
                         if (File.Exists(Dst))
                         {
@@ -381,7 +381,7 @@ namespace jalriNor.Net
             {
                 CurrentState = State.ErrorMd5;
             }
-            else if (CurrentState != State.Error)
+            else if (CurrentState != State.Error && !e.Cancelled)
             {
                 CurrentState = State.Completed;
             }
