@@ -274,6 +274,40 @@ public class DownloadResourceTests : EngineFixture
         }
     }
 
+    /// <summary>A thread's context that holds what is posted to it until the test runs it.</summary>
+    sealed class HeldContext : SynchronizationContext
+    {
+        public readonly List<Action> posts = new List<Action>();
+
+        public override void Post(SendOrPostCallback callback, object state) { lock (posts) posts.Add(() => callback(state)); }
+    }
+
+    [Fact]
+    public void MultiDownloaderWhoseFilesEndAtOnceFinishesOnce()
+    {
+        HeldContext context = new HeldContext();
+        SynchronizationContext previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(context);
+        using (Server server = new Server(c => c.Response.StatusCode = 404))
+        {
+            try
+            {
+                int finishes = 0;
+                MultiDownloader multi = new MultiDownloader("MissionGroup_03", server.url + "a.bin," + server.url + "b.bin");
+                multi.Start(d => finishes++, null, 5);
+                // both workers end before either's completion is run
+                Assert.True(WaitFor(() => { lock (context.posts) return context.posts.Count == 2; }));
+                context.posts.ForEach(post => post());
+                Assert.Equal(1, finishes);
+                Assert.Equal(State.Error, multi.CurrentState);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+    }
+
     [Fact]
     public void ResManagerInstantiatesLocalPrefabsAndDownloadedBundles()
     {

@@ -278,9 +278,14 @@ namespace jalriNor.Net
                 isTotalDone &= downloaders[i].CurrentState == State.Completed || downloaders[i].CurrentState == State.Error || downloaders[i].CurrentState == State.ErrorMd5;
                 isTotalCompleted &= downloaders[i].CurrentState == State.Completed;
             }
-            if (isTotalDone)
+            lock (downloaders)
             {
-                CurrentState = isTotalCompleted ? State.Completed : State.Error;
+                // 同时结束的两个子下载器都看到全部结束，只有先到的结束整体
+                isTotalDone &= CurrentState == State.Downloading;
+                if (isTotalDone)
+                {
+                    CurrentState = isTotalCompleted ? State.Completed : State.Error;
+                }
             }
             if (isTotalDone && onFinish != null)
             {
