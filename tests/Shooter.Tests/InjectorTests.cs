@@ -24,6 +24,24 @@ public class InjectorTests : EngineFixture
         public Other later { get; set; }
     }
 
+    public class LateService { }
+
+    public class LateUser
+    {
+        [Import(Key = "injector-late")]
+        public LateService byKey;
+    }
+
+    [Fact]
+    public void KeyedImportIsFilledByItsKeyedExportThatComesLater()
+    {
+        LateUser user = new LateUser();
+        Injector.Add(user);
+        LateService keyed = new LateService();
+        Injector.AddExporter(keyed, new ExportAttribute { Key = "injector-late" });
+        Assert.Same(keyed, user.byKey);
+    }
+
     [Fact]
     public void InjectorTestOnAUnityInjectorImportsByKeyAndTypeExportsItsTransformAndLoadsItsServices()
     {

@@ -335,9 +335,8 @@ namespace jalriNor.Injectors
                     memberInfo.SetMemberValue(instance, export.instance);
                 }
 
-                var attribute = type.GetAttribute<ImportAttribute>();
                 var importer = new MemberInfoImporter(instance, type,
-                    memberInfo, attribute);
+                    memberInfo, import);
                 importers.Add(importer);
             }
         }
