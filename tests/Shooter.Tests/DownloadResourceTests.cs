@@ -194,6 +194,32 @@ public class DownloadResourceTests : EngineFixture
     }
 
     [Fact]
+    public void SingleDownloaderStoppedWhilePausedIsNotCompletedAndLeavesNoFile()
+    {
+        ManualResetEvent release = new ManualResetEvent(false);
+        using (Server server = new Server(c =>
+        {
+            c.Response.ContentLength64 = 10;
+            c.Response.OutputStream.Write(new byte[1], 0, 1);
+            c.Response.OutputStream.Flush();
+            release.WaitOne(10000);
+        }))
+        {
+            string dst = dataPath + "/d/stopped.bin";
+            ManualResetEvent finished = new ManualResetEvent(false);
+            SingleDownloader downloader = new SingleDownloader("id", server.url + "stopped.bin", dst, "");
+            downloader.Start(d => finished.Set(), null, 5);
+            downloader.Pause();
+            Assert.True(WaitFor(() => File.Exists(dst + ".tmp")));
+            downloader.Stop();
+            Assert.True(finished.WaitOne(10000));
+            release.Set();
+            Assert.NotEqual(State.Completed, downloader.CurrentState);
+            Assert.False(File.Exists(dst));
+        }
+    }
+
+    [Fact]
     public void MultiDownloaderReportsTotalProgressAndFinishesOnceAllAreDone()
     {
         byte[] a = Bytes(3000, 5), b = Bytes(2000, 6);
@@ -248,6 +274,40 @@ public class DownloadResourceTests : EngineFixture
         }
     }
 
+    /// <summary>A thread's context that holds what is posted to it until the test runs it.</summary>
+    sealed class HeldContext : SynchronizationContext
+    {
+        public readonly List<Action> posts = new List<Action>();
+
+        public override void Post(SendOrPostCallback callback, object state) { lock (posts) posts.Add(() => callback(state)); }
+    }
+
+    [Fact]
+    public void MultiDownloaderWhoseFilesEndAtOnceFinishesOnce()
+    {
+        HeldContext context = new HeldContext();
+        SynchronizationContext previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(context);
+        using (Server server = new Server(c => c.Response.StatusCode = 404))
+        {
+            try
+            {
+                int finishes = 0;
+                MultiDownloader multi = new MultiDownloader("MissionGroup_03", server.url + "a.bin," + server.url + "b.bin");
+                multi.Start(d => finishes++, null, 5);
+                // both workers end before either's completion is run
+                Assert.True(WaitFor(() => { lock (context.posts) return context.posts.Count == 2; }));
+                context.posts.ForEach(post => post());
+                Assert.Equal(1, finishes);
+                Assert.Equal(State.Error, multi.CurrentState);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+    }
+
     [Fact]
     public void ResManagerInstantiatesLocalPrefabsAndDownloadedBundles()
     {
@@ -263,6 +323,11 @@ public class DownloadResourceTests : EngineFixture
         File.WriteAllBytes(DownloadManager.DIR + AssetBundleLoader.Instance.GetAssetBundleNameWithExt("Static_Cargo_3"), new byte[1]);
         ResManager.InstantiateAsync(path, o => remote = (GameObject)o);
         Assert.Equal("Static_Cargo_3(Clone)", remote.name);
+
+        // an object of a chapter's downloaded missions comes from the chapter's pack (MissionInfo.pkg_name)
+        File.WriteAllBytes(DownloadManager.DIR + "chapter5.unity3d", new byte[1]);
+        ResManager.InstantiateAsync("r://" + AssetBundleLoader.Instance.GetAssetBundleName("terrain") + ".terrain", o => remote = (GameObject)o);
+        Assert.Equal("terrain(Clone)", remote.name);
     }
 
     [Fact]
