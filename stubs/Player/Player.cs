@@ -37,8 +37,8 @@ public static class Player
             Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().transform.parent = Engine.SceneObject("special_01_scroll02").transform;
             Engine.SceneObject("ShopAssualtAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll03").transform;
             Engine.SceneObject("ShopSniperAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll04").transform;
-            // the energy refill listens to the background timer from the start
-            Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>();
+            // the energy refill listens to the background timer from the start: one manager, kept across the scene's loads as _Handler is
+            Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>().IsDontDestroy = true;
             // the energy panel's buttons: a full refill and the extra slot
             EnergyBuyAdapter energy = Engine.SceneObject("EnergyBuyAdapter").AddComponent<EnergyBuyAdapter>();
             energy.fullEnergyBtn.name = "energy_01_btn11";

@@ -63,7 +63,7 @@ namespace UnityEngine
             {
                 again = false;
                 foreach (MonoBehaviour mb in behaviours.ToArray())
-                    if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; again = true; Call(mb, "Start"); }
+                    if (!mb.started && mb.isActiveAndEnabled && !Doomed(mb)) { mb.started = true; again = true; Call(mb, "Start"); }
             }
             CallAll("FixedUpdate");
             CallAll("Update");
@@ -75,6 +75,9 @@ namespace UnityEngine
                 if (doomed[i].Value <= Time.time) { Object o = doomed[i].Key; doomed.RemoveAt(i--); DestroyNow(o); }
             behaviours.RemoveAll(mb => mb.destroyed);
         }
+
+        /// <summary>Whether the behaviour or its object goes at this frame's end (a singleton's second copy destroys itself in Awake): Unity starts none that goes.</summary>
+        static bool Doomed(MonoBehaviour mb) { return doomed.Exists(d => d.Value <= Time.time && (d.Key == mb || d.Key == mb.gameObject)); }
 
         public static void Frames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Frame(); }
 
