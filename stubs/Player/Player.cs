@@ -39,6 +39,10 @@ public static class Player
             Engine.SceneObject("ShopSniperAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll04").transform;
             // the energy refill listens to the background timer from the start: one manager, kept across the scene's loads as _Handler is
             Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>().IsDontDestroy = true;
+            // the energy count and its countdown on the panels that show them, under _UI where a full refill resets them
+            foreach (string name in new[] { R.GameObject.EnergyAdapterMain, R.GameObject.EnergyAdapterReady, R.GameObject.EnergyAdapterLevel, R.GameObject.EnergyAdapterPvp,
+                R.GameObject.EnergyAdapterShop, R.GameObject.EnergyAdapterSlyder, R.GameObject.EnergyAdapterWeapon })
+                Engine.SceneObject(name).AddComponent<EnergyAdapter>().transform.parent = ui.transform;
             // the energy panel's buttons: a full refill and the extra slot
             EnergyBuyAdapter energy = Engine.SceneObject("EnergyBuyAdapter").AddComponent<EnergyBuyAdapter>();
             energy.fullEnergyBtn.name = "energy_01_btn11";
@@ -57,6 +61,14 @@ public static class Player
             ui.AddComponent<DailyChallengeAdapter>();
             ui.AddComponent<AchievementAdapter>();
             ui.AddComponent<CollectionAdapter>();
+            // the badges with their counts (hidden at none), and the special sale's time on its button (hidden with no sale)
+            foreach (string name in new[] { R.GameObject.AchivementCount, R.GameObject.AchivementCountReady }) Engine.SceneObject(name).AddComponent<AchievementCount>();
+            foreach (string name in new[] { R.GameObject.DailyChallengeCount, R.GameObject.DailyChallengeCountReady }) Engine.SceneObject(name).AddComponent<DailyChallengeCount>();
+            Engine.SceneObject(R.GameObject.DailyBonusCount).AddComponent<DailyRewardCount>();
+            Engine.SceneObject(R.GameObject.LotteryCount).AddComponent<LotteryCount>();
+            SpecialSaleTime sale = Engine.SceneObject(R.GameObject.SpecialSaleTime).AddComponent<SpecialSaleTime>();
+            sale.us.name = R.GameObject.mainmenu_01_special_01;
+            sale.ul.name = R.GameObject.mainmenu_01_special_txt01;
             SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
             slyder.gameObject.AddComponent<UISlyder>();
             for (int i = 0; i < 12; i++)

@@ -386,5 +386,13 @@ public class MenuJobTests : EngineFixture, IDisposable
         Click("energy_01_btn12");
         Assert.Equal(1, Count("extra_slot"));
         Assert.Equal(20, ShooterData.Instance.GetEnergyInfo().count_limit);
+
+        // the scene's energy label counts it, and a new load of the scene keeps its one energy manager: a refill gives one
+        Assert.True(EnergyManager.Instance.CostEnergy(3));
+        Application.LoadLevel(R.Scene.ShooterMain);
+        Player.Run("wait 1");
+        Assert.Equal("7/20", GameObject.Find("_UI").GetComponentInChildren<EnergyAdapter>().count.text);
+        Player.Run("wait 601");
+        Assert.Equal(8, Count("item03"));
     }
 }
