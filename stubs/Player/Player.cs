@@ -56,6 +56,9 @@ public static class Player
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
             Engine.SceneObject("Settings").AddComponent<SettingAdapter>();
+            // the sound manager (kept across scenes) and the buttons' sounds
+            Object.Instantiate(Resources.Load<GameObject>(R.Resources.Prefabs____ShooterSoundManager)).name = R.GameObject._ShooterSoundManager;
+            Engine.SceneObject(R.GameObject.SoundUIHandler).AddComponent<SoundUIHandler>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
             ui.AddComponent<DailyRewardAdapter>();
             ui.AddComponent<DailyChallengeAdapter>();
@@ -152,6 +155,14 @@ public static class Player
         GameObject global = Resources.Load<GameObject>("Prefabs/_Global");
         global.AddComponent<PlayingUIHandler>();
         global.AddComponent<UIStateChanger>().stateName = "STATE_PLAYING";
+        // the buttons' sounds in the playing scene's UI too (SoundUIHandler leaves out the playing buttons)
+        global.transform.Find(R.GameObject.SoundUIHandler).gameObject.AddComponent<SoundUIHandler>();
+        // the sound manager: a source for each clip, named as its clip; a second copy goes whole
+        GameObject sounds = Resources.Load<GameObject>(R.Resources.Prefabs____ShooterSoundManager);
+        ShooterSoundManager soundManager = sounds.AddComponent<ShooterSoundManager>();
+        soundManager.IsDontDestroy = true;
+        soundManager.IsDestroyGameObject = true;
+        foreach (FieldInfo f in typeof(R.Sound).GetFields()) soundManager.audioSources.Add(sounds.transform.Find((string)f.GetValue(null)).gameObject.AddComponent<AudioSource>());
         // the oil drum, standing a step in front of its spawn point's cover
         GameObject drum = Resources.Load<GameObject>("Prefabs/Items/oildrum_01");
         drum.AddComponent<OilDrumController>();
@@ -319,6 +330,7 @@ public static class Player
             b.Append(' ', depth * 2).Append(go.name);
             foreach (UILabel label in go.GetComponents<UILabel>()) b.Append("  \"").Append(label.text).Append('"');
             foreach (UISprite sprite in go.GetComponents<UISprite>()) b.Append("  [").Append(sprite.spriteName).Append(']');
+            foreach (AudioSource source in go.GetComponents<AudioSource>()) if (source.isPlaying) b.Append("  (playing)");
             b.Append('\n');
         }
         Console.Out.Write(b.ToString());

@@ -100,6 +100,11 @@ public class UIJobTests : EngineFixture
         ShooterSoundManager sound = SingletonScript<ShooterSoundManager>.Instance;
         Assert.False(sound.setting_music);
         Assert.False(sound.setting_sound);
+        // music switched on plays the main menu's music, switched off stops it
+        Run("click music", "frames 15");
+        Assert.True(sound.IsPlaying("m_startmenu"));
+        Run("click music", "frames 15");
+        Assert.False(sound.IsPlaying("m_startmenu"));
         Run("click setting_01_btn01", "frames 15");
         Assert.Equal("STATE_CREDIT", this.ui.currentStateName);
         Run("click credit_dialog_close01", "frames 15");
