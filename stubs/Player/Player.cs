@@ -72,6 +72,9 @@ public static class Player
             SpecialSaleTime sale = Engine.SceneObject(R.GameObject.SpecialSaleTime).AddComponent<SpecialSaleTime>();
             sale.us.name = R.GameObject.mainmenu_01_special_01;
             sale.ul.name = R.GameObject.mainmenu_01_special_txt01;
+            // the rename dialogs' labels, in their dialogs: a name's keyboard is read while its dialog is open
+            Engine.SceneObject(R.GameObject.pvp_name_txt104).transform.parent = Engine.SceneObject(R.GameObject.pvp_name_pvpname01).transform;
+            Engine.SceneObject(R.GameObject.pvp_name_txt105).transform.parent = Engine.SceneObject(R.GameObject.pvp_name_pvpname02).transform;
             SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
             slyder.gameObject.AddComponent<UISlyder>();
             for (int i = 0; i < 12; i++)
