@@ -176,6 +176,10 @@ public class RewardJobTests : EngineFixture
         Click("dailyreward_01_close01");
         WeaponInfo ak = ShooterData.Instance.GetWeaponInfo("WeaponInfo_03");
         BgTimer.BgTimerItem sale = SingletonScript<WeaponAssembler>.Instance.AddSpecialSale(ak);
+        // the main menu hides the sale's button with no sale, and shows it when it comes back to the front
+        Assert.False(GameObjectPool.Instance.Find("mainmenu_01_special_01").activeSelf);
+        Click("mainmenu_01_btn01");
+        Click("setting_01_close01");
         Click("mainmenu_01_special_01");
         Assert.Equal("STATE_SPECIALSALE", State);
         SpecialSaleAdapter adapter = GameObject.Find("SpecialSaleAdapter").GetComponent<SpecialSaleAdapter>();
@@ -199,6 +203,8 @@ public class RewardJobTests : EngineFixture
         // a sale whose day is over closes its screen and is no more on sale
         WeaponInfo barrett = ShooterData.Instance.GetWeaponInfo("WeaponInfo_04");
         sale = SingletonScript<WeaponAssembler>.Instance.AddSpecialSale(barrett);
+        Click("mainmenu_01_btn01");
+        Click("setting_01_close01");
         Click("mainmenu_01_special_01");
         Assert.Equal("STATE_SPECIALSALE", State);
         sale.time = DateTime.UtcNow.AddSeconds(-1);
