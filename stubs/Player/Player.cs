@@ -41,8 +41,12 @@ public static class Player
             Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().transform.parent = Engine.SceneObject("special_01_scroll02").transform;
             Engine.SceneObject("ShopAssualtAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll03").transform;
             Engine.SceneObject("ShopSniperAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll04").transform;
-            // the energy refill listens to the background timer from the start
-            Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>();
+            // the energy refill listens to the background timer from the start: one manager, kept across the scene's loads as _Handler is
+            Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>().IsDontDestroy = true;
+            // the energy count and its countdown on the panels that show them, under _UI where a full refill resets them
+            foreach (string name in new[] { R.GameObject.EnergyAdapterMain, R.GameObject.EnergyAdapterReady, R.GameObject.EnergyAdapterLevel, R.GameObject.EnergyAdapterPvp,
+                R.GameObject.EnergyAdapterShop, R.GameObject.EnergyAdapterSlyder, R.GameObject.EnergyAdapterWeapon })
+                Engine.SceneObject(name).AddComponent<EnergyAdapter>().transform.parent = ui.transform;
             // the energy panel's buttons: a full refill and the extra slot
             EnergyBuyAdapter energy = Engine.SceneObject("EnergyBuyAdapter").AddComponent<EnergyBuyAdapter>();
             energy.fullEnergyBtn.name = "energy_01_btn11";
@@ -56,11 +60,25 @@ public static class Player
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
             Engine.SceneObject("Settings").AddComponent<SettingAdapter>();
+            // the sound manager (kept across scenes) and the buttons' sounds
+            Object.Instantiate(Resources.Load<GameObject>(R.Resources.Prefabs____ShooterSoundManager)).name = R.GameObject._ShooterSoundManager;
+            Engine.SceneObject(R.GameObject.SoundUIHandler).AddComponent<SoundUIHandler>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
             ui.AddComponent<DailyRewardAdapter>();
             ui.AddComponent<DailyChallengeAdapter>();
             ui.AddComponent<AchievementAdapter>();
             ui.AddComponent<CollectionAdapter>();
+            // the badges with their counts (hidden at none), and the special sale's time on its button (hidden with no sale)
+            foreach (string name in new[] { R.GameObject.AchivementCount, R.GameObject.AchivementCountReady }) Engine.SceneObject(name).AddComponent<AchievementCount>();
+            foreach (string name in new[] { R.GameObject.DailyChallengeCount, R.GameObject.DailyChallengeCountReady }) Engine.SceneObject(name).AddComponent<DailyChallengeCount>();
+            Engine.SceneObject(R.GameObject.DailyBonusCount).AddComponent<DailyRewardCount>();
+            Engine.SceneObject(R.GameObject.LotteryCount).AddComponent<LotteryCount>();
+            SpecialSaleTime sale = Engine.SceneObject(R.GameObject.SpecialSaleTime).AddComponent<SpecialSaleTime>();
+            sale.us.name = R.GameObject.mainmenu_01_special_01;
+            sale.ul.name = R.GameObject.mainmenu_01_special_txt01;
+            // the rename dialogs' labels, in their dialogs: a name's keyboard is read while its dialog is open
+            Engine.SceneObject(R.GameObject.pvp_name_txt104).transform.parent = Engine.SceneObject(R.GameObject.pvp_name_pvpname01).transform;
+            Engine.SceneObject(R.GameObject.pvp_name_txt105).transform.parent = Engine.SceneObject(R.GameObject.pvp_name_pvpname02).transform;
             SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
             slyder.gameObject.AddComponent<UISlyder>();
             for (int i = 0; i < 12; i++)
@@ -145,6 +163,14 @@ public static class Player
         GameObject global = Resources.Load<GameObject>("Prefabs/_Global");
         global.AddComponent<PlayingUIHandler>();
         global.AddComponent<UIStateChanger>().stateName = "STATE_PLAYING";
+        // the buttons' sounds in the playing scene's UI too (SoundUIHandler leaves out the playing buttons)
+        global.transform.Find(R.GameObject.SoundUIHandler).gameObject.AddComponent<SoundUIHandler>();
+        // the sound manager: a source for each clip, named as its clip; a second copy goes whole
+        GameObject sounds = Resources.Load<GameObject>(R.Resources.Prefabs____ShooterSoundManager);
+        ShooterSoundManager soundManager = sounds.AddComponent<ShooterSoundManager>();
+        soundManager.IsDontDestroy = true;
+        soundManager.IsDestroyGameObject = true;
+        foreach (FieldInfo f in typeof(R.Sound).GetFields()) soundManager.audioSources.Add(sounds.transform.Find((string)f.GetValue(null)).gameObject.AddComponent<AudioSource>());
         // the oil drum, standing a step in front of its spawn point's cover
         GameObject drum = Resources.Load<GameObject>("Prefabs/Items/oildrum_01");
         drum.AddComponent<OilDrumController>();
@@ -347,6 +373,7 @@ public static class Player
             }
             foreach (UILabel label in go.GetComponents<UILabel>()) b.Append("  \"").Append(label.text).Append('"');
             foreach (UISprite sprite in go.GetComponents<UISprite>()) b.Append("  [").Append(sprite.spriteName).Append(']');
+            foreach (AudioSource source in go.GetComponents<AudioSource>()) if (source.isPlaying) b.Append("  (playing)");
             b.Append('\n');
         }
         Console.Out.Write(b.ToString());
