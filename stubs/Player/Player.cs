@@ -42,7 +42,8 @@ public static class Player
             Engine.SceneObject("ShopAssualtAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll03").transform;
             Engine.SceneObject("ShopSniperAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll04").transform;
             // the energy refill listens to the background timer from the start: one manager, kept across the scene's loads as _Handler is
-            Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>().IsDontDestroy = true;
+            EnergyManager energyManager = Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>();
+            energyManager.IsDontDestroy = energyManager.IsDestroyGameObject = true;
             // the energy count and its countdown on the panels that show them, under _UI where a full refill resets them
             foreach (string name in new[] { R.GameObject.EnergyAdapterMain, R.GameObject.EnergyAdapterReady, R.GameObject.EnergyAdapterLevel, R.GameObject.EnergyAdapterPvp,
                 R.GameObject.EnergyAdapterShop, R.GameObject.EnergyAdapterSlyder, R.GameObject.EnergyAdapterWeapon })
@@ -88,7 +89,8 @@ public static class Player
                 if (i < 4) slyder.collectionRollViews.Add(new SlyderAdapter.CollectionRollView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
                 else slyder.rewardViews.Add(new SlyderAdapter.RewardView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
             }
-            Engine.SceneObject("_Handler").AddComponent<Handler>().IsDontDestroy = true;
+            Handler handler = Engine.SceneObject("_Handler").AddComponent<Handler>();
+            handler.IsDontDestroy = handler.IsDestroyGameObject = true;
             Engine.SceneObject(R.GameObject.PvpPlayerAdapter).AddComponent<PvpPlayerAdapter>();
             Engine.SceneObject(R.GameObject.PvpEnemiesAdapter).AddComponent<PvpEnemiesAdapter>();
             Engine.SceneObject(R.GameObject.PvpShopAdapter).AddComponent<PvpShopAdapter>();
