@@ -65,9 +65,19 @@ public static class Player
             Object.Instantiate(Resources.Load<GameObject>(R.Resources.Prefabs____ShooterSoundManager)).name = R.GameObject._ShooterSoundManager;
             Engine.SceneObject(R.GameObject.SoundUIHandler).AddComponent<SoundUIHandler>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
-            ui.AddComponent<DailyRewardAdapter>();
-            ui.AddComponent<DailyChallengeAdapter>();
-            ui.AddComponent<AchievementAdapter>();
+            // the lists' rows in their panels, hidden with them
+            ui.AddComponent<DailyRewardAdapter>().template.transform.parent = Engine.SceneObject("dailyreward_01panel").transform;
+            ui.AddComponent<DailyChallengeAdapter>().template.transform.parent = Engine.SceneObject("dailychanllenge_01panel").transform;
+            ui.AddComponent<AchievementAdapter>().template.transform.parent = Engine.SceneObject("achievenment_01panel").transform;
+            // the shop panel's one list and title, which the bucks and the golds both fill (their states show the same panel)
+            BucksAdapter bucks = ui.AddComponent<BucksAdapter>();
+            GoldsAdapter golds = ui.AddComponent<GoldsAdapter>();
+            Object.Destroy(golds.template);
+            Object.Destroy(golds.title.gameObject);
+            golds.template = bucks.template;
+            golds.views = bucks.views;
+            golds.title = bucks.title;
+            bucks.template.transform.parent = bucks.title.transform.parent = Engine.SceneObject("shop_01panel").transform;
             ui.AddComponent<CollectionAdapter>();
             // the badges with their counts (hidden at none), and the special sale's time on its button (hidden with no sale)
             foreach (string name in new[] { R.GameObject.AchivementCount, R.GameObject.AchivementCountReady }) Engine.SceneObject(name).AddComponent<AchievementCount>();

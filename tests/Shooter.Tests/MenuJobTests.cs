@@ -354,6 +354,12 @@ public class MenuJobTests : EngineFixture, IDisposable
         Click("shop_01_close01");
         Click("mainmenu_01_frame21");
         Assert.Equal("STATE_GOLD", State);
+        // the gold screen's first pack, not the cash screen's rows left under it: the store is asked for pack 6
+        TextWriter output = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { Click("shop_01_btn10"); } finally { Console.SetOut(output); }
+        Assert.Contains("Platform.Purchase(6)", log.ToString());
         SingletonScript<UnityHandler>.Instance.PurchaseSuccess("6");
         Assert.Equal(30 + ShooterData.Instance.SelectAll<Golds>()[0].count, Count("item02"));
     }
