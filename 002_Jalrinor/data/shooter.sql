@@ -280,16 +280,16 @@ INSERT INTO Bucks (id, price_dollars, count, icon, adfree) VALUES
 CREATE TABLE CharacterInfo (ID TEXT PRIMARY KEY, name TEXT, type TEXT, level INTEGER, power INTEGER, hp INTEGER, atk INTEGER, rage REAL, exp INTEGER, money INTEGER, weapon1 TEXT, weapon2 TEXT, SkillInfo_ID_1 TEXT, SkillInfo_ID_2 TEXT, SkillInfo_ID_3 TEXT, mask_list TEXT, icon TEXT, path TEXT, download_url TEXT);
 INSERT INTO CharacterInfo (ID, name, type, level, power, hp, atk, rage, exp, money, weapon1, weapon2, SkillInfo_ID_1, SkillInfo_ID_2, SkillInfo_ID_3, mask_list, icon, path, download_url) VALUES
 ('CharacterInfo01', 'Rookie', 'Soldier', 1, 120, 200, 8, 0.3, 10, 20, 'WeaponInfo_01', 'WeaponInfo_02', '', '', '', 'mask_01,mask_02', 'UI/All0.enemy_01', 'Prefabs/Enemies/enemy_01', ''),
-('CharacterInfo02', 'Sergeant', 'Soldier', 2, 150, 300, 10, 0.4, 15, 30, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_01', '', '', 'mask_01,mask_02', 'UI/All0.enemy_02', 'Prefabs/Enemies/enemy_02', ''),
-('CharacterInfo03', 'Officer', 'Officer', 3, 180, 450, 12, 0.5, 25, 50, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_01', 'SkillInfo_02', '', 'mask_01,mask_02', 'UI/All0.enemy_03', 'Prefabs/Enemies/enemy_03', ''),
+('CharacterInfo02', 'Sergeant', 'Soldier', 2, 150, 300, 10, 0.4, 15, 30, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_02', '', '', 'mask_01,mask_02', 'UI/All0.enemy_02', 'Prefabs/Enemies/enemy_02', ''),
+('CharacterInfo03', 'Officer', 'Officer', 3, 180, 450, 12, 0.5, 25, 50, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_02', 'SkillInfo_01', '', 'mask_01,mask_02', 'UI/All0.enemy_03', 'Prefabs/Enemies/enemy_03', ''),
 ('CharacterInfo04', 'Rocketeer', 'Soldier', 3, 210, 350, 14, 0.5, 20, 40, 'WeaponInfo_03', 'WeaponInfo_02', 'SkillInfo_04', '', '', 'mask_01,mask_02', 'UI/All0.enemy_04', 'Prefabs/Enemies/enemy_04', ''),
-('CharacterInfo05', 'Commander', 'Boss', 5, 300, 2000, 20, 0.7, 100, 300, 'WeaponInfo_03', 'WeaponInfo_04', 'SkillInfo_01', 'SkillInfo_02', 'SkillInfo_04', 'mask_boss', 'UI/All0.enemy_05', 'Prefabs/Enemies/boss_01', ''),
+('CharacterInfo05', 'Commander', 'Boss', 5, 300, 2000, 20, 0.7, 100, 300, 'WeaponInfo_03', 'WeaponInfo_04', 'SkillInfo_02', 'SkillInfo_01', 'SkillInfo_04', 'mask_boss', 'UI/All0.enemy_05', 'Prefabs/Enemies/boss_01', ''),
 ('CharacterInfo06', 'Hostage', 'Hostage', 1, 0, 100, 0, 0.1, 0, 0, '', '', '', '', '', '', 'UI/All0.enemy_06', 'Prefabs/Enemies/hostage_01', ''),
 ('CharacterInfo07', 'Oil Drum', 'OilDrum', 1, 6000, 50, 400, 1.0, 0, 0, '', '', '', '', '', '', 'UI/All0.enemy_07', 'Prefabs/Items/oildrum_01', ''),
 ('CharacterInfo08', 'Armored Car', 'Carrier', 3, 225, 1500, 15, 0.5, 60, 150, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_04', '', '', '', 'UI/All0.enemy_08', 'Prefabs/Carriers/carrier_01', ''),
 ('CharacterInfo09', 'Bomber', 'TNT', 2, 120, 250, 8, 0.4, 20, 40, 'WeaponInfo_01', 'WeaponInfo_02', '', '', '', 'mask_01', 'UI/All0.enemy_09', 'Prefabs/Enemies/enemy_tnt', ''),
 ('CharacterInfo10', 'Drone', 'Uav', 2, 150, 300, 10, 0.4, 20, 40, 'WeaponInfo_01', 'WeaponInfo_02', '', '', '', '', 'UI/All0.enemy_10', 'Prefabs/Carriers/uav_01', ''),
-('CharacterInfo11', 'Rival', 'Player', 1, 300, 1000, 20, 0.6, 50, 0, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_01', 'SkillInfo_02', '', 'mask_01,mask_02', 'UI/All0.enemy_11', 'Prefabs/Enemies/enemy_pvp', '');
+('CharacterInfo11', 'Rival', 'Player', 1, 300, 1000, 20, 0.6, 50, 0, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_02', 'SkillInfo_01', '', 'mask_01,mask_02', 'UI/All0.enemy_11', 'Prefabs/Enemies/enemy_pvp', '');
 
 CREATE TABLE CollectionInfo (id TEXT PRIMARY KEY, item_id TEXT, item_count INTEGER, item_icon TEXT, collection_01 TEXT, collection_01_count INTEGER, collection_02 TEXT, collection_02_count INTEGER, collection_03 TEXT, collection_03_count INTEGER, collection_04 TEXT, collection_04_count INTEGER);
 INSERT INTO CollectionInfo (id, item_id, item_count, item_icon, collection_01, collection_01_count, collection_02, collection_02_count, collection_03, collection_03_count, collection_04, collection_04_count) VALUES
@@ -314,7 +314,7 @@ INSERT INTO DailyRewardInfo (id, name, description, icon, icon2, reward_id, rewa
 ('DailyRewardInfo_02', 'Day 2', 'Log in on day 2.', 'UI/All0.gold_02', 'UI/All0.day_02', 'item02', 5),
 ('DailyRewardInfo_03', 'Day 3', 'Log in on day 3.', 'UI/All0.power_02', 'UI/All0.day_03', 'item03', 5),
 ('DailyRewardInfo_04', 'Day 4', 'Log in on day 4.', 'UI/All0.money_02', 'UI/All0.day_04', 'item01', 1500),
-('DailyRewardInfo_05', 'Day 5', 'Log in on day 5.', 'UI/All0.skill_01', 'UI/All0.day_05', 'SkillInfo_01', 3),
+('DailyRewardInfo_05', 'Day 5', 'Log in on day 5.', 'UI/All0.skill_01', 'UI/All0.day_05', 'SkillInfo_02', 3),
 ('DailyRewardInfo_06', 'Day 6', 'Log in on day 6.', 'UI/All0.gold_02', 'UI/All0.day_06', 'item02', 15),
 ('DailyRewardInfo_07', 'Day 7', 'Log in on day 7.', 'UI/All0.chest_02', 'UI/All0.day_07', 'RewardKey_07', 1);
 
@@ -374,8 +374,8 @@ INSERT INTO ItemInfo (ID, name, icon, count, count_limit, tips, price, price_cou
 ('WeaponInfo_04', 'Barrett M82', 'UI/weapons.weapon_04', 0, 1, '', 'item02', 120),
 ('WeaponInfo_05', 'SCAR-H', 'UI/weapons.weapon_05', 0, 1, '', 'Fragment1', 10),
 ('WeaponInfo_06', 'AWM', 'UI/weapons.weapon_06', 0, 1, '', 'Fragment3', 10),
-('SkillInfo_01', 'Grenade', 'UI/All0.skill_01', 3, 99, 'Throw a grenade: heavy damage around the target.', 'item01', 200),
-('SkillInfo_02', 'Med Kit', 'UI/All0.skill_02', 3, 99, 'Heal 30% of your HP at once.', 'item01', 200),
+('SkillInfo_01', 'Med Kit', 'UI/All0.skill_02', 3, 99, 'Heal 30% of your HP at once.', 'item01', 200),
+('SkillInfo_02', 'Grenade', 'UI/All0.skill_01', 3, 99, 'Throw a grenade: heavy damage around the target.', 'item01', 200),
 ('SkillInfo_03', 'Air Strike', 'UI/All0.skill_03', 1, 99, 'Call a bomber on the marked area.', 'item01', 200),
 ('SkillInfo_04', 'Rocket', 'UI/All0.skill_04', 0, 99, 'A rocket launcher shot.', 'item01', 200),
 ('SkillInfo_05', 'Bounty', 'UI/All0.skill_05', 0, 99, 'Double bucks from this mission.', 'item01', 200),
@@ -533,16 +533,16 @@ INSERT INTO RewardInfo (ID, name, key, ItemInfo_ID, value, sample, weight, min, 
 ('RewardInfo_073', 'WeaponInfo_03 x1', 'Chest_04', 'WeaponInfo_03', '1', 5, 5, 1, 2, 1),
 ('RewardInfo_074', 'WeaponInfo_03 x1', 'Package_01', 'WeaponInfo_03', '1', -3, 10, 1, 1, 1),
 ('RewardInfo_075', 'item01 x5000', 'Package_01', 'item01', '5000', -3, 10, 5000, 5000, 0),
-('RewardInfo_076', 'SkillInfo_01 x5', 'Package_01', 'SkillInfo_01', '5', -3, 10, 5, 5, 0),
+('RewardInfo_076', 'SkillInfo_02 x5', 'Package_01', 'SkillInfo_02', '5', -3, 10, 5, 5, 0),
 ('RewardInfo_077', 'WeaponInfo_03 x1', 'Package_01_display', 'WeaponInfo_03', '1', -3, 10, 1, 1, 1),
 ('RewardInfo_078', 'item01 x5000', 'Package_01_display', 'item01', '5000', -3, 10, 5000, 5000, 0),
-('RewardInfo_079', 'SkillInfo_01 x5', 'Package_01_display', 'SkillInfo_01', '5', -3, 10, 5, 5, 0),
+('RewardInfo_079', 'SkillInfo_02 x5', 'Package_01_display', 'SkillInfo_02', '5', -3, 10, 5, 5, 0),
 ('RewardInfo_080', 'WeaponInfo_04 x1', 'Package_02', 'WeaponInfo_04', '1', -3, 10, 1, 1, 1),
 ('RewardInfo_081', 'item02 x50', 'Package_02', 'item02', '50', -3, 10, 50, 50, 0),
-('RewardInfo_082', 'SkillInfo_02 x5', 'Package_02', 'SkillInfo_02', '5', -3, 10, 5, 5, 0),
+('RewardInfo_082', 'SkillInfo_01 x5', 'Package_02', 'SkillInfo_01', '5', -3, 10, 5, 5, 0),
 ('RewardInfo_083', 'WeaponInfo_04 x1', 'Package_02_display', 'WeaponInfo_04', '1', -3, 10, 1, 1, 1),
 ('RewardInfo_084', 'item02 x50', 'Package_02_display', 'item02', '50', -3, 10, 50, 50, 0),
-('RewardInfo_085', 'SkillInfo_02 x5', 'Package_02_display', 'SkillInfo_02', '5', -3, 10, 5, 5, 0),
+('RewardInfo_085', 'SkillInfo_01 x5', 'Package_02_display', 'SkillInfo_01', '5', -3, 10, 5, 5, 0),
 ('RewardInfo_086', 'WeaponInfo_05 x1', 'Package_03', 'WeaponInfo_05', '1', -3, 10, 1, 1, 1),
 ('RewardInfo_087', 'WeaponInfo_06 x1', 'Package_03', 'WeaponInfo_06', '1', -3, 10, 1, 1, 1),
 ('RewardInfo_088', 'SkillInfo_03 x5', 'Package_03', 'SkillInfo_03', '5', -3, 10, 5, 5, 0),
@@ -552,8 +552,8 @@ INSERT INTO RewardInfo (ID, name, key, ItemInfo_ID, value, sample, weight, min, 
 
 CREATE TABLE SkillInfo (ID TEXT PRIMARY KEY, name TEXT, description TEXT, level INTEGER, limit_level INTEGER, num REAL, cold INTEGER, weight INTEGER, icon TEXT, tag TEXT);
 INSERT INTO SkillInfo (ID, name, description, level, limit_level, num, cold, weight, icon, tag) VALUES
-('SkillInfo_01', 'Grenade', 'Throw a grenade: heavy damage around the target.', 0, 1, 300.0, 10, 0, 'UI/All0.skill_01', 'GrenadeSkill'),
-('SkillInfo_02', 'Med Kit', 'Heal 30% of your HP at once.', 0, 1, 0.3, 20, 0, 'UI/All0.skill_02', 'HealSkill'),
+('SkillInfo_01', 'Med Kit', 'Heal 30% of your HP at once.', 0, 1, 0.3, 20, 0, 'UI/All0.skill_02', 'HealSkill'),
+('SkillInfo_02', 'Grenade', 'Throw a grenade: heavy damage around the target.', 0, 1, 300.0, 10, 0, 'UI/All0.skill_01', 'GrenadeSkill'),
 ('SkillInfo_03', 'Air Strike', 'Call a bomber on the marked area.', 0, 3, 800.0, 30, 0, 'UI/All0.skill_03', 'BomberSkill'),
 ('SkillInfo_04', 'Rocket', 'A rocket launcher shot.', 1, 5, 500.0, 15, 0, 'UI/All0.skill_04', 'RpgSkill'),
 ('SkillInfo_05', 'Bounty', 'Double bucks from this mission.', 1, 1, 2.0, 0, 40, 'UI/All0.skill_05', 'CashExtra'),

@@ -96,16 +96,16 @@ public class CombatJobTests : EngineFixture
     {
         InputSoldierController player = StartFirstMission();
         AbsCombatantController[] first = Enemies();
-        Run("click war_01_item_bg_01", "wait 3");
-        Assert.Equal(2, Item("SkillInfo_01").count);
+        Run("click war_01_item_bg_02", "wait 3");
+        Assert.Equal(2, Item("SkillInfo_02").count);
         Assert.All(first, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum)); // at their spawn point
-        Run("click war_01_item_bg_01", "wait 1");
-        Assert.Equal(2, Item("SkillInfo_01").count);                                 // cooling down: not thrown
+        Run("click war_01_item_bg_02", "wait 1");
+        Assert.Equal(2, Item("SkillInfo_02").count);                                 // cooling down: not thrown
 
         player.characterInfo.currentHp = 100;
-        Run("click war_01_item_bg_02", "frames 2");
+        Run("click war_01_item_bg_01", "frames 2");
         Assert.Equal(100 + 90, player.characterInfo.currentHp);                      // 30 % of 300
-        Assert.Equal(2, Item("SkillInfo_02").count);
+        Assert.Equal(2, Item("SkillInfo_01").count);
 
         Run("wait 2");
         AbsCombatantController[] next = Enemies();

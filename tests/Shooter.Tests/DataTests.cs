@@ -57,7 +57,7 @@ public class DataTests : EngineFixture
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "shooter.db")));
         ItemInfo money = data.GetItemInfo(ShooterData.ID_MONEY);
         Assert.Equal(new object[] { "Bucks", 2000, ShooterData.MONEY_ICON }, new object[] { money.name, money.count, money.icon });
-        Assert.Equal(0.3f, data.GetSkillInfo("SkillInfo_02").num);
+        Assert.Equal(0.3f, data.GetSkillInfo("SkillInfo_01").num);
         Assert.True(data.SelectAll<Bucks>().Last().adfree);
         Assert.Equal(Enumerable.Range(1, 15), data.SelectAll(typeof(Levelup)).Cast<Levelup>().Select(levelup => levelup.level));
         Assert.Same(money, data.GetItemInfo(ShooterData.ID_MONEY));
@@ -219,7 +219,7 @@ public class DataTests : EngineFixture
         List<RewardInfo> package = data.Reward("Package_01");
         Assert.Equal(new[] { "RewardInfo_074", "RewardInfo_075", "RewardInfo_076" }, package.Select(reward => reward.ID).OrderBy(id => id));
         Assert.True(data.GetWeaponInfo("WeaponInfo_03").isOwned);
-        Assert.Equal(8, data.GetItemInfo("SkillInfo_01").count);
+        Assert.Equal(8, data.GetItemInfo("SkillInfo_02").count);
         Assert.Equal(7000, money.count);
 
         Dictionary<string, int> drawn = data.Reward(GameContext.roll_pay, 300).GroupBy(reward => reward.ID).ToDictionary(group => group.Key, group => group.Count());
