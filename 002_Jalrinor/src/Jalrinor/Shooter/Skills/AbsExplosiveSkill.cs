@@ -2,11 +2,10 @@ using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Res;
 using Jalrinor.Tasks;
-using Jalrinor.Shooter.Messages;
 
 namespace Jalrinor.Shooter.Skills {
 	/// <summary>
-	/// A skill that blows up at a point: each item of another camp within the radius loses the skill's num of HP.
+	/// A skill that blows up at a point, within its radius.
 	/// Its projector (a prefab) marks the point while the user aims.
 	/// </summary>
 	public abstract class AbsExplosiveSkill : AbsSkill {
@@ -51,14 +50,24 @@ namespace Jalrinor.Shooter.Skills {
 			}
 		}
 
-		protected void Explode(Vector3 position) {
-			SingletonScript<EffectsManager>.Instance.Effect(position, Quaternion.identity, EffectsManager.EffectType.FX_Explosion_01, 4);
-			SingletonScript<ShooterSoundManager>.Instance.PlayEffect("fx_explode2", position);
-			AbsItem source = (AbsItem)user;
-			Singleton<TaskManager>.Instance.Submit(new HitsInSphereTask(position, radius, false, null),
-				new ValueOperatorTask(new IntOperator(ValueDict.CURRENT_HP, -(int)skillInfo.num, ValueType.Value, new object[] { this }),
-				ValueOperatorTask.SourceType.OtherCamp, source));
-			SingletonScript<GameManager>.Instance.inputController.Handle(source, MessageType.Explode, position);
+		/// <summary>
+		/// What the skill throws or fires (a grenade, a rocket), as the item it carries: of the user's camp, with the skill's radius.
+		/// </summary>
+		protected T SkillItem<T>(GameObject go) where T : AbsSkillItem {
+			T item = go.GetComponent<T>();
+			item.camp = ((AbsItem)user).camp;
+			item.radius = radius;
+			return item;
+		}
+
+		/// <summary>
+		/// The damage of the item's blast: each item of another camp within its radius (each once, the head and neck left out,
+		/// as the oil drum's blast finds them) loses the user's power; the item is the operator's message.
+		/// </summary>
+		protected void Damage(AbsSkillItem item) {
+			Singleton<TaskManager>.Instance.Submit(new HitsInSphereTask(item.transform.position, item.radius, false, "Bip001 HeadBip001 Neck"),
+				new ValueOperatorTask(new IntRefOperator(ValueDict.CURRENT_HP, ValueDict.TARGET_POWER, -100, ValueType.Percent, new object[] { item }),
+				ValueOperatorTask.SourceType.OtherCamp, (AbsItem)user));
 		}
 	}
 }

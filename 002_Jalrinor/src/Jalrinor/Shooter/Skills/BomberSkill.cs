@@ -2,6 +2,7 @@ using UnityEngine;
 using Jalrinor.Cs;
 using Jalrinor.Res;
 using Jalrinor.Tasks;
+using Jalrinor.Shooter.Messages;
 
 namespace Jalrinor.Shooter.Skills {
 	/// <summary>
@@ -24,6 +25,17 @@ namespace Jalrinor.Shooter.Skills {
 				GameObject.Destroy(bomber);
 				Explode(position);
 			});
+		}
+
+		// The bombs' blast: each item of another camp within the radius loses the skill's num of HP (the skill as the operator's message).
+		private void Explode(Vector3 position) {
+			SingletonScript<EffectsManager>.Instance.Effect(position, Quaternion.identity, EffectsManager.EffectType.FX_Explosion_01, 4);
+			SingletonScript<ShooterSoundManager>.Instance.PlayEffect("fx_explode2", position);
+			AbsItem source = (AbsItem)user;
+			Singleton<TaskManager>.Instance.Submit(new HitsInSphereTask(position, radius, false, null),
+				new ValueOperatorTask(new IntOperator(ValueDict.CURRENT_HP, -(int)skillInfo.num, ValueType.Value, new object[] { this }),
+				ValueOperatorTask.SourceType.OtherCamp, source));
+			SingletonScript<GameManager>.Instance.inputController.Handle(source, MessageType.Explode, position);
 		}
 	}
 }

@@ -5,7 +5,7 @@ using Jalrinor.Tasks;
 
 namespace Jalrinor.Shooter.Skills {
 	/// <summary>
-	/// A grenade thrown from srcPosition that blows up where it lands, at dstPosition.
+	/// A grenade (a GrenadeItem) thrown from srcPosition that blows up where it lands, at dstPosition, through GameManager.GrenadeExplode.
 	/// </summary>
 	public class GrenadeSkill : AbsExplosiveSkill {
 		public const string GRENADE_PATH = "Prefabs/Skill/WP_handgrenade_01";
@@ -30,10 +30,13 @@ namespace Jalrinor.Shooter.Skills {
 
 		public override void Start() {
 			GameObject thrown = ResManager.Instantiate<GameObject>(GRENADE_PATH);
+			GrenadeItem grenade = SkillItem<GrenadeItem>(thrown);
 			Vector3 position = dstPosition;
 			Singleton<TaskManager>.Instance.Proccess(new ParabolaTask(srcPosition, position, thrown), task => {
+				thrown.transform.position = position;
+				SingletonScript<GameManager>.Instance.GrenadeExplode(grenade);
+				Damage(grenade);
 				GameObject.Destroy(thrown);
-				Explode(position);
 			});
 		}
 

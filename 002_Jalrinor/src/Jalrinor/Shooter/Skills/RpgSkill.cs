@@ -4,7 +4,7 @@ using Jalrinor.Tasks;
 
 namespace Jalrinor.Shooter.Skills {
 	/// <summary>
-	/// A rocket: the missile flies from the fire position to the target and blows up there,
+	/// A rocket: the missile (an RpgItem) flies from the fire position to the target and blows up there, through GameManager.RpgExplode,
 	/// then goes back to its place.
 	/// </summary>
 	public class RpgSkill : AbsExplosiveSkill {
@@ -21,11 +21,14 @@ namespace Jalrinor.Shooter.Skills {
 			Transform missileTransform = missile.transform;
 			Vector3 localPosition = missileTransform.localPosition;
 			Quaternion localRotation = missileTransform.localRotation;
+			RpgItem rpg = SkillItem<RpgItem>(missile);
 			Vector3 position = target;
 			Singleton<TaskManager>.Instance.Proccess(new MovingTask(firePosition.position, position, missile, MISSILE_VELOCITY, true), task => {
+				missileTransform.position = position;
+				SingletonScript<GameManager>.Instance.RpgExplode(rpg);
+				Damage(rpg);
 				missileTransform.localPosition = localPosition;
 				missileTransform.localRotation = localRotation;
-				Explode(position);
 			});
 		}
 	}
