@@ -4,7 +4,7 @@
 CREATE TABLE AIInfo (ID TEXT PRIMARY KEY, MissionInfo_ID TEXT, character_id TEXT, group_id TEXT, spawn_id TEXT, gen_condition TEXT, ai_event TEXT, ai_action TEXT, tag TEXT);
 INSERT INTO AIInfo (ID, MissionInfo_ID, character_id, group_id, spawn_id, gen_condition, ai_event, ai_action, tag) VALUES
 ('AIInfo_01', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_01', 'og_time_used >= 1', '0', 'Point_01', ''),
-('AIInfo_02', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_02', 'og_time_used >= 1', '0', 'Point_02', ''),
+('AIInfo_02', 'MissionInfo_01', 'CharacterInfo12', '1', 'Point_02', 'og_time_used >= 1', '0', 'Point_02', ''),
 ('AIInfo_03', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_03', 'og_time_used >= 1', '0', 'Point_03', ''),
 ('AIInfo_04', 'MissionInfo_01', 'CharacterInfo01', '2', 'Point_04', 'group_1_killed >= 2', '0', 'Point_04', ''),
 ('AIInfo_05', 'MissionInfo_01', 'CharacterInfo01', '3', 'Point_05', 'group_2_killed >= 1', '0', 'Point_05', ''),
@@ -289,7 +289,8 @@ INSERT INTO CharacterInfo (ID, name, type, level, power, hp, atk, rage, exp, mon
 ('CharacterInfo08', 'Armored Car', 'Carrier', 3, 225, 1500, 15, 0.5, 60, 150, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_04', '', '', '', 'UI/All0.enemy_08', 'Prefabs/Carriers/carrier_01', ''),
 ('CharacterInfo09', 'Bomber', 'TNT', 2, 120, 250, 8, 0.4, 20, 40, 'WeaponInfo_01', 'WeaponInfo_02', '', '', '', 'mask_01', 'UI/All0.enemy_09', 'Prefabs/Enemies/enemy_tnt', ''),
 ('CharacterInfo10', 'Drone', 'Uav', 2, 150, 300, 10, 0.4, 20, 40, 'WeaponInfo_01', 'WeaponInfo_02', '', '', '', '', 'UI/All0.enemy_10', 'Prefabs/Carriers/uav_01', ''),
-('CharacterInfo11', 'Rival', 'Player', 1, 300, 1000, 20, 0.6, 50, 0, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_02', 'SkillInfo_01', '', 'mask_01,mask_02', 'UI/All0.enemy_11', 'Prefabs/Enemies/enemy_pvp', '');
+('CharacterInfo11', 'Rival', 'Player', 1, 300, 1000, 20, 0.6, 50, 0, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_02', 'SkillInfo_01', '', 'mask_01,mask_02', 'UI/All0.enemy_11', 'Prefabs/Enemies/enemy_pvp', ''),
+('CharacterInfo12', 'Recruit', 'Soldier', 1, 10, 200, 8, 0.3, 10, 20, 'WeaponInfo_01', 'WeaponInfo_02', 'SkillInfo_02', '', '', 'mask_01,mask_02', 'UI/All0.enemy_02', 'Prefabs/Enemies/enemy_02', '');
 
 CREATE TABLE CollectionInfo (id TEXT PRIMARY KEY, item_id TEXT, item_count INTEGER, item_icon TEXT, collection_01 TEXT, collection_01_count INTEGER, collection_02 TEXT, collection_02_count INTEGER, collection_03 TEXT, collection_03_count INTEGER, collection_04 TEXT, collection_04_count INTEGER);
 INSERT INTO CollectionInfo (id, item_id, item_count, item_icon, collection_01, collection_01_count, collection_02, collection_02_count, collection_03, collection_03_count, collection_04, collection_04_count) VALUES
@@ -383,21 +384,21 @@ INSERT INTO ItemInfo (ID, name, icon, count, count_limit, tips, price, price_cou
 
 CREATE TABLE Levelup (ID TEXT PRIMARY KEY, level INTEGER, exp INTEGER, hp INTEGER, energy INTEGER, type TEXT, count INTEGER);
 INSERT INTO Levelup (ID, level, exp, hp, energy, type, count) VALUES
-('Levelup_01', 1, 100, 300, 10, 'item02', 5),
-('Levelup_02', 2, 150, 350, 10, 'item02', 6),
-('Levelup_03', 3, 200, 400, 11, 'item02', 7),
-('Levelup_04', 4, 300, 450, 11, 'item02', 8),
-('Levelup_05', 5, 400, 500, 12, 'item02', 9),
-('Levelup_06', 6, 500, 550, 12, 'item02', 10),
-('Levelup_07', 7, 650, 600, 13, 'item02', 11),
-('Levelup_08', 8, 800, 650, 13, 'item02', 12),
-('Levelup_09', 9, 1000, 700, 14, 'item02', 13),
-('Levelup_10', 10, 1200, 750, 14, 'item02', 14),
-('Levelup_11', 11, 1500, 800, 15, 'item02', 15),
-('Levelup_12', 12, 1800, 850, 15, 'item02', 16),
-('Levelup_13', 13, 2200, 900, 16, 'item02', 17),
-('Levelup_14', 14, 2600, 950, 16, 'item02', 18),
-('Levelup_15', 15, 3000, 1000, 17, 'item02', 19);
+('Levelup_01', 1, 100, 1000, 10, 'item02', 5),
+('Levelup_02', 2, 150, 1050, 10, 'item02', 6),
+('Levelup_03', 3, 200, 1100, 11, 'item02', 7),
+('Levelup_04', 4, 300, 1150, 11, 'item02', 8),
+('Levelup_05', 5, 400, 1200, 12, 'item02', 9),
+('Levelup_06', 6, 500, 1250, 12, 'item02', 10),
+('Levelup_07', 7, 650, 1300, 13, 'item02', 11),
+('Levelup_08', 8, 800, 1350, 13, 'item02', 12),
+('Levelup_09', 9, 1000, 1400, 14, 'item02', 13),
+('Levelup_10', 10, 1200, 1450, 14, 'item02', 14),
+('Levelup_11', 11, 1500, 1500, 15, 'item02', 15),
+('Levelup_12', 12, 1800, 1550, 15, 'item02', 16),
+('Levelup_13', 13, 2200, 1600, 16, 'item02', 17),
+('Levelup_14', 14, 2600, 1650, 16, 'item02', 18),
+('Levelup_15', 15, 3000, 1700, 17, 'item02', 19);
 
 CREATE TABLE MissionGroup (ID TEXT PRIMARY KEY, group_title TEXT, group_info TEXT, group_icon TEXT, group_size TEXT, mission_group TEXT, download_urls TEXT);
 INSERT INTO MissionGroup (ID, group_title, group_info, group_icon, group_size, mission_group, download_urls) VALUES

@@ -132,8 +132,9 @@ public class AiJobTests : EngineFixture
         Assert.Equal(1500, carrier.characterInfo.currentHp);
         Fire(() => GameContext.Instance.GetKv<int>("group_2_killed", 0) >= 1);
         Assert.Equal("AIInfo_13", GameContext.Instance.GetKv<string>("carrier_gen", ""));
-        Run("wait 30");
+        for (int i = 0; i < 20 && gunner.CurrentEnum != CombatantStateType.Die; i++) Run("wait 10");
         Assert.Equal(CombatantStateType.Die, gunner.CurrentEnum);
+        Assert.True(GameManager.Instance.CurrentTime() < GameManager.Instance.gameTimer.targetTime);
         Assert.Equal("STATE_LOSE", State());
     }
 }

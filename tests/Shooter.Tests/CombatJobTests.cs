@@ -107,7 +107,7 @@ public class CombatJobTests : EngineFixture
 
         player.characterInfo.currentHp = 100;
         Run("click war_01_item_bg_01", "frames 2");
-        Assert.Equal(100 + 90, player.characterInfo.currentHp);                      // 30 % of 300
+        Assert.Equal(100 + 300, player.characterInfo.currentHp);                     // 30 % of 1000
         Assert.Equal(2, Item("SkillInfo_01").count);
 
         Run("wait 2");

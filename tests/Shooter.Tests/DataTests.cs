@@ -268,10 +268,10 @@ public class DataTests : EngineFixture
         ItemInfo energy = data.GetEnergyInfo();
         GameContext.Instance.player_exp = 250;    // the top of level 2 (100 + 150)
         data.CalcPlayerInfo();
-        Assert.Equal(new[] { 2, 350, 10, 100, 250 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit, data.currentExpStep, data.nextExpStep });
+        Assert.Equal(new[] { 2, 1050, 10, 100, 250 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit, data.currentExpStep, data.nextExpStep });
         GameContext.Instance.player_exp = 251;
         data.CalcPlayerInfo();
-        Assert.Equal(new[] { 3, 400, 11 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit });
+        Assert.Equal(new[] { 3, 1100, 11 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit });
         Assert.Equal(new[] { 3, 2 }, new[] { data.GetLevelup().level, data.GetLastLevelup().level });
 
         // after a mission ShooterTasks works the new level out on a worker thread and takes it on the main thread
@@ -284,7 +284,7 @@ public class DataTests : EngineFixture
             Thread.Sleep(2);
         }
         Assert.Equal(5, level);
-        Assert.Equal(500, levelup.hp);
+        Assert.Equal(1200, levelup.hp);
         Assert.Equal(new[] { 11, 12 }, new[] { energy.count, energy.count_limit });
         Assert.Equal(-1, data.CalcPlayerInfo(1000000, out levelup));
 

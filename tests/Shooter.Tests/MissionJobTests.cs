@@ -55,8 +55,9 @@ public class MissionJobTests : EngineFixture
         Assert.Equal("STATE_PLAYING", State());
         Assert.True(timer.CurrentTime > paused);
 
-        // a passive player is killed by the enemies long before the time is out
+        // a passive player, down to 300 of its 1000 HP, is killed by the enemies long before the time is out
         InputSoldierController player = (InputSoldierController)GameManager.Instance.inputController;
+        player.characterInfo.currentHp = 300;
         for (int i = 0; i < 40 && State() != "STATE_LOSE"; i++) Run("wait 10");
         Assert.Equal("STATE_LOSE", State());
         Assert.True(player.characterInfo.currentHp <= 0);
@@ -102,7 +103,7 @@ public class MissionJobTests : EngineFixture
         Assert.Equal("MissionInfo_01", GameManager.Instance.playingSceneParam.missionInfo.ID);
         Win();
         Assert.Equal("STATE_LEVELUP", State());
-        Assert.Equal(new[] { 120, 2, 350 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level, GameContext.Instance.player_hp });
+        Assert.Equal(new[] { 120, 2, 1050 }, new[] { GameContext.Instance.player_exp, GameContext.Instance.player_level, GameContext.Instance.player_hp });
         Assert.Equal(gold + 6, data.GetItemInfo(ShooterData.ID_GOLD).count); // level 2's reward: 6 gold
         Assert.Equal("+ 6", GameObjectPool.Instance.FindComponent<LevelupAdapter>("_UI").rewardCount.text);
         Run("click levelup_01_btn01", "frames 30");
