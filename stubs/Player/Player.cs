@@ -203,7 +203,7 @@ public static class Player
     /// <summary>A vehicle gun's stats, as its prefab holds them: shots a second from a belt of 300 (the player's gatling 10, an enemy vehicle's gun 1).</summary>
     static WeaponInfo Gun(int spe)
     {
-        return new WeaponInfo { type = WeaponInfo.TYPE_MACHINEGUN, spe = spe, cart = 300, dmgList = new[] { 40 }, dmgExtraList = new[] { 0 }, criList = new[] { 0.05f }, rldList = new[] { 2f }, accList = new[] { 80 } };
+        return new WeaponInfo { type = WeaponInfo.TYPE_MACHINEGUN, spe = spe, cart = 300, dmgList = new[] { 40 }, dmgExtraList = new[] { 0 }, criList = new[] { 5f }, rldList = new[] { 2f }, accList = new[] { 80 } };
     }
 
     public static int Main(string[] args)

@@ -255,6 +255,7 @@ public class MenuJobTests : EngineFixture, IDisposable
         Click("mainmenu_01_btn05");
         Assert.Equal("STATE_WEAPON", State);
         Assert.Equal("WeaponInfo_01", GameObject.Find("_UI").GetComponent<WeaponGoList>().GetCurrent().ID);
+        Assert.Equal("5", GameObject.Find("_UI").GetComponent<WeaponGoList>().criView.valueLabel.text); // its crit, a percent
 
         // the early unlock of the AK-47 for its 30 gold; it becomes the player's machine gun
         Click("weapon_01_btn51");
