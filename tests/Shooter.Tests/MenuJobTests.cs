@@ -102,6 +102,12 @@ public class MenuJobTests : EngineFixture, IDisposable
         Assert.Equal("STATE_READY", State);
         Assert.Equal("MissionInfo_01", GameContext.Instance.tmp_current_mission);
         Assert.Equal("Assault 1-1", Text("missionName"));
+
+        // one chapter back from the first is the last the screen counts, the tenth, with its ten missions
+        Click("ready_01_btn01");
+        Click("level_01_btn52");
+        Assert.Equal("Chapter 10", Text("chapter"));
+        Assert.Equal(Enumerable.Repeat(10, 10), All("missioninfo_01_btn201").Select(b => ((MissionInfo)b.GetComponent<NGUIClick>().obj).mission_group));
     }
 
     /// <summary>An HTTP server on 127.0.0.1 at a free port: 404 until it has the pack, then the pack.</summary>
