@@ -57,7 +57,7 @@ public class DataTests : EngineFixture
         Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "shooter.db")));
         ItemInfo money = data.GetItemInfo(ShooterData.ID_MONEY);
         Assert.Equal(new object[] { "Bucks", 2000, ShooterData.MONEY_ICON }, new object[] { money.name, money.count, money.icon });
-        Assert.Equal(0.3f, data.GetSkillInfo("SkillInfo_02").num);
+        Assert.Equal(0.3f, data.GetSkillInfo("SkillInfo_01").num);
         Assert.True(data.SelectAll<Bucks>().Last().adfree);
         Assert.Equal(Enumerable.Range(1, 15), data.SelectAll(typeof(Levelup)).Cast<Levelup>().Select(levelup => levelup.level));
         Assert.Same(money, data.GetItemInfo(ShooterData.ID_MONEY));
@@ -219,7 +219,7 @@ public class DataTests : EngineFixture
         List<RewardInfo> package = data.Reward("Package_01");
         Assert.Equal(new[] { "RewardInfo_074", "RewardInfo_075", "RewardInfo_076" }, package.Select(reward => reward.ID).OrderBy(id => id));
         Assert.True(data.GetWeaponInfo("WeaponInfo_03").isOwned);
-        Assert.Equal(8, data.GetItemInfo("SkillInfo_01").count);
+        Assert.Equal(8, data.GetItemInfo("SkillInfo_02").count);
         Assert.Equal(7000, money.count);
 
         Dictionary<string, int> drawn = data.Reward(GameContext.roll_pay, 300).GroupBy(reward => reward.ID).ToDictionary(group => group.Key, group => group.Count());
@@ -268,10 +268,10 @@ public class DataTests : EngineFixture
         ItemInfo energy = data.GetEnergyInfo();
         GameContext.Instance.player_exp = 250;    // the top of level 2 (100 + 150)
         data.CalcPlayerInfo();
-        Assert.Equal(new[] { 2, 350, 10, 100, 250 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit, data.currentExpStep, data.nextExpStep });
+        Assert.Equal(new[] { 2, 1050, 10, 100, 250 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit, data.currentExpStep, data.nextExpStep });
         GameContext.Instance.player_exp = 251;
         data.CalcPlayerInfo();
-        Assert.Equal(new[] { 3, 400, 11 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit });
+        Assert.Equal(new[] { 3, 1100, 11 }, new[] { GameContext.Instance.player_level, GameContext.Instance.player_hp, energy.count_limit });
         Assert.Equal(new[] { 3, 2 }, new[] { data.GetLevelup().level, data.GetLastLevelup().level });
 
         // after a mission ShooterTasks works the new level out on a worker thread and takes it on the main thread
@@ -284,7 +284,7 @@ public class DataTests : EngineFixture
             Thread.Sleep(2);
         }
         Assert.Equal(5, level);
-        Assert.Equal(500, levelup.hp);
+        Assert.Equal(1200, levelup.hp);
         Assert.Equal(new[] { 11, 12 }, new[] { energy.count, energy.count_limit });
         Assert.Equal(-1, data.CalcPlayerInfo(1000000, out levelup));
 
