@@ -109,16 +109,27 @@ public static class Player
                 }
                 // the screen area that turns the aim when dragged
                 Engine.SceneObject("player_drag").AddComponent<PlayerDrag>();
-                // its spawn points, ahead of the player's camera, each a cover the enemy takes there
+                // its spawn points on a line 20 m ahead of the player, 4 m apart: Point_01 straight ahead, then left and right in turn; each a cover the enemy takes there
                 HashSet<string> points = new HashSet<string>();
                 foreach (AIInfo ai in ShooterData.Instance.GetMissionAIInfos(m.ID))
                 {
                     if (!points.Add(ai.spawn_id)) continue;
                     MissionPoint point = new GameObject(ai.spawn_id).AddComponent<MissionPoint>();
                     point.tag = ai.spawn_id;
-                    point.transform.position = new Vector3(0f, 0f, 20f);
+                    int n = int.Parse(ai.spawn_id.Substring(ai.spawn_id.LastIndexOf('_') + 1)) - 1;
+                    point.transform.position = new Vector3(4f * ((n + 1) / 2) * (n % 2 == 1 ? -1 : 1), 0f, 20f);
                     Cover(point.gameObject);
                 }
+                // the terrain's ground under the feet and its far wall: the aim always lands somewhere, as the code that reads its point takes it
+                BoxCollider ground = Engine.SceneObject("terrainGround").AddComponent<BoxCollider>(), wall = Engine.SceneObject("terrainWall").AddComponent<BoxCollider>();
+                ground.center = new Vector3(0f, -1.5f, 20f);
+                ground.size = new Vector3(200f, 1f, 200f);
+                wall.center = new Vector3(0f, 30f, 60.5f);
+                wall.size = new Vector3(200f, 62f, 1f);
+                // how far a drag turns the aim (the tuning the scene's tricker holds; the settings' sensitivity scales it)
+                ShooterGameTricker tricker = Engine.SceneObject("_ShooterGameTricker").AddComponent<ShooterGameTricker>();
+                tricker.idleRotateScale = tricker.aimRotateScale = 12f;
+                tricker.sniperRotateScale = 4f;
                 // the shield button the carrier mission enables: its collider is under the UI root, away from the terrain's line of fire
                 Engine.SceneObject("war_01_shield_01").transform.position = new Vector3(0f, 1000f, 0f);
                 // the boss-coming warning, hidden until a task shows it
@@ -167,20 +178,57 @@ public static class Player
             // the bone that DummyLookAt turns holds the hands, so the weapon points where the soldier aims
             ai.leftInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
             ai.rightInfo.handTrans.parent = ai.dummyLookAt.parentTrans;
+            // the body's box reaches up to the neck; the neck and head bones carry boxes of their own that hand a hit on to the soldier (a head hit counts as one)
+            enemy.GetComponent<BoxCollider>().center = new Vector3(0f, -0.325f, 0f);
+            enemy.GetComponent<BoxCollider>().size = new Vector3(1f, 1.35f, 1f);
+            Transform neck = enemy.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck");
+            neck.localPosition = new Vector3(0f, 0.5f, 0f);
+            neck.Find("Bip001 Head").localPosition = new Vector3(0f, 0.3f, 0f);
+            foreach (Transform bone in new[] { neck, neck.Find("Bip001 Head") })
+            {
+                bone.gameObject.layer = enemy.layer;
+                bone.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+                bone.gameObject.AddComponent<WrapperCombatantController>().item = ai;
+            }
         }
-        // the carrier mission's player: the gatling on the carrier
-        GameObject gunner = Resources.Load<GameObject>("Prefabs/CarrierMission/PlayerWithCamera").transform.Find("_PlayerCarrier/player").gameObject;
+        // the carrier mission's player: the gatling on the carrier, which turns with its camera (the strafe action turns it, and the camera with it, on the carrier)
+        Transform carrierWithCamera = Resources.Load<GameObject>("Prefabs/CarrierMission/PlayerWithCamera").transform;
+        GameObject gunner = carrierWithCamera.Find("_PlayerCarrier/player").gameObject;
         gunner.AddComponent<InputBehaviorTree>();
         InputCarrierController gatling = gunner.AddComponent<InputCarrierController>();
         gatling.weapon = gunner.AddComponent<AbsGun>();
         gatling.weapon.weaponInfo = Gun(10);
         gunner.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
         gunner.layer = LayerMask.NameToLayer("Player");
-        GameObject player = Resources.Load<GameObject>("Prefabs/NormalMission/PlayerWithCamera").transform.Find("player").gameObject;
+        Camera camera;
+        StrafeAction strafe = CameraActions(carrierWithCamera, out camera).GetComponent<StrafeAction>();
+        strafe.theTransform = camera.transform;
+        strafe.ikRefrenceTrans = gunner.transform.parent;
+        strafe.ikParentTrans = gunner.transform;
+        strafe.ikChildTrans = strafe.ftTargetTransform = gunner.transform.Find("camera");
+        Transform playerWithCamera = Resources.Load<GameObject>("Prefabs/NormalMission/PlayerWithCamera").transform;
+        GameObject player = playerWithCamera.Find("player").gameObject;
         player.AddComponent<InputBehaviorTree>();
-        player.AddComponent<InputSoldierController>().weaponIndex = 0; // the first weapon in hand at the start
+        InputSoldierController soldier = player.AddComponent<InputSoldierController>();
+        soldier.weaponIndex = 0; // the first weapon in hand at the start
         player.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
         player.layer = LayerMask.NameToLayer("Player");
+        // on foot the camera stands behind the player when idle and at the player when scoped, and goes with the spine's camera bone, which aiming turns
+        Transform spine = player.transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1");
+        soldier.leftInfo.cameraTrans = soldier.rightInfo.cameraTrans = spine.Find("camera");
+        GameObject actions = CameraActions(playerWithCamera, out camera);
+        foreach (IdleAction around in new[] { actions.GetComponent<IdleAction>(), actions.GetComponent<SniperAction>() })
+        {
+            around.theTransform = camera.transform;
+            around.leverTransform = around.targetTransform = around.refrenceTrans = player.transform;
+            around.followTime = 0.2f;
+        }
+        AimAction aim = actions.GetComponent<AimAction>();
+        aim.theTransform = camera.transform;
+        aim.ikRefrenceTrans = player.transform;
+        aim.ikParentTrans = spine;
+        // its working objects and spheres on the IK and look-at layers are made at its start
+        aim.ikTempChildTrans = aim.ikTempParentTrans = aim.ikTempTargetTrans = aim.dlaTempChildTrans = aim.dlaTempParentTrans = aim.dlaTempTargetTrans = null;
         GameObject game = Resources.Load<GameObject>("Prefabs/Game");
         game.AddComponent<GameManager>();
         GameObject commanders = game.transform.Find("_GameCommander").gameObject;
@@ -190,6 +238,22 @@ public static class Player
         Resources.Load<GameObject>("Prefabs/Skill/WP_RPG_01").AddComponent<Rpg>().weaponInfo = new WeaponInfo();
         // the bullet time's particles, put out when the bullet hits
         Resources.Load<GameObject>("Prefabs/BulletTime").transform.Find("particle").gameObject.AddComponent<ParticleTimer>();
+    }
+
+    /// <summary>A player prefab's camera actions on its _CameraAction, all resting until one is entered to move its Camera/PlayerCamera.</summary>
+    static GameObject CameraActions(Transform prefab, out Camera camera)
+    {
+        camera = prefab.Find("Camera/PlayerCamera").gameObject.AddComponent<Camera>();
+        camera.tag = "MainCamera";
+        GameObject actions = prefab.Find("_CameraAction").gameObject;
+        actions.AddComponent<CameraAction>();
+        foreach (AbsCameraAction action in new AbsCameraAction[] { actions.AddComponent<IdleAction>(), actions.AddComponent<MovingAction>(), actions.AddComponent<SniperAction>(),
+            actions.AddComponent<AimAction>(), actions.AddComponent<StrafeAction>() })
+        {
+            action.targetCamera = camera;
+            action.enabled = false;
+        }
+        return actions;
     }
 
     /// <summary>A cover at the object's place, where its shirker stands.</summary>

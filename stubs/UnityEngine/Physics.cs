@@ -128,10 +128,11 @@ namespace UnityEngine
             return found;
         }
 
+        // Unity leaves the order open; the farthest hit comes first here, so the game's ShooterHitHelper, which keeps the last hit, keeps the nearest.
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             List<RaycastHit> hits = Cast(ray.origin, ray.direction, maxDistance, layerMask);
-            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            hits.Sort((a, b) => b.distance.CompareTo(a.distance));
             return hits.ToArray();
         }
 

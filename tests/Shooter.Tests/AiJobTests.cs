@@ -41,14 +41,17 @@ public class AiJobTests : EngineFixture
         return Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(c => c.name == name);
     }
 
-    static void Fire(Func<bool> until)
+    static void Fire(Func<bool> until, bool aimAtEnemies = true)
     {
-        // aim, then hold the trigger for five seconds at a time
+        // aim at an enemy (else straight ahead), then hold the trigger for five seconds at a time
         for (int i = 0; i < 60 && !until(); i++)
         {
+            AbsCombatantController enemy = GameCommander.Instance.Enemies(ShooterCamp.SELF).FirstOrDefault(e => !(e is AIHostageController) && e.CurrentEnum != CombatantStateType.Die);
+            if (aimAtEnemies && enemy != null) AimAt(enemy.transform.position);
             Run("press war_01_fire_01", "frames 5", "press war_01_fire_01");
             for (int j = 0; j < 15 && !until(); j++) Run("frames 10");
             Run("release war_01_fire_01", "frames 2");
+            if (GameManager.Instance.inputController is InputSoldierController) Run("press war_01_crouch_01", "frames 30"); // down again to turn the aim
         }
         Assert.True(until());
     }
@@ -82,7 +85,7 @@ public class AiJobTests : EngineFixture
     {
         StartMission("MissionInfo_21");
         AIHostageController hostage = Spawned<AIHostageController>("AIInfo_99");
-        Fire(() => hostage.CurrentEnum == CombatantStateType.Die);
+        Fire(() => hostage.CurrentEnum == CombatantStateType.Die, false); // straight ahead, where it stands
         Assert.Equal("Hostage", GameContext.Instance.GetKv<string>("tmp_event_trigger", ""));
         Assert.False(GameManager.Instance.gameTimer.isRunning);
         Run("wait 40");

@@ -53,19 +53,26 @@ public class CombatJobTests : EngineFixture
         InputSoldierController player = StartFirstMission();
         Assert.Equal("WeaponInfo_01", player.weapon.weaponInfo.ID);
         Assert.Equal(30, player.weapon.weaponInfo.currentCart); // the enemies' rifles of the same row don't empty the player's clip
-        IdleAction idle = (IdleAction)CameraAction.Instance.currentAction;
-        Vector3 euler = idle.euler;
-        Run("drag player_drag 100 100", "frames 5");
-        Assert.True(idle.euler.y > euler.y && idle.euler.x < euler.x); // right and up, within the cover's ranges
+        Camera camera = GameObjectPool.Instance.FindComponent<Camera>("PlayerCamera");
+        Run("drag player_drag 100 -50", "frames 5");
+        Assert.True(camera.transform.eulerAngles.y > 0 && camera.transform.eulerAngles.x > 0); // right and down
 
-        // aim, fire a burst, hide
-        Run("press war_01_fire_01", "frames 30");
+        // a wide drag turns the aim off the enemies ahead as far as the cover lets it: a burst there misses them
+        AbsCombatantController ahead = Enemies().Single(e => e.transform.position.x == 0);
+        int[] hp = Enemies().Select(e => e.characterInfo.currentHp).ToArray();
+        Run("drag player_drag 2000 0", "wait 1", "press war_01_fire_01", "frames 30");
         Assert.Equal(CombatantStateType.Aim, player.CurrentEnum);
         Assert.IsType<AimAction>(CameraAction.Instance.currentAction);
+        Assert.Equal(40f, camera.transform.eulerAngles.y, 0);
         Run("press war_01_fire_01", "frames 20", "release war_01_fire_01", "frames 10", "press war_01_crouch_01", "frames 30");
         Assert.True(player.weapon.weaponInfo.currentCart < 30);
+        Assert.Equal(hp, Enemies().Select(e => e.characterInfo.currentHp));
         Assert.Equal(CombatantStateType.Crouch, player.CurrentEnum);
         Assert.IsType<IdleAction>(CameraAction.Instance.currentAction);
+        // dragged back onto the one straight ahead, the next burst hits it
+        AimAt(ahead.transform.position);
+        Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 20", "release war_01_fire_01", "frames 10", "press war_01_crouch_01", "frames 30");
+        Assert.True(ahead.characterInfo.currentHp < hp.Max());
         Run("press war_01_reload_01", "frames 5");
         Assert.Equal(CombatantStateType.Reload, player.CurrentEnum);
         Run("wait 3");
@@ -85,6 +92,7 @@ public class CombatJobTests : EngineFixture
         Assert.Equal("WeaponInfo_02", player.weapon.weaponInfo.ID);
         Run("press war_01_fire_01", "frames 30");
         Assert.IsType<SniperAction>(CameraAction.Instance.currentAction);
+        Assert.Equal(SingletonScript<ShooterGameTricker>.Instance.sniperFov, camera.fieldOfView, 0); // zoomed in from the idle view's 30
         Run("press war_01_fire_01", "frames 5", "release war_01_fire_01", "frames 30");
         Assert.Equal(4, player.weapon.weaponInfo.currentCart);
         Run("press war_01_crouch_01", "frames 30");

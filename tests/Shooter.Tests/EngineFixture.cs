@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -29,6 +30,15 @@ public abstract class EngineFixture : IDisposable
     protected static void Run(params string[] lines)
     {
         foreach (string line in lines) Player.Run(line);
+    }
+
+    /// <summary>The drag that turns the player's aim (the camera action's yaw from its reference) onto the point, as a player who sees it drags, then a second for the camera to follow.</summary>
+    protected static void AimAt(Vector3 point)
+    {
+        AbsCameraAction action = CameraAction.Instance.currentAction;
+        Vector3 to = point - ((Component)GameManager.Instance.inputController).transform.position;
+        float yaw = (float)Math.Atan2(to.x, to.z) * Mathf.Rad2Deg - (action is StrafeAction ? ((StrafeAction)action).euler.y : ((IdleAction)action).euler.y);
+        Run("drag player_drag " + (yaw * Screen.dpi * 1.5f / (action.rotateScale * action.rotateT)).ToString(CultureInfo.InvariantCulture) + " 0", "wait 1");
     }
 
     static FieldInfo Field(Type type, string name) { return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static); }

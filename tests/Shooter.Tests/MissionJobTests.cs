@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 using Jalrinor.Cs;
 using Jalrinor.Events;
@@ -24,11 +25,15 @@ public class MissionJobTests : EngineFixture
         Assert.Equal("STATE_PLAYING", State());
     }
 
-    /// <summary>Aim, then hold the trigger: the enemies come in groups to their spawn points ahead of the camera.</summary>
+    /// <summary>Aim at an enemy, then hold the trigger: the enemies come in groups to their spawn points ahead of the camera.</summary>
     static void Win()
     {
         for (int i = 0; i < 30 && GameContext.Instance.og_enemy_killed < 6; i++)
-            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30");
+        {
+            AbsCombatantController enemy = GameCommander.Instance.Enemies(ShooterCamp.SELF).FirstOrDefault(e => e.CurrentEnum != CombatantStateType.Die);
+            if (enemy != null) AimAt(enemy.transform.position);
+            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30", "press war_01_crouch_01", "frames 30");
+        }
         Assert.Equal(6, GameContext.Instance.og_enemy_killed);
         Run("wait 10");
     }
