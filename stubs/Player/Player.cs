@@ -157,8 +157,8 @@ public static class Player
         BoxCollider drumBox = drum.AddComponent<BoxCollider>();
         drumBox.center = new Vector3(0f, 0f, -1.5f);
         drumBox.size = new Vector3(1f, 1.2f, 1f);
-        // the soldiers, the boss, the hostage, the carrier and the UAV that missions' CharacterInfo.path names, shot at on their box colliders
-        foreach (string path in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03", "Prefabs/Enemies/enemy_04", "Prefabs/Enemies/enemy_pvp",
+        // the soldiers, the TNT bomber, the boss, the hostage, the carrier and the UAV that missions' CharacterInfo.path names, shot at on their box colliders
+        foreach (string path in new[] { "Prefabs/Enemies/enemy_01", "Prefabs/Enemies/enemy_02", "Prefabs/Enemies/enemy_03", "Prefabs/Enemies/enemy_04", "Prefabs/Enemies/enemy_tnt", "Prefabs/Enemies/enemy_pvp",
             "Prefabs/Enemies/boss_01", "Prefabs/Enemies/hostage_01", "Prefabs/Carriers/carrier_01", "Prefabs/Carriers/uav_01" })
         {
             GameObject enemy = Resources.Load<GameObject>(path);

@@ -94,6 +94,21 @@ public class AiJobTests : EngineFixture
     }
 
     [Fact]
+    public void TheBomberLetBePlantsHisChargeAndItBlowsUpTheDefuseMissionFifteenSecondsLater()
+    {
+        StartMission("MissionInfo_41");
+        AISoldierController bomber = Spawned<AISoldierController>("AIInfo_197");
+        for (int i = 0; i < 10 && bomber.CurrentEnum != CombatantStateType.TNT; i++) Run("wait 1");
+        Assert.Equal(CombatantStateType.TNT, bomber.CurrentEnum);
+        Run("wait 14");
+        Assert.True(GameManager.Instance.gameTimer.isRunning);
+        Run("wait 2");
+        Assert.Equal("TNT", GameContext.Instance.GetKv<string>("tmp_event_trigger", ""));
+        Assert.False(GameManager.Instance.gameTimer.isRunning);
+        Assert.Equal("Bomb was detonated", SingletonScript<UIToaster>.Instance.toastLabel.text);
+    }
+
+    [Fact]
     public void TheBossComesWithItsWarningAfterTheFirstGroupAndTakesACoverOfItsOwn()
     {
         StartMission("MissionInfo_05");
@@ -135,7 +150,7 @@ public class AiJobTests : EngineFixture
         Assert.Equal(1500, carrier.characterInfo.currentHp);
         Fire(() => GameContext.Instance.GetKv<int>("group_2_killed", 0) >= 1);
         Assert.Equal("AIInfo_13", GameContext.Instance.GetKv<string>("carrier_gen", ""));
-        Run("wait 30");
+        for (int i = 0; i < 12 && gunner.CurrentEnum != CombatantStateType.Die; i++) Run("wait 10");
         Assert.Equal(CombatantStateType.Die, gunner.CurrentEnum);
         Assert.Equal("STATE_LOSE", State());
     }

@@ -43,6 +43,8 @@ namespace Jalrinor.Ai.BehaviorTree
 
         public virtual void StartBt()
         {
+            // a start while a run goes on (Restart at a spawn, then the Start message) begins it afresh: two runs would step one tick twice a frame
+            this.StopAllCoroutines();
             this.started = true;
             this.StartCoroutine(this.Run());
         }
