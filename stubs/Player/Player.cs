@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using Jalrinor.Cs;
+using Jalrinor.Events;
 using Jalrinor.Excel;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -143,6 +145,8 @@ public static class Player
                     cover.transform.position = new Vector3(0f, 0f, 20f);
                     Cover(cover);
                 }
+                // the fourth desert holds a teammate
+                if (f.Name == nameof(R.Scene.Terrain_Desert_2Desert_4)) Teammate();
             };
         }
         // The soldiers' skinned-mesh hit colliders are art that isn't here: shots hit their box colliders.
@@ -257,11 +261,41 @@ public static class Player
     }
 
     /// <summary>A cover at the object's place, where its shirker stands.</summary>
-    static void Cover(GameObject go)
+    static BaseBlindage Cover(GameObject go)
     {
         BaseBlindage cover = go.AddComponent<BaseBlindage>();
         cover.shirkerPosition = go.transform;
         cover.blindageInfo = new AbsBlindage.BlindageInfo();
+        return cover;
+    }
+
+    /// <summary>A teammate, his gun in the hand his aiming bone turns, and his cover left of the player's. He joins when LoadPlaying
+    /// has staged the mission: his Start takes the game's commanders, which come with it.</summary>
+    static void Teammate()
+    {
+        TeammateBlindageGroup group = Engine.SceneObject(R.GameObject._TeammateBlindageGroup).AddComponent<TeammateBlindageGroup>();
+        group.defaultBlindage = Cover(Engine.SceneObject(R.GameObject.teammateBlindage1));
+        group.defaultBlindage.transform.parent = group.transform;
+        group.defaultBlindage.transform.position = new Vector3(-7f, 0f, 0f);
+        GameObject mate = Engine.SceneObject("teammate");
+        mate.SetActive(false);
+        mate.transform.position = new Vector3(-7f, 0f, -4f);
+        mate.layer = LayerMask.NameToLayer("Teammate");
+        mate.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        // his aim turns him and the bone that holds his hands, resting until he aims
+        mate.AddComponent<LookAt>().enabled = false;
+        DummyLookAt hands = mate.AddComponent<DummyLookAt>();
+        hands.enabled = false;
+        mate.AddComponent<TeammateBehaviorTree>();
+        TeammateSoldierController teammate = mate.AddComponent<TeammateSoldierController>();
+        teammate.characterInfo.rage = 0.5f;
+        teammate.leftInfo.handTrans.parent = teammate.rightInfo.handTrans.parent = hands.parentTrans;
+        hands.childTrans = teammate.leftInfo.handTrans;
+        teammate.weapon = teammate.leftInfo.handTrans.Find("gun").gameObject.AddComponent<AbsGun>();
+        teammate.weapon.SetWeaponInfo(ShooterData.Instance.GetWeaponInfo("WeaponInfo_01").DeepClone<WeaponInfo>());
+        Action<LoadPlaying> join = null;
+        join = staged => { EventManager.Instance.Unregister(join); mate.SetActive(true); };
+        EventManager.Instance.Register(join);
     }
 
     /// <summary>A vehicle gun's stats, as its prefab holds them: shots a second from a belt of 300 (the player's gatling 10, an enemy vehicle's gun 1).</summary>

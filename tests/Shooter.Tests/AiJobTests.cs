@@ -59,23 +59,12 @@ public class AiJobTests : EngineFixture
     [Fact]
     public void ATeammateAtItsCoverTakesAnEnemyAsTargetAndKillsItWhileThePlayerHoldsFire()
     {
-        StartMission("MissionInfo_01");
-        // a teammate as a scene holds it: its tree, its controller and gun in the hand the aiming bone turns, its cover
-        GameObject mate = Engine.SceneObject("teammate");
-        mate.SetActive(false);
-        mate.AddComponent<TeammateBehaviorTree>();
-        TeammateSoldierController teammate = mate.AddComponent<TeammateSoldierController>();
-        teammate.characterInfo.rage = 0.5f;
-        teammate.leftInfo.handTrans.parent = teammate.dummyLookAt.parentTrans;
-        teammate.weapon = Engine.SceneObject("gun").AddComponent<AbsGun>();
-        teammate.weapon.SetWeaponInfo(ShooterData.Instance.GetWeaponInfo("WeaponInfo_01").DeepClone<WeaponInfo>());
-        teammate.weapon.transform.parent = teammate.leftInfo.handTrans;
-        Engine.SceneObject("_TeammateBlindageGroup").AddComponent<TeammateBlindageGroup>().defaultBlindage = mate.AddComponent<BaseBlindage>();
-        mate.SetActive(true);
-
-        for (int i = 0; i < 60 && GameContext.Instance.og_enemy_killed == 0; i++) Run("wait 1");
+        StartMission("MissionInfo_15"); // its terrain, the fourth desert, holds a teammate
+        TeammateSoldierController teammate = (TeammateSoldierController)Object.FindObjectOfType(typeof(TeammateSoldierController));
+        for (int i = 0; i < 90 && GameContext.Instance.og_enemy_killed == 0; i++) Run("wait 1");
         Assert.True(GameContext.Instance.og_enemy_killed > 0);
         Assert.Equal(0, GameContext.Instance.og_shot_count);
+        Assert.Same(AbsSingletonBlindageGroup<TeammateBlindageGroup>.Instance.defaultBlindage, teammate.blindage);
         Assert.IsType<AISoldierController>(teammate.Target);
         Assert.Contains(Object.FindObjectsOfType(typeof(AISoldierController)).Cast<AISoldierController>(), c => c.CurrentEnum == CombatantStateType.Die);
     }
