@@ -364,13 +364,21 @@ public static class Player
     /// <summary>What NGUI's UICamera does when the player touches the widget of that name.</summary>
     static void Notify(string name, string message, object value)
     {
+        // NAME#N: the N-th active object of that name in the dump, as a list's views share their template's name
+        int hash = name.LastIndexOf('#'), nth = hash > 0 ? int.Parse(name.Substring(hash + 1)) : 1;
+        if (hash > 0) name = name.Substring(0, hash);
         GameObject go = null;
         foreach (Object o in Resources.FindObjectsOfTypeAll(typeof(GameObject)))
         {
             GameObject g = (GameObject)o;
             if (!Named(g.transform, name)) continue;
-            if (g.activeInHierarchy) { go = g; break; }
-            if (go == null) go = g;
+            if (g.activeInHierarchy && --nth == 0) { go = g; break; }
+            if (go == null && !g.activeInHierarchy) go = g;
+        }
+        if (hash > 0 && nth > 0)
+        {
+            Console.Out.WriteLine("? fewer active objects named " + name);
+            return;
         }
         if (go != null && !go.activeInHierarchy)
         {
