@@ -141,6 +141,7 @@ public class AiJobTests : EngineFixture
         Assert.Equal("AIInfo_13", GameContext.Instance.GetKv<string>("carrier_gen", ""));
         for (int i = 0; i < 12 && gunner.CurrentEnum != CombatantStateType.Die; i++) Run("wait 10");
         Assert.Equal(CombatantStateType.Die, gunner.CurrentEnum);
+        Run("wait 5");
         Assert.Equal("STATE_LOSE", State());
     }
 }
