@@ -41,14 +41,17 @@ public class AiJobTests : EngineFixture
         return Object.FindObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(c => c.name == name);
     }
 
-    static void Fire(Func<bool> until)
+    static void Fire(Func<bool> until, bool aimAtEnemies = true)
     {
-        // aim, then hold the trigger for five seconds at a time
+        // aim at an enemy (else straight ahead), then hold the trigger for five seconds at a time
         for (int i = 0; i < 60 && !until(); i++)
         {
+            AbsCombatantController enemy = GameCommander.Instance.Enemies(ShooterCamp.SELF).FirstOrDefault(e => !(e is AIHostageController) && e.CurrentEnum != CombatantStateType.Die);
+            if (aimAtEnemies && enemy != null) AimAt(enemy.transform.position);
             Run("press war_01_fire_01", "frames 5", "press war_01_fire_01");
             for (int j = 0; j < 15 && !until(); j++) Run("frames 10");
             Run("release war_01_fire_01", "frames 2");
+            if (GameManager.Instance.inputController is InputSoldierController) Run("press war_01_crouch_01", "frames 30"); // down again to turn the aim
         }
         Assert.True(until());
     }
@@ -56,23 +59,12 @@ public class AiJobTests : EngineFixture
     [Fact]
     public void ATeammateAtItsCoverTakesAnEnemyAsTargetAndKillsItWhileThePlayerHoldsFire()
     {
-        StartMission("MissionInfo_01");
-        // a teammate as a scene holds it: its tree, its controller and gun in the hand the aiming bone turns, its cover
-        GameObject mate = Engine.SceneObject("teammate");
-        mate.SetActive(false);
-        mate.AddComponent<TeammateBehaviorTree>();
-        TeammateSoldierController teammate = mate.AddComponent<TeammateSoldierController>();
-        teammate.characterInfo.rage = 0.5f;
-        teammate.leftInfo.handTrans.parent = teammate.dummyLookAt.parentTrans;
-        teammate.weapon = Engine.SceneObject("gun").AddComponent<AbsGun>();
-        teammate.weapon.SetWeaponInfo(ShooterData.Instance.GetWeaponInfo("WeaponInfo_01").DeepClone<WeaponInfo>());
-        teammate.weapon.transform.parent = teammate.leftInfo.handTrans;
-        Engine.SceneObject("_TeammateBlindageGroup").AddComponent<TeammateBlindageGroup>().defaultBlindage = mate.AddComponent<BaseBlindage>();
-        mate.SetActive(true);
-
-        for (int i = 0; i < 60 && GameContext.Instance.og_enemy_killed == 0; i++) Run("wait 1");
+        StartMission("MissionInfo_15"); // its terrain, the fourth desert, holds a teammate
+        TeammateSoldierController teammate = (TeammateSoldierController)Object.FindObjectOfType(typeof(TeammateSoldierController));
+        for (int i = 0; i < 90 && GameContext.Instance.og_enemy_killed == 0; i++) Run("wait 1");
         Assert.True(GameContext.Instance.og_enemy_killed > 0);
         Assert.Equal(0, GameContext.Instance.og_shot_count);
+        Assert.Same(AbsSingletonBlindageGroup<TeammateBlindageGroup>.Instance.defaultBlindage, teammate.blindage);
         Assert.IsType<AISoldierController>(teammate.Target);
         Assert.Contains(Object.FindObjectsOfType(typeof(AISoldierController)).Cast<AISoldierController>(), c => c.CurrentEnum == CombatantStateType.Die);
     }
@@ -82,12 +74,27 @@ public class AiJobTests : EngineFixture
     {
         StartMission("MissionInfo_21");
         AIHostageController hostage = Spawned<AIHostageController>("AIInfo_99");
-        Fire(() => hostage.CurrentEnum == CombatantStateType.Die);
+        Fire(() => hostage.CurrentEnum == CombatantStateType.Die, false); // straight ahead, where it stands
         Assert.Equal("Hostage", GameContext.Instance.GetKv<string>("tmp_event_trigger", ""));
         Assert.False(GameManager.Instance.gameTimer.isRunning);
         Run("wait 40");
         Assert.Equal("STATE_LOSE", State());
         Assert.Equal("Hostage has been killed", SingletonScript<UIToaster>.Instance.toastLabel.text);
+    }
+
+    [Fact]
+    public void TheBomberLetBePlantsHisChargeAndItBlowsUpTheDefuseMissionFifteenSecondsLater()
+    {
+        StartMission("MissionInfo_41");
+        AISoldierController bomber = Spawned<AISoldierController>("AIInfo_197");
+        for (int i = 0; i < 10 && bomber.CurrentEnum != CombatantStateType.TNT; i++) Run("wait 1");
+        Assert.Equal(CombatantStateType.TNT, bomber.CurrentEnum);
+        Run("wait 14");
+        Assert.True(GameManager.Instance.gameTimer.isRunning);
+        Run("wait 2");
+        Assert.Equal("TNT", GameContext.Instance.GetKv<string>("tmp_event_trigger", ""));
+        Assert.False(GameManager.Instance.gameTimer.isRunning);
+        Assert.Equal("Bomb was detonated", SingletonScript<UIToaster>.Instance.toastLabel.text);
     }
 
     [Fact]
@@ -135,6 +142,7 @@ public class AiJobTests : EngineFixture
         for (int i = 0; i < 20 && gunner.CurrentEnum != CombatantStateType.Die; i++) Run("wait 10");
         Assert.Equal(CombatantStateType.Die, gunner.CurrentEnum);
         Assert.True(GameManager.Instance.CurrentTime() < GameManager.Instance.gameTimer.targetTime);
+        Run("wait 5");
         Assert.Equal("STATE_LOSE", State());
     }
 }
