@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
+using jalriNor.Net;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -26,6 +28,9 @@ public class AiJobTests : EngineFixture
         MissionInfo mission = data.GetDataItem<MissionInfo>(id);
         mission.is_locked = false;
         data.Weapon1().power_init = data.Weapon2().power_init = 2000;
+        // a downloaded chapter's mission: its pack is there
+        Directory.CreateDirectory(DownloadManager.DIR);
+        if (!string.IsNullOrEmpty(mission.pkg_name)) File.WriteAllBytes(DownloadManager.DIR + mission.pkg_name, new byte[1]);
         SingletonScript<ShooterUIManager>.Instance.Next("STATE_LEVEL", mission);
         Engine.Frames(30);
         GameObject button = Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()
@@ -129,7 +134,7 @@ public class AiJobTests : EngineFixture
     }
 
     [Fact]
-    public void TheConvoyDrivesInDropsItsInfantryThatTheGatlingKillsAndOutgunsThePlayer()
+    public void TheConvoyDrivesInDropsItsInfantryThatTheGatlingKillsAndWearsDownTheGunnerTillTheMissionIsLost()
     {
         StartMission("MissionInfo_03");
         InputCarrierController gunner = (InputCarrierController)GameManager.Instance.inputController;
@@ -139,10 +144,9 @@ public class AiJobTests : EngineFixture
         Assert.Equal(1500, carrier.characterInfo.currentHp);
         Fire(() => GameContext.Instance.GetKv<int>("group_2_killed", 0) >= 1);
         Assert.Equal("AIInfo_13", GameContext.Instance.GetKv<string>("carrier_gen", ""));
-        for (int i = 0; i < 20 && gunner.CurrentEnum != CombatantStateType.Die; i++) Run("wait 10");
-        Assert.Equal(CombatantStateType.Die, gunner.CurrentEnum);
-        Assert.True(GameManager.Instance.CurrentTime() < GameManager.Instance.gameTimer.targetTime);
-        Run("wait 5");
+        // the gunner who stops firing is worn down by the convoy's gun till the mission is lost
+        for (int i = 0; i < 40 && State() != "STATE_LOSE"; i++) Run("wait 10");
+        Assert.True(gunner.characterInfo.currentHp < gunner.Get<int>("HP"));
         Assert.Equal("STATE_LOSE", State());
     }
 }

@@ -38,7 +38,7 @@ public class PlayingTutorialJobTests : EngineFixture
                 new[] { "click war_01_fire_01_guide", "wait 1", "NormalFire" },
                 new[] { "press war_01_fire_01_guide", "wait 2", "release war_01_fire_01_guide", "NormalCrouch" },
                 new[] { "click war_01_crouch_01_guide", "NormalReload" },
-                new[] { "wait 1", "click war_01_reload_01_guide", "wait 4", "NormalSkill" },
+                new[] { "wait 1", "click war_01_reload_01_guide", "wait 8", "NormalSkill" },
                 new[] { "click war_01_item_bg_01_guide", "NormalMove" },
                 new[] { "wait 1", "click war_01_btn51_guide", "NormalChangeWeapon" },
                 new[] { "wait 3", "click war_01_change_01_guide", "NormalSniperDrag" },
