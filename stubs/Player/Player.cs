@@ -89,9 +89,17 @@ public static class Player
             SpecialSaleTime sale = Engine.SceneObject(R.GameObject.SpecialSaleTime).AddComponent<SpecialSaleTime>();
             sale.us.name = R.GameObject.mainmenu_01_special_01;
             sale.ul.name = R.GameObject.mainmenu_01_special_txt01;
-            // the rename dialogs' labels, in their dialogs: a name's keyboard is read while its dialog is open
-            Engine.SceneObject(R.GameObject.pvp_name_txt104).transform.parent = Engine.SceneObject(R.GameObject.pvp_name_pvpname01).transform;
-            Engine.SceneObject(R.GameObject.pvp_name_txt105).transform.parent = Engine.SceneObject(R.GameObject.pvp_name_pvpname02).transform;
+            // the button on the main menu, hidden with it: MainState shows the panel, then the button as the sale is
+            GameObject mainMenu = Engine.SceneObject(R.GameObject.mainmenu_01panel);
+            sale.us.transform.parent = sale.ul.transform.parent = mainMenu.transform;
+            mainMenu.SetActive(false);
+            // the rename dialogs' labels and buttons in their dialogs, closed till their states open them: a name's keyboard is read
+            // while its dialog is open, and a closed dialog's button takes no touch
+            GameObject nameInput = Engine.SceneObject(R.GameObject.pvp_name_pvpname01), nameCost = Engine.SceneObject(R.GameObject.pvp_name_pvpname02);
+            Engine.SceneObject(R.GameObject.pvp_name_txt104).transform.parent = Engine.SceneObject(R.GameObject.NameInputDialog).transform.parent = nameInput.transform;
+            Engine.SceneObject(R.GameObject.pvp_name_txt105).transform.parent = Engine.SceneObject(R.GameObject.NameCostDialog).transform.parent = nameCost.transform;
+            nameInput.SetActive(false);
+            nameCost.SetActive(false);
             SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
             slyder.gameObject.AddComponent<UISlyder>();
             for (int i = 0; i < 12; i++)

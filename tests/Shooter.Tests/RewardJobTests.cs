@@ -211,6 +211,13 @@ public class RewardJobTests : EngineFixture
         Engine.Frames(30);
         Assert.Equal("STATE_MAIN", State);
         Assert.False(ShooterData.Instance.GetWeaponInfo("WeaponInfo_04").isSpecialSale);
+
+        // the main scene loaded on another screen (as back from a mission): the main menu's button is not there to touch
+        ShooterSceneParam.SetSceneParam("ShooterMain", new MainSceneParam { uiStateName = "STATE_LEVEL" });
+        Application.LoadLevel(R.Scene.ShooterLoading);
+        Engine.Frames(60);
+        Click("mainmenu_01_special_01");
+        Assert.Equal("STATE_LEVEL", State);
     }
 
     [Fact]

@@ -178,7 +178,7 @@ public class UIJobTests : EngineFixture
             Engine.Frames(30);
             Run("click pvp_rename", "frames 15", "type Al", "frames 5");
             Assert.Equal("STATE_NAME_COST", this.ui.currentStateName);
-            Positive("NameCostDialog");
+            Run("click positiveBtn", "frames 15");  // the shown dialog's: the closed name dialog's takes no touch
             Assert.Equal("Al", GameContext.Instance.player_name);
             Assert.Equal(1500, ShooterData.Instance.GetItemInfo(ShooterData.ID_MONEY).count);
 
