@@ -3,7 +3,7 @@
 
 CREATE TABLE AIInfo (ID TEXT PRIMARY KEY, MissionInfo_ID TEXT, character_id TEXT, group_id TEXT, spawn_id TEXT, gen_condition TEXT, ai_event TEXT, ai_action TEXT, tag TEXT);
 INSERT INTO AIInfo (ID, MissionInfo_ID, character_id, group_id, spawn_id, gen_condition, ai_event, ai_action, tag) VALUES
-('AIInfo_01', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_01', 'og_time_used >= 1', '0', 'Point_01', ''),
+('AIInfo_01', 'MissionInfo_01', 'CharacterInfo12', '1', 'Point_01', 'og_time_used >= 1', '0', 'Point_01', ''),
 ('AIInfo_02', 'MissionInfo_01', 'CharacterInfo12', '1', 'Point_02', 'og_time_used >= 1', '0', 'Point_02', ''),
 ('AIInfo_03', 'MissionInfo_01', 'CharacterInfo01', '1', 'Point_03', 'og_time_used >= 1', '0', 'Point_03', ''),
 ('AIInfo_04', 'MissionInfo_01', 'CharacterInfo01', '2', 'Point_04', 'group_1_killed >= 2', '0', 'Point_04', ''),

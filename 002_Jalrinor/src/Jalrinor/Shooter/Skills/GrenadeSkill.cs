@@ -33,6 +33,8 @@ namespace Jalrinor.Shooter.Skills {
 			GrenadeItem grenade = SkillItem<GrenadeItem>(thrown);
 			Vector3 position = dstPosition;
 			Singleton<TaskManager>.Instance.Proccess(new ParabolaTask(srcPosition, position, thrown), task => {
+				// a grenade still in the air when its mission is left went with the scene: nothing blows up in the next one
+				if (thrown == null) return;
 				thrown.transform.position = position;
 				SingletonScript<GameManager>.Instance.GrenadeExplode(grenade);
 				Damage(grenade);

@@ -24,6 +24,8 @@ namespace Jalrinor.Shooter.Skills {
 			RpgItem rpg = SkillItem<RpgItem>(missile);
 			Vector3 position = target;
 			Singleton<TaskManager>.Instance.Proccess(new MovingTask(firePosition.position, position, missile, MISSILE_VELOCITY, true), task => {
+				// a rocket still in flight when its mission is left went with the scene
+				if (missile == null) return;
 				missileTransform.position = position;
 				SingletonScript<GameManager>.Instance.RpgExplode(rpg);
 				Damage(rpg);
