@@ -20,6 +20,8 @@ public static class Player
         Engine.Scenes[R.Scene.ShooterLoading] = () =>
         {
             new GameObject("SceneLoading").AddComponent<SceneLoading>().defaultLoading = R.Scene.ShooterMain;
+            // UniRx's dispatcher, there from the first scene on, on the frame loop's thread: the downloads' workers post their reports to it
+            new GameObject("MainThreadDispatcher").AddComponent<UniRx.MainThreadDispatcher>();
             // the UI manager, kept from the first scene on (a later copy goes), here in its loading state
             ShooterUIManager uiManager = Engine.SceneObject("_ShooterUIManager").AddComponent<ShooterUIManager>();
             uiManager.IsDontDestroy = uiManager.IsDestroyGameObject = true;

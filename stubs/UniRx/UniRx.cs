@@ -142,7 +142,9 @@ namespace UniRx
         private void Awake()
         {
             engineThread = Thread.CurrentThread.ManagedThreadId;
-            if (host == null) host = this;
+            // a scene's own dispatcher survives scene loads as a made one does; a later copy goes
+            if (host == null) { host = this; DontDestroyOnLoad(gameObject); }
+            else if (!ReferenceEquals(host, this)) Destroy(gameObject);
         }
 
         private void Update()

@@ -179,7 +179,6 @@ public class MenuJobTests : EngineFixture, IDisposable
                 MissionInfoAdapter pack = (MissionInfoAdapter)Object.FindObjectOfType(typeof(MissionInfoAdapter));
                 Assert.True(pack.isDownload);
 
-                UniRx.MainThreadDispatcher.Post(() => { });    // the dispatcher runs, as it does in the player by now, for the worker's reports
                 Click("downloadClick");
                 FramesUntil(() => SingletonScript<UIToaster>.Instance.toastLabel.text == "Network connect failed!");
                 Assert.Equal("Network connect failed!", SingletonScript<UIToaster>.Instance.toastLabel.text);
