@@ -35,14 +35,21 @@ public static class Player
             skills.skill1.buy.name = "ready_01_panelitem01";
             skills.skill2.buy.name = "ready_01_panelitem02";
             skills.skill3.buy.name = "ready_01_panelitem03";
+            foreach (SkillAdapter.SkillView view in new[] { skills.randomSkill, skills.skill1, skills.skill2, skills.skill3 })
+                Under(R.GameObject.ready_01panel, view.icon, view.name, view.count, view.priceIcon, view.price, view.buy, view.tips);
+            Under(R.GameObject.ready_01panel, skills.randomSkillDescription);
             // the player's first weapon on the main menu and on the ready panel, its button opening the weapons
-            ui.AddComponent<WeaponAdapter>().button.name = "mainmenu_01_btn05";
-            ui.AddComponent<WeaponAdapter>().button.name = "ready_01_btn05";
-            // the shop's packages, chests and weapons in their tabs' scroll views, their lists read at the scene's start
-            Engine.SceneObject("ShopAdapter").AddComponent<ShopAdapter>().transform.parent = Engine.SceneObject("special_01_scroll01").transform;
-            Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().transform.parent = Engine.SceneObject("special_01_scroll02").transform;
-            Engine.SceneObject("ShopAssualtAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll03").transform;
-            Engine.SceneObject("ShopSniperAdapter").AddComponent<ShopWeaponAdapter>().transform.parent = Engine.SceneObject("special_01_scroll04").transform;
+            foreach (string panel in new[] { R.GameObject.mainmenu_01panel, R.GameObject.ready_01panel })
+            {
+                WeaponAdapter weapon = ui.AddComponent<WeaponAdapter>();
+                weapon.button.name = panel == R.GameObject.ready_01panel ? "ready_01_btn05" : "mainmenu_01_btn05";
+                Under(panel, weapon.icon, weapon.typeIcon, weapon.weaponName, weapon.power, weapon.button);
+            }
+            // the shop's packages, chests and weapons: their lists read at the scene's start, their rows in their tabs' scroll views in the shop's panel
+            ShopWeaponAdapter assaults = Engine.SceneObject("ShopAssualtAdapter").AddComponent<ShopWeaponAdapter>(), snipers = Engine.SceneObject("ShopSniperAdapter").AddComponent<ShopWeaponAdapter>();
+            Under(R.GameObject.special_01panel, Under("special_01_scroll01", Engine.SceneObject("ShopAdapter").AddComponent<ShopAdapter>().template.transform).transform,
+                Under("special_01_scroll02", Engine.SceneObject("ChestAdapter").AddComponent<ChestAdapter>().template.transform).transform,
+                Under("special_01_scroll03", assaults.template.transform, assaults.uiTable).transform, Under("special_01_scroll04", snipers.template.transform, snipers.uiTable).transform);
             // the energy refill listens to the background timer from the start: one manager, kept across the scene's loads as _Handler is
             EnergyManager energyManager = Engine.SceneObject("_EnergyManager").AddComponent<EnergyManager>();
             energyManager.IsDontDestroy = energyManager.IsDestroyGameObject = true;
@@ -54,23 +61,23 @@ public static class Player
             EnergyBuyAdapter energy = Engine.SceneObject("EnergyBuyAdapter").AddComponent<EnergyBuyAdapter>();
             energy.fullEnergyBtn.name = "energy_01_btn11";
             energy.extraSlotBtn.name = "energy_01_btn12";
-            // the PvP panel, shown in PvP only
-            Engine.SceneObject("pvppanel").SetActive(false);
+            Under(R.GameObject.energy_01panel, energy);
             // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart
             Engine.SceneObject("weapon_01_btn31").transform.parent = Engine.SceneObject("weapon_01_panel51").transform;
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
             Engine.SceneObject("MainMenuTutorialManager").AddComponent<MainMenuTutorialManager>();
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
             Engine.SceneObject("mainmenu_01_gold01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_GOLD;
-            Engine.SceneObject("Settings").AddComponent<SettingAdapter>();
+            Under(R.GameObject.setting_01panel, Engine.SceneObject("Settings").AddComponent<SettingAdapter>());
             // the sound manager (kept across scenes) and the buttons' sounds
             Object.Instantiate(Resources.Load<GameObject>(R.Resources.Prefabs____ShooterSoundManager)).name = R.GameObject._ShooterSoundManager;
             Engine.SceneObject(R.GameObject.SoundUIHandler).AddComponent<SoundUIHandler>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
-            // the lists' rows in their panels, hidden with them
-            ui.AddComponent<DailyRewardAdapter>().template.transform.parent = Engine.SceneObject("dailyreward_01panel").transform;
-            ui.AddComponent<DailyChallengeAdapter>().template.transform.parent = Engine.SceneObject("dailychanllenge_01panel").transform;
-            ui.AddComponent<AchievementAdapter>().template.transform.parent = Engine.SceneObject("achievenment_01panel").transform;
+            // the lists' rows in their panels, hidden with them (the missions' rows and download button with their chapter's list)
+            Under("level_01panel", ui.AddComponent<MissionGroupAdapter>().missionInfoAdapter.transform);
+            Under("dailyreward_01panel", ui.AddComponent<DailyRewardAdapter>().template.transform);
+            Under("dailychanllenge_01panel", ui.AddComponent<DailyChallengeAdapter>().template.transform);
+            Under("achievenment_01panel", ui.AddComponent<AchievementAdapter>().template.transform);
             // the shop panel's one list and title, which the bucks and the golds both fill (their states show the same panel)
             BucksAdapter bucks = ui.AddComponent<BucksAdapter>();
             GoldsAdapter golds = ui.AddComponent<GoldsAdapter>();
@@ -79,8 +86,9 @@ public static class Player
             golds.template = bucks.template;
             golds.views = bucks.views;
             golds.title = bucks.title;
-            bucks.template.transform.parent = bucks.title.transform.parent = Engine.SceneObject("shop_01panel").transform;
-            ui.AddComponent<CollectionAdapter>();
+            Under("shop_01panel", bucks.template.transform, bucks.title);
+            CollectionAdapter collections = ui.AddComponent<CollectionAdapter>();
+            Under("card_01panel", collections.template.transform, collections.uiTable);
             // the badges with their counts (hidden at none), and the special sale's time on its button (hidden with no sale)
             foreach (string name in new[] { R.GameObject.AchivementCount, R.GameObject.AchivementCountReady }) Engine.SceneObject(name).AddComponent<AchievementCount>();
             foreach (string name in new[] { R.GameObject.DailyChallengeCount, R.GameObject.DailyChallengeCountReady }) Engine.SceneObject(name).AddComponent<DailyChallengeCount>();
@@ -90,16 +98,18 @@ public static class Player
             sale.us.name = R.GameObject.mainmenu_01_special_01;
             sale.ul.name = R.GameObject.mainmenu_01_special_txt01;
             // the button on the main menu, hidden with it: MainState shows the panel, then the button as the sale is
-            GameObject mainMenu = Engine.SceneObject(R.GameObject.mainmenu_01panel);
-            sale.us.transform.parent = sale.ul.transform.parent = mainMenu.transform;
-            mainMenu.SetActive(false);
-            // the rename dialogs' labels and buttons in their dialogs, closed till their states open them: a name's keyboard is read
-            // while its dialog is open, and a closed dialog's button takes no touch
-            GameObject nameInput = Engine.SceneObject(R.GameObject.pvp_name_pvpname01), nameCost = Engine.SceneObject(R.GameObject.pvp_name_pvpname02);
-            Engine.SceneObject(R.GameObject.pvp_name_txt104).transform.parent = Engine.SceneObject(R.GameObject.NameInputDialog).transform.parent = nameInput.transform;
-            Engine.SceneObject(R.GameObject.pvp_name_txt105).transform.parent = Engine.SceneObject(R.GameObject.NameCostDialog).transform.parent = nameCost.transform;
-            nameInput.SetActive(false);
-            nameCost.SetActive(false);
+            Under(R.GameObject.mainmenu_01panel, sale.us, sale.ul);
+            // the dialogs and the rename labels in their panels, closed till their states open them: a name's keyboard is read while
+            // its dialog is open, and a closed dialog's buttons take no touch
+            string[] dialogs = { R.GameObject.pvp_name_pvpname01, R.GameObject.NameInputDialog, R.GameObject.pvp_name_pvpname01, R.GameObject.pvp_name_txt104,
+                R.GameObject.pvp_name_pvpname02, R.GameObject.NameCostDialog, R.GameObject.pvp_name_pvpname02, R.GameObject.pvp_name_txt105,
+                "tips_dialogpanel", "TipsDialog", "reward_dialogpanel", "RewardDialog", "needupgrade_dialogpanel", "NeedUpgradeDialog",
+                "skilltips_dialogpanel", "SkillTipsDialog", "unlock_dialogpanel", "UnlockDialog", "loseguide_dialogpanel", "LoseGuideDialog",
+                "loseguide1_dialogpanel", "LoseGuide1Dialog", "choice_dialogpanel", "ChoiceDialog", "hard_dialogpanel", "HardDialog",
+                "chestopen1_dialogpanel", "ChestOpen1TipsDialog", "chestopen5_dialogpanel", "ChestOpen5TipsDialog",
+                "pvpreward3_dialogpanel", "PvpRewardedTipsDialog", "pvpreward3_dialogpanel", "PvpRewardedAdapter",
+                "specialsale_01panel", "SpecialSaleAdapter", "try_01panel", "TryAdapter" };
+            for (int i = 0; i < dialogs.Length; i += 2) Under(dialogs[i], Engine.SceneObject(dialogs[i + 1]).transform);
             SlyderAdapter slyder = Engine.SceneObject("UISlyder").AddComponent<SlyderAdapter>();
             slyder.gameObject.AddComponent<UISlyder>();
             for (int i = 0; i < 12; i++)
@@ -109,12 +119,17 @@ public static class Player
                 if (i < 4) slyder.collectionRollViews.Add(new SlyderAdapter.CollectionRollView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
                 else slyder.rewardViews.Add(new SlyderAdapter.RewardView { icon = view.AddComponent<UISprite>(), label = view.AddComponent<UILabel>() });
             }
+            Under(R.GameObject.slyder_01panel, slyder);
+            // the free roll's refill listens to the background timer from the start, its screen closed or not
+            Engine.SceneObject("_FreeRollManager").AddComponent<FreeRollManager>();
             Handler handler = Engine.SceneObject("_Handler").AddComponent<Handler>();
             handler.IsDontDestroy = handler.IsDestroyGameObject = true;
+            // the PvP lists take the server's answers from the start (the login's comes before its screen), their rows in their screens' panels
             Engine.SceneObject(R.GameObject.PvpPlayerAdapter).AddComponent<PvpPlayerAdapter>();
-            Engine.SceneObject(R.GameObject.PvpEnemiesAdapter).AddComponent<PvpEnemiesAdapter>();
-            Engine.SceneObject(R.GameObject.PvpShopAdapter).AddComponent<PvpShopAdapter>();
-            Engine.SceneObject(R.GameObject.PvpRewardAdapter).AddComponent<PvpRewardAdapter>();
+            Under("pvppanel", Engine.SceneObject(R.GameObject.PvpEnemiesAdapter).AddComponent<PvpEnemiesAdapter>().template.transform);
+            Under(R.GameObject.pvpshop_01panel, Engine.SceneObject(R.GameObject.PvpShopAdapter).AddComponent<PvpShopAdapter>().template.transform);
+            PvpRewardAdapter prizes = Engine.SceneObject(R.GameObject.PvpRewardAdapter).AddComponent<PvpRewardAdapter>();
+            Under(R.GameObject.weeklyprize_01panel, prizes.template.transform, prizes.uiTable, prizes.timeLeft);
         };
         Engine.Scenes[R.Scene.ShooterLoadingMission] = () =>
         {
@@ -452,6 +467,17 @@ public static class Player
         for (Transform t = go.transform; t != null; t = t.parent)
             foreach (UIPanel panel in t.GetComponents<UIPanel>()) if (!panel.enabled) return false;
         return true;
+    }
+
+    /// <summary>The scene's object of that name, else a new panel, closed till its state opens it; the objects go under it, as the screen it
+    /// shows holds them (a closed screen's content takes no touch).</summary>
+    static GameObject Under(string name, params Component[] contents)
+    {
+        GameObject panel = null;
+        foreach (Object o in Resources.FindObjectsOfTypeAll(typeof(GameObject))) if (o.name == name) { panel = (GameObject)o; break; }
+        if (panel == null) (panel = Engine.SceneObject(name)).SetActive(false);
+        foreach (Component c in contents) c.transform.parent = panel.transform;
+        return panel;
     }
 
     /// <summary>The object's name, or with slashes the ends of its path (parent/child), as GameObject.Find takes them.</summary>

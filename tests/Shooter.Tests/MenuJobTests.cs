@@ -392,16 +392,21 @@ public class MenuJobTests : EngineFixture, IDisposable
         Assert.Equal(30 - 10, Count("item02"));
         Assert.Null(BgTimer.Instance.GetItem(EnergyManager.ENERGY));
 
-        // the extra slot costs 50 gold: the gold screen, then with the gold the slot doubles the energy's limit
+        // the extra slot costs 50 gold: the gold screen, then back on the energy screen with the gold the slot doubles the energy's limit
+        // (the energy screen, closed by the refill, opens again once energy is spent)
+        Assert.True(EnergyManager.Instance.CostEnergy(1));
+        Click("mainmenu_01_frame20");
         Click("energy_01_btn12");
         Assert.Equal("STATE_GOLD", State);
         Give("item02", 30);
+        Click("shop_01_close01");
+        Assert.Equal("STATE_ENERGY", State);
         Click("energy_01_btn12");
         Assert.Equal(1, Count("extra_slot"));
         Assert.Equal(20, ShooterData.Instance.GetEnergyInfo().count_limit);
 
         // the scene's energy label counts it, and a new load of the scene keeps its one energy manager: a refill gives one
-        Assert.True(EnergyManager.Instance.CostEnergy(3));
+        Assert.True(EnergyManager.Instance.CostEnergy(2));
         Application.LoadLevel(R.Scene.ShooterMain);
         Player.Run("wait 1");
         Assert.Equal("7/20", GameObject.Find("_UI").GetComponentInChildren<EnergyAdapter>().count.text);

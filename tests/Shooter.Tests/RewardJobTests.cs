@@ -115,6 +115,8 @@ public class RewardJobTests : EngineFixture
     {
         Boot(true);
         Click("dailyreward_01_close01");
+        Click("freeRollBtn");   // on the main menu: the slot machine's screen is closed, its button takes no touch
+        Assert.Equal(1, Count("free_roll"));
         Click("mainmenu_01_btn02");
         Assert.Equal("STATE_SLYDER", State);
 
