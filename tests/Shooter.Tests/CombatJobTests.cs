@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
 using UnityEngine;
@@ -130,57 +129,37 @@ public class CombatJobTests : EngineFixture
     public void ShootingTheOilDrumOfTheSecondMissionBlowsUpTheEnemiesAroundIt()
     {
         // a high-tier device: the low tier leaves the drums out
-        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
-        FieldInfo level = typeof(SysInfoManager).GetField("sSysLevel", BindingFlags.NonPublic | BindingFlags.Static);
-        inited.SetValue(null, true);
-        level.SetValue(null, SysInfoManager.SysLevel.High);
-        try
-        {
-            StartStrongerMission("MissionInfo_02");
-            Assert.Equal("Terrain_City_1-City_3", Application.loadedLevelName);
-            OilDrumController drum = (OilDrumController)Object.FindObjectOfType(typeof(OilDrumController));
-            AbsCombatantController[] enemies = Enemies();
-            Assert.Equal(3, enemies.Length);
+        HighTier();
+        StartStrongerMission("MissionInfo_02");
+        Assert.Equal("Terrain_City_1-City_3", Application.loadedLevelName);
+        OilDrumController drum = (OilDrumController)Object.FindObjectOfType(typeof(OilDrumController));
+        AbsCombatantController[] enemies = Enemies();
+        Assert.Equal(3, enemies.Length);
 
-            // three rounds into the drum before its soldiers: it explodes
-            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01");
-            while (drum.gameObject.activeSelf) Run("frames 1");
-            Assert.Equal(3, GameContext.Instance.og_shot_count);
-            Assert.All(enemies, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum));
-        }
-        finally
-        {
-            inited.SetValue(null, false);
-        }
+        // three rounds into the drum before its soldiers: it explodes
+        Run("press war_01_fire_01", "frames 5", "press war_01_fire_01");
+        while (drum.gameObject.activeSelf) Run("frames 1");
+        Assert.Equal(3, GameContext.Instance.og_shot_count);
+        Assert.All(enemies, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum));
     }
 
     [Fact]
     public void OnTheHighTierTheLastKillFliesInBulletTimeAndTheWinScreenFollowsInTheCodesRealSeconds()
     {
-        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
-        FieldInfo level = typeof(SysInfoManager).GetField("sSysLevel", BindingFlags.NonPublic | BindingFlags.Static);
-        inited.SetValue(null, true);
-        level.SetValue(null, SysInfoManager.SysLevel.High);
-        try
+        HighTier();
+        StartFirstMission();
+        for (int i = 0; i < 30 && Object.FindObjectOfType<BulletTime>() == null; i++)
         {
-            StartFirstMission();
-            for (int i = 0; i < 30 && Object.FindObjectOfType<BulletTime>() == null; i++)
-            {
-                AbsCombatantController enemy = Enemies().FirstOrDefault(e => e.CurrentEnum != CombatantStateType.Die);
-                if (enemy != null) AimAt(enemy.transform.position);
-                Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30", "press war_01_crouch_01", "frames 30");
-            }
-            Assert.NotNull(Object.FindObjectOfType<BulletTime>()); // the last enemy's shot
+            AbsCombatantController enemy = Enemies().FirstOrDefault(e => e.CurrentEnum != CombatantStateType.Die);
+            if (enemy != null) AimAt(enemy.transform.position);
+            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30", "press war_01_crouch_01", "frames 30");
+        }
+        Assert.NotNull(Object.FindObjectOfType<BulletTime>()); // the last enemy's shot
 
-            // slow motion through the flight (4.3 s), then the win's delays: 0.3 s, 2 s, 4.2 s (the player's win animation), 1 s
-            Run("wait 13");
-            Assert.Equal(6, GameContext.Instance.og_enemy_killed);
-            Assert.Equal("STATE_RATE", SingletonScript<ShooterUIManager>.Instance.currentState.Key()); // over the win screen
-        }
-        finally
-        {
-            inited.SetValue(null, false);
-        }
+        // slow motion through the flight (4.3 s), then the win's delays: 0.3 s, 2 s, 4.2 s (the player's win animation), 1 s
+        Run("wait 13");
+        Assert.Equal(6, GameContext.Instance.og_enemy_killed);
+        Assert.Equal("STATE_RATE", SingletonScript<ShooterUIManager>.Instance.currentState.Key()); // over the win screen
     }
 
     [Fact]

@@ -21,7 +21,8 @@ public abstract class EngineFixture : IDisposable
         ((System.Collections.IDictionary)Field(typeof(Jalrinor.Events.EventManager), "listeners").GetValue(Jalrinor.Events.EventManager.Instance)).Clear();
         foreach (FieldInfo f in new[] { Field(typeof(Jalrinor.Scenes.SceneManager), "sSceneManager"), Field(typeof(ShooterDailyBonus), "sInstance"),
             Field(typeof(Jalrinor.Cs.Singleton<DailyChallengeManager>), "sInstance"), Field(typeof(ShooterClientPool), "instance"),
-            Field(typeof(UIStartMission), "lastTime"), Field(typeof(InputSoldierController), "sLastHitTime"), Field(typeof(InputSoldierController), "aimCamera") })
+            Field(typeof(UIStartMission), "lastTime"), Field(typeof(InputSoldierController), "sLastHitTime"), Field(typeof(InputSoldierController), "aimCamera"),
+            Field(typeof(SysInfoManager), "sInited") })
             f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
         Application.persistentDataPath = dataPath;
     }
@@ -39,6 +40,13 @@ public abstract class EngineFixture : IDisposable
         Vector3 to = point - ((Component)GameManager.Instance.inputController).transform.position;
         float yaw = (float)Math.Atan2(to.x, to.z) * Mathf.Rad2Deg - (action is StrafeAction ? ((StrafeAction)action).euler.y : ((IdleAction)action).euler.y);
         Run("drag player_drag " + (yaw * Screen.dpi * 1.5f / (action.rotateScale * action.rotateT)).ToString(CultureInfo.InvariantCulture) + " 0", "wait 1");
+    }
+
+    /// <summary>This test's device is of the high tier (SysInfoManager's cached level): its enemies use skills, its missions hold the oil drums.</summary>
+    protected static void HighTier()
+    {
+        Field(typeof(SysInfoManager), "sSysLevel").SetValue(null, SysInfoManager.SysLevel.High);
+        Field(typeof(SysInfoManager), "sInited").SetValue(null, true);
     }
 
     static FieldInfo Field(Type type, string name) { return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static); }
