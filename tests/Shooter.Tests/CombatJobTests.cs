@@ -148,12 +148,7 @@ public class CombatJobTests : EngineFixture
     {
         HighTier();
         StartFirstMission();
-        for (int i = 0; i < 30 && Object.FindObjectOfType<BulletTime>() == null; i++)
-        {
-            AbsCombatantController enemy = Enemies().FirstOrDefault(e => e.CurrentEnum != CombatantStateType.Die);
-            if (enemy != null) AimAt(enemy.transform.position);
-            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30", "press war_01_crouch_01", "frames 30");
-        }
+        for (int i = 0; i < 30 && Object.FindObjectOfType<BulletTime>() == null; i++) BurstAtAnEnemy();
         Assert.NotNull(Object.FindObjectOfType<BulletTime>()); // the last enemy's shot
 
         // slow motion through the flight (4.3 s), then the win's delays: 0.3 s, 2 s, 4.2 s (the player's win animation), 1 s

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -40,6 +41,14 @@ public abstract class EngineFixture : IDisposable
         Vector3 to = point - ((Component)GameManager.Instance.inputController).transform.position;
         float yaw = (float)Math.Atan2(to.x, to.z) * Mathf.Rad2Deg - (action is StrafeAction ? ((StrafeAction)action).euler.y : ((IdleAction)action).euler.y);
         Run("drag player_drag " + (yaw * Screen.dpi * 1.5f / (action.rotateScale * action.rotateT)).ToString(CultureInfo.InvariantCulture) + " 0", "wait 1");
+    }
+
+    /// <summary>A burst of fire at the first enemy still standing (aimed at, else straight ahead), then down in cover again to turn the aim.</summary>
+    protected static void BurstAtAnEnemy()
+    {
+        AbsCombatantController enemy = GameCommander.Instance.Enemies(ShooterCamp.SELF).FirstOrDefault(e => e.CurrentEnum != CombatantStateType.Die);
+        if (enemy != null) AimAt(enemy.transform.position);
+        Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30", "press war_01_crouch_01", "frames 30");
     }
 
     /// <summary>This test's device is of the high tier (SysInfoManager's cached level): its enemies use skills, its missions hold the oil drums.</summary>

@@ -28,12 +28,7 @@ public class MissionJobTests : EngineFixture
     /// <summary>Aim at an enemy, then hold the trigger: the enemies come in groups to their spawn points ahead of the camera.</summary>
     static void Win()
     {
-        for (int i = 0; i < 30 && GameContext.Instance.og_enemy_killed < 6; i++)
-        {
-            AbsCombatantController enemy = GameCommander.Instance.Enemies(ShooterCamp.SELF).FirstOrDefault(e => e.CurrentEnum != CombatantStateType.Die);
-            if (enemy != null) AimAt(enemy.transform.position);
-            Run("press war_01_fire_01", "frames 5", "press war_01_fire_01", "frames 60", "release war_01_fire_01", "frames 30", "press war_01_crouch_01", "frames 30");
-        }
+        for (int i = 0; i < 30 && GameContext.Instance.og_enemy_killed < 6; i++) BurstAtAnEnemy();
         Assert.Equal(6, GameContext.Instance.og_enemy_killed);
         Run("wait 10");
     }
