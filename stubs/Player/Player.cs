@@ -497,8 +497,9 @@ public static class Player
     static void Dump()
     {
         Object[] all = Object.FindObjectsOfType(typeof(GameObject));
+        HashSet<Object> visible = new HashSet<Object>();
         Dictionary<string, int> shown = new Dictionary<string, int>();
-        foreach (Object o in all) if (Shown((GameObject)o)) shown[o.name] = shown.ContainsKey(o.name) ? shown[o.name] + 1 : 1;
+        foreach (Object o in all) if (Shown((GameObject)o) && visible.Add(o)) shown[o.name] = shown.ContainsKey(o.name) ? shown[o.name] + 1 : 1;
         Dictionary<string, int> numbered = new Dictionary<string, int>();
         StringBuilder b = new StringBuilder();
         foreach (Object o in all)
@@ -507,7 +508,7 @@ public static class Player
             int depth = 0;
             for (Transform t = go.transform.parent; t != null; t = t.parent) depth++;
             b.Append(' ', depth * 2).Append(go.name);
-            if (!Shown(go))
+            if (!visible.Contains(go))
             {
                 b.Append("  (hidden)\n");
                 continue;
