@@ -26,10 +26,15 @@ public class CameraAction : SingletonScript<CameraAction>
     }
 
     /// <summary>
-    /// The current action exits and the action of that type enters, with the messages (a point to look at).
+    /// The current action exits and the action of that type enters, with the messages (a point to look at);
+    /// the current action stays as it is (its aim kept), as ShowC's CameraIn each tick means to be in it.
     /// </summary>
     public void SetCurrentAction(Type actionType, params object[] messages)
     {
+        if (IsCameraAction(actionType))
+        {
+            return;
+        }
         AbsCameraAction lastAction = currentAction;
         AbsCameraAction nextAction = FindAction(actionType);
         if (lastAction != null)

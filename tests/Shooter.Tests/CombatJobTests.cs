@@ -99,6 +99,26 @@ public class CombatJobTests : EngineFixture
     }
 
     [Fact]
+    public void StandingAndInTheScopeADragTurnsTheShot()
+    {
+        StartFirstMission();
+        AbsCombatantController ahead = Enemies().Single(e => e.transform.position.x == 0);
+        int[] hp = Enemies().Select(e => e.characterInfo.currentHp).ToArray();
+        // standing, a drag of 40 degrees (37 px each) off the enemies: the burst misses them; dragged back, it hits the one ahead
+        Run("press war_01_fire_01", "frames 30", "drag player_drag 1480 0", "frames 10", "press war_01_fire_01", "frames 10", "release war_01_fire_01");
+        Assert.Equal(hp, Enemies().Select(e => e.characterInfo.currentHp));
+        Run("drag player_drag -1480 0", "frames 10", "press war_01_fire_01", "frames 3", "release war_01_fire_01");
+        int left = ahead.characterInfo.currentHp;
+        Assert.True(left < hp.Max());
+        // the M24 looks through its scope, where a degree takes 113 px: the same off and back
+        Run("press war_01_change_01", "wait 2", "drag player_drag 4520 0", "frames 30", "press war_01_fire_01", "frames 5", "release war_01_fire_01");
+        Assert.IsType<SniperAction>(CameraAction.Instance.currentAction);
+        Assert.Equal(left, ahead.characterInfo.currentHp);
+        Run("drag player_drag -4520 0", "frames 30", "press war_01_fire_01", "frames 5", "release war_01_fire_01");
+        Assert.True(ahead.characterInfo.currentHp < left);
+    }
+
+    [Fact]
     public void TheSkillButtonsThrowAGrenadeHealAndCallABomberEachFromItsStockWhenReady()
     {
         InputSoldierController player = StartFirstMission();
