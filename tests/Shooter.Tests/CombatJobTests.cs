@@ -125,10 +125,10 @@ public class CombatJobTests : EngineFixture
         AbsCombatantController[] first = Enemies();
         Run("click war_01_item_bg_02", "wait 3");
         Assert.Equal(2, Item("SkillInfo_02").count);
-        // at their spawn point, through GameManager.GrenadeExplode: each loses the thrower's power and dies of the GrenadeItem
+        // at their spawn point, through GameManager.GrenadeExplode: each loses the thrower's power and counts as a grenade kill
         Assert.All(first, e => Assert.Equal(CombatantStateType.Die, e.CurrentEnum));
         Assert.All(first, e => Assert.Equal(e.characterInfo.hp - player.Get<int>(ValueDict.POWER), e.characterInfo.currentHp));
-        Assert.All(first, e => Assert.IsType<GrenadeItem>(Assert.Single(e.behaviorTree.input.messages)));
+        Assert.Equal(first.Length, GameContext.Instance.st_grenade_kill);
         Run("click war_01_item_bg_02", "wait 1");
         Assert.Equal(2, Item("SkillInfo_02").count);                                 // cooling down: not thrown
 

@@ -62,11 +62,11 @@ namespace Jalrinor.Shooter.Skills {
 
 		/// <summary>
 		/// The damage of the item's blast: each item of another camp within its radius (each once, the head and neck left out,
-		/// as the oil drum's blast finds them) loses the user's power; the item is the operator's message.
+		/// as the oil drum's blast finds them) loses the user's power; the skill is the operator's message, as the kill tally reads it.
 		/// </summary>
 		protected void Damage(AbsSkillItem item) {
 			Singleton<TaskManager>.Instance.Submit(new HitsInSphereTask(item.transform.position, item.radius, false, "Bip001 HeadBip001 Neck"),
-				new ValueOperatorTask(new IntRefOperator(ValueDict.CURRENT_HP, ValueDict.TARGET_POWER, -100, ValueType.Percent, new object[] { item }),
+				new ValueOperatorTask(new IntRefOperator(ValueDict.CURRENT_HP, ValueDict.TARGET_POWER, -100, ValueType.Percent, new object[] { this }),
 				ValueOperatorTask.SourceType.OtherCamp, (AbsItem)user));
 		}
 	}
