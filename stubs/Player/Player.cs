@@ -64,8 +64,15 @@ public static class Player
             energy.fullEnergyBtn.name = "energy_01_btn11";
             energy.extraSlotBtn.name = "energy_01_btn12";
             Under(R.GameObject.energy_01panel, energy);
-            // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart
-            Engine.SceneObject("weapon_01_btn31").transform.parent = Engine.SceneObject("weapon_01_panel51").transform;
+            // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart; the part, the weapon's 3D view
+            // and the screen's back, upgrade and next buttons in the weapon screen's panel
+            Transform attack = Engine.SceneObject("weapon_01_panel51").transform;
+            Engine.SceneObject("weapon_01_btn31").transform.parent = attack;
+            Under(R.GameObject.weapon_01panel, attack, Engine.SceneObject(R.GameObject.weapon_render).transform, Engine.SceneObject(R.GameObject.weapon_01_btn01).transform,
+                Engine.SceneObject(R.GameObject.weapon_01_btn10).transform, Engine.SceneObject(R.GameObject.weapon_01_btn51).transform);
+            // the main menu's mission button and the ready screen's start in their screens' panels
+            Under(R.GameObject.mainmenu_01panel, Engine.SceneObject(R.GameObject.mainmenu_01_mission01).transform);
+            Under(R.GameObject.ready_01panel, Engine.SceneObject(R.GameObject.ready_01_start01).transform);
             Engine.SceneObject("_UnityHandler").AddComponent<ShooterUnityHandler>();
             Engine.SceneObject("MainMenuTutorialManager").AddComponent<MainMenuTutorialManager>();
             Engine.SceneObject("mainmenu_01_money01").AddComponent<UIItemCountLabel>().itemId = ShooterData.ID_MONEY;
@@ -76,8 +83,15 @@ public static class Player
             Engine.SceneObject(R.GameObject.SoundUIHandler).AddComponent<SoundUIHandler>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
             // the lists' rows in their panels, hidden with them (the missions' rows and download button with their chapter's list)
-            Under("level_01panel", ui.AddComponent<MissionGroupAdapter>().missionInfoAdapter.transform);
-            Under("dailyreward_01panel", ui.AddComponent<DailyRewardAdapter>().template.transform);
+            MissionInfoAdapter missions = ui.AddComponent<MissionGroupAdapter>().missionInfoAdapter;
+            Under("level_01panel", missions.transform);
+            // a chapter's pack panel holds its parts, shown and hidden with it: the button with its click, the progress with its label and bar
+            foreach (Component part in new Component[] { missions.downloadIcon, missions.downloadTitle, missions.downloadDescription, missions.downloadSize,
+                missions.downloadBtnGo.transform, missions.downloadProgressGo.transform })
+                part.transform.parent = missions.downloadGo.transform;
+            missions.downloadClick.transform.parent = missions.downloadBtnGo.transform;
+            missions.downloadProgressLabel.transform.parent = missions.downloadProgress.transform.parent = missions.downloadProgressGo.transform;
+            Under("dailyreward_01panel", ui.AddComponent<DailyRewardAdapter>().template.transform, Engine.SceneObject(R.GameObject.dailyreward_01_close01).transform);
             Under("dailychanllenge_01panel", ui.AddComponent<DailyChallengeAdapter>().template.transform);
             Under("achievenment_01panel", ui.AddComponent<AchievementAdapter>().template.transform);
             // the shop panel's one list and title, which the bucks and the golds both fill (their states show the same panel)
@@ -91,9 +105,11 @@ public static class Player
             Under("shop_01panel", bucks.template.transform, bucks.title);
             CollectionAdapter collections = ui.AddComponent<CollectionAdapter>();
             Under("card_01panel", collections.template.transform, collections.uiTable);
-            // the badges with their counts (hidden at none), and the special sale's time on its button (hidden with no sale)
-            foreach (string name in new[] { R.GameObject.AchivementCount, R.GameObject.AchivementCountReady }) Engine.SceneObject(name).AddComponent<AchievementCount>();
-            foreach (string name in new[] { R.GameObject.DailyChallengeCount, R.GameObject.DailyChallengeCountReady }) Engine.SceneObject(name).AddComponent<DailyChallengeCount>();
+            // the badges with their counts (hidden at none), the ready screen's in its panel, and the special sale's time on its button (hidden with no sale)
+            Engine.SceneObject(R.GameObject.AchivementCount).AddComponent<AchievementCount>();
+            Engine.SceneObject(R.GameObject.DailyChallengeCount).AddComponent<DailyChallengeCount>();
+            Under(R.GameObject.ready_01panel, Engine.SceneObject(R.GameObject.AchivementCountReady).AddComponent<AchievementCount>(),
+                Engine.SceneObject(R.GameObject.DailyChallengeCountReady).AddComponent<DailyChallengeCount>(), Engine.SceneObject(R.GameObject.CollectionCountReady).AddComponent<CollectionCount>());
             Engine.SceneObject(R.GameObject.DailyBonusCount).AddComponent<DailyRewardCount>();
             Engine.SceneObject(R.GameObject.LotteryCount).AddComponent<LotteryCount>();
             SpecialSaleTime sale = Engine.SceneObject(R.GameObject.SpecialSaleTime).AddComponent<SpecialSaleTime>();

@@ -102,6 +102,8 @@ public class MenuJobTests : EngineFixture, IDisposable
         Assert.Equal("STATE_READY", State);
         Assert.Equal("MissionInfo_01", GameContext.Instance.tmp_current_mission);
         Assert.Equal("Assault 1-1", Text("missionName"));
+        Click("mainmenu_01_mission01");    // the main menu's, closed: it takes no touch
+        Assert.Equal("STATE_READY", State);
 
         // one chapter back from the first is the last the screen counts, the tenth, with its ten missions
         Click("ready_01_btn01");
@@ -190,6 +192,7 @@ public class MenuJobTests : EngineFixture, IDisposable
                 FramesUntil(() => !pack.isDownload);
                 Assert.True(DownloadManager.Exists("chapter5.unity3d"));
                 Assert.False(pack.downloadGo.activeSelf);
+                Assert.False(pack.downloadClick.gameObject.activeInHierarchy);    // hidden with its pack's panel
                 Assert.Equal(10, All("missioninfo_01_btn201").Count);
             }
             finally

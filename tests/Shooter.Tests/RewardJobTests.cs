@@ -319,11 +319,8 @@ public class RewardJobTests : EngineFixture
     {
         PlayerPrefs.SetInt("tutorials_mission", 1);
         Boot(false);
-        Click("dailyreward_01_close01");
-        // what the weapon screen's list does when it shows an owned weapon
-        GameObject.Find("_UI").AddComponent<WeaponGoList>().weaponInfo = ShooterData.Instance.Weapon1();
-        GameObjectPool.Instance.FindComponent<MainMenuTutorialManager>("MainMenuTutorialManager").StartUpgrade();
-        Engine.Frames(10);
+        // the weapon screen, showing the player's own weapon
+        Click("mainmenu_01_btn05");
         UILabel guide = UIGuider.Instance.guideContent;
         Assert.Equal("Each weapon has 4 parts to upgrade", guide.text);
 
