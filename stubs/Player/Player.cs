@@ -105,13 +105,12 @@ public static class Player
             Under("shop_01panel", bucks.template.transform, bucks.title);
             CollectionAdapter collections = ui.AddComponent<CollectionAdapter>();
             Under("card_01panel", collections.template.transform, collections.uiTable);
-            // the badges with their counts (hidden at none), the ready screen's in its panel, and the special sale's time on its button (hidden with no sale)
-            Engine.SceneObject(R.GameObject.AchivementCount).AddComponent<AchievementCount>();
-            Engine.SceneObject(R.GameObject.DailyChallengeCount).AddComponent<DailyChallengeCount>();
+            // the badges with their counts (hidden at none), each in its screen's panel, and the special sale's time on its button (hidden with no sale)
+            Under(R.GameObject.mainmenu_01panel, Engine.SceneObject(R.GameObject.AchivementCount).AddComponent<AchievementCount>(),
+                Engine.SceneObject(R.GameObject.DailyChallengeCount).AddComponent<DailyChallengeCount>(), Engine.SceneObject(R.GameObject.CollectionCount).AddComponent<CollectionCount>(),
+                Engine.SceneObject(R.GameObject.DailyBonusCount).AddComponent<DailyRewardCount>(), Engine.SceneObject(R.GameObject.LotteryCount).AddComponent<LotteryCount>());
             Under(R.GameObject.ready_01panel, Engine.SceneObject(R.GameObject.AchivementCountReady).AddComponent<AchievementCount>(),
                 Engine.SceneObject(R.GameObject.DailyChallengeCountReady).AddComponent<DailyChallengeCount>(), Engine.SceneObject(R.GameObject.CollectionCountReady).AddComponent<CollectionCount>());
-            Engine.SceneObject(R.GameObject.DailyBonusCount).AddComponent<DailyRewardCount>();
-            Engine.SceneObject(R.GameObject.LotteryCount).AddComponent<LotteryCount>();
             SpecialSaleTime sale = Engine.SceneObject(R.GameObject.SpecialSaleTime).AddComponent<SpecialSaleTime>();
             sale.us.name = R.GameObject.mainmenu_01_special_01;
             sale.ul.name = R.GameObject.mainmenu_01_special_txt01;
