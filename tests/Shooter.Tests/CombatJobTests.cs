@@ -161,7 +161,6 @@ public class CombatJobTests : EngineFixture
     public void TheCarriersShieldTakesMostOfTheDamageForItsTimeThenCoolsDown()
     {
         StartStrongerMission("MissionInfo_03");
-        Run("click positiveBtn", "frames 300"); // the convoy mission's gatling is under its power: the tough-mission choice
         InputCarrierController carrier = (InputCarrierController)GameManager.Instance.inputController;
         Run("press war_01_shield_01", "frames 5");
         int hp = carrier.characterInfo.currentHp;  // read just before each hit: the enemy vehicles fire too

@@ -241,14 +241,14 @@ public class MenuJobTests : EngineFixture, IDisposable
         Assert.Equal("STATE_ENERGY", State);
         Assert.Equal("ShooterMain", Application.loadedLevelName);
 
-        // mission 3 asks 190 of the machine gun: the starting 100 is under 70 %
+        // mission 10 asks 158 of the machine gun: the starting 100 is under 70 %
         Click("energy_01_close01");
         Click("level_01_btn01");
-        MissionInfo third = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_03");
-        third.is_locked = false;
-        SingletonScript<ShooterUIManager>.Instance.Next("STATE_LEVEL", third);
+        MissionInfo tenth = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_10");
+        tenth.is_locked = false;
+        SingletonScript<ShooterUIManager>.Instance.Next("STATE_LEVEL", tenth);
         Engine.Frames(30);
-        Click(All("missioninfo_01_btn201").First(b => b.GetComponent<NGUIClick>().obj == third));
+        Click(All("missioninfo_01_btn201").First(b => b.GetComponent<NGUIClick>().obj == tenth));
         Click("ready_01_start01");
         Assert.Equal("STATE_NEEDUPGRADE", State);
     }

@@ -230,14 +230,14 @@ public class RewardJobTests : EngineFixture
         PlayingSceneParam param = new PlayingSceneParam();
         ShooterSceneParam.SetSceneParam("ShooterPlaying", param);
 
-        // mission 3 asks 190: the M4A1's 100 is under 70% of it
-        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_03");
+        // mission 10 asks 158: the M4A1's 100 is under 70% of it
+        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_10");
         TaskManager.Instance.Submit(new UIStartMissionCheck(param));
         Engine.Frames(20);
         Assert.Equal("STATE_NEEDUPGRADE", State);
         TipsDialog needUpgrade = GameObject.Find("NeedUpgradeDialog").GetComponent<TipsDialog>();
         Assert.Contains("100", needUpgrade.contentLabel.text);
-        Assert.Contains("190", needUpgrade.contentLabel.text);
+        Assert.Contains("158", needUpgrade.contentLabel.text);
         UICamera.Notify(needUpgrade.closeBtn.gameObject, "OnClick", null);
         Engine.Frames(20);
         Assert.Equal("STATE_MAIN", State);
