@@ -255,6 +255,23 @@ public class RewardJobTests : EngineFixture
     }
 
     [Fact]
+    public void TheBestWeaponOfEachKindAtItsTopStartsTheLastMission()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        GameContext.Instance.player_weapon1 = "WeaponInfo_05";
+        GameContext.Instance.player_weapon2 = "WeaponInfo_06";
+        foreach (WeaponInfo weapon in new[] { ShooterData.Instance.Weapon1(), ShooterData.Instance.Weapon2() })
+            weapon.dmgLevel = weapon.criLevel = weapon.rldLevel = weapon.accLevel = 4;
+        PlayingSceneParam param = new PlayingSceneParam();
+        ShooterSceneParam.SetSceneParam("ShooterPlaying", param);
+        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_100");
+        TaskManager.Instance.Submit(new UIStartMissionCheck(param));
+        Engine.Frames(60);
+        Assert.Equal(param.missionInfo.mission_scene, Application.loadedLevelName);
+    }
+
+    [Fact]
     public void ACompleteCardCollectionIsExchangedForItsReward()
     {
         Boot(true);
