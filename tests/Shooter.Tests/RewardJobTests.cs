@@ -230,14 +230,14 @@ public class RewardJobTests : EngineFixture
         PlayingSceneParam param = new PlayingSceneParam();
         ShooterSceneParam.SetSceneParam("ShooterPlaying", param);
 
-        // mission 3 asks 190: the M4A1's 100 is under 70% of it
-        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_03");
+        // mission 10 asks 158: the M4A1's 100 is under 70% of it
+        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_10");
         TaskManager.Instance.Submit(new UIStartMissionCheck(param));
         Engine.Frames(20);
         Assert.Equal("STATE_NEEDUPGRADE", State);
         TipsDialog needUpgrade = GameObject.Find("NeedUpgradeDialog").GetComponent<TipsDialog>();
         Assert.Contains("100", needUpgrade.contentLabel.text);
-        Assert.Contains("190", needUpgrade.contentLabel.text);
+        Assert.Contains("158", needUpgrade.contentLabel.text);
         UICamera.Notify(needUpgrade.closeBtn.gameObject, "OnClick", null);
         Engine.Frames(20);
         Assert.Equal("STATE_MAIN", State);
@@ -252,6 +252,23 @@ public class RewardJobTests : EngineFixture
         UICamera.Notify(trial.buy.gameObject, "OnClick", null);
         Engine.Frames(60);
         Assert.StartsWith("Terrain_", Application.loadedLevelName);    // through ShooterLoadingMission to the mission's terrain
+    }
+
+    [Fact]
+    public void TheBestWeaponOfEachKindAtItsTopStartsTheLastMission()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        GameContext.Instance.player_weapon1 = "WeaponInfo_05";
+        GameContext.Instance.player_weapon2 = "WeaponInfo_06";
+        foreach (WeaponInfo weapon in new[] { ShooterData.Instance.Weapon1(), ShooterData.Instance.Weapon2() })
+            weapon.dmgLevel = weapon.criLevel = weapon.rldLevel = weapon.accLevel = 4;
+        PlayingSceneParam param = new PlayingSceneParam();
+        ShooterSceneParam.SetSceneParam("ShooterPlaying", param);
+        param.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_100");
+        TaskManager.Instance.Submit(new UIStartMissionCheck(param));
+        Engine.Frames(60);
+        Assert.Equal(param.missionInfo.mission_scene, Application.loadedLevelName);
     }
 
     [Fact]
