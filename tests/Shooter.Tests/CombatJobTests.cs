@@ -22,7 +22,7 @@ public class CombatJobTests : EngineFixture
         Run("frames 60", "click dailyreward_01_close01", "frames 30");
     }
 
-    /// <summary>The first mission started from its ready screen (its tough-mission choice taken): the player in hand.</summary>
+    /// <summary>The first mission started from its ready screen (its mission dialog closed): the player in hand.</summary>
     static InputSoldierController StartFirstMission()
     {
         Boot();

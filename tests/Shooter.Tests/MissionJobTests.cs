@@ -16,7 +16,7 @@ public class MissionJobTests : EngineFixture
         return SingletonScript<ShooterUIManager>.Instance.currentState.Key();
     }
 
-    /// <summary>From the ready screen: the start button, the tough-mission choice, the loading and terrain scenes, the game started.</summary>
+    /// <summary>From the ready screen: the start button, the mission dialog, the loading and terrain scenes, the game started.</summary>
     static void StartMission()
     {
         Run("click ready_01_start01", "frames 30", "click positiveBtn", "frames 270");
