@@ -82,9 +82,10 @@ public static class Player
             Object.Instantiate(Resources.Load<GameObject>(R.Resources.Prefabs____ShooterSoundManager)).name = R.GameObject._ShooterSoundManager;
             Engine.SceneObject(R.GameObject.SoundUIHandler).AddComponent<SoundUIHandler>();
             Engine.SceneObject("MainUIStateChanger").AddComponent<MainUIStateChanger>();
-            // the lists' rows in their panels, hidden with them (the missions' rows and download button with their chapter's list)
-            MissionInfoAdapter missions = ui.AddComponent<MissionGroupAdapter>().missionInfoAdapter;
-            Under("level_01panel", missions.transform);
+            // the lists' rows in their panels, hidden with them (the missions' rows and download button with their chapter's list, its arrows, title and stars)
+            MissionGroupAdapter groups = ui.AddComponent<MissionGroupAdapter>();
+            MissionInfoAdapter missions = groups.missionInfoAdapter;
+            Under("level_01panel", missions.transform, groups.startCountLabel, groups.next, groups.last, groups.chapter, groups.bg);
             // a chapter's pack panel holds its parts, shown and hidden with it: the button with its click, the progress with its label and bar
             foreach (Component part in new Component[] { missions.downloadIcon, missions.downloadTitle, missions.downloadDescription, missions.downloadSize,
                 missions.downloadBtnGo.transform, missions.downloadProgressGo.transform })
