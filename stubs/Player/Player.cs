@@ -65,11 +65,13 @@ public static class Player
             energy.extraSlotBtn.name = "energy_01_btn12";
             Under(R.GameObject.energy_01panel, energy);
             // the weapons panel's attack part: its button under its panel, as MainUIHandler tells the parts apart; the part, the weapon's 3D view
-            // and the screen's back, upgrade and next buttons in the weapon screen's panel
+            // and the screen's buttons (back, upgrade, option, delivery now, the whole weapon's view, next and last) in the weapon screen's panel
             Transform attack = Engine.SceneObject("weapon_01_panel51").transform;
             Engine.SceneObject("weapon_01_btn31").transform.parent = attack;
-            Under(R.GameObject.weapon_01panel, attack, Engine.SceneObject(R.GameObject.weapon_render).transform, Engine.SceneObject(R.GameObject.weapon_01_btn01).transform,
-                Engine.SceneObject(R.GameObject.weapon_01_btn10).transform, Engine.SceneObject(R.GameObject.weapon_01_btn51).transform);
+            Under(R.GameObject.weapon_01panel, attack);
+            foreach (string name in new[] { R.GameObject.weapon_render, R.GameObject.weapon_01_btn01, R.GameObject.weapon_01_btn10, R.GameObject.weapon_01_btn10option,
+                R.GameObject.weapon_01_btn11, R.GameObject.weapon_01_btn31current, R.GameObject.weapon_01_btn51, R.GameObject.weapon_01_btn52 })
+                Under(R.GameObject.weapon_01panel, Engine.SceneObject(name).transform);
             // the main menu's mission button and the ready screen's start in their screens' panels
             Under(R.GameObject.mainmenu_01panel, Engine.SceneObject(R.GameObject.mainmenu_01_mission01).transform);
             Under(R.GameObject.ready_01panel, Engine.SceneObject(R.GameObject.ready_01_start01).transform);
