@@ -16,11 +16,9 @@ using Object = UnityEngine.Object;
 /// <summary>The main-menu jobs of issue 6 (missions, ready, weapons, shop, currencies, energy), played through the player's scene table and clicks.</summary>
 public class MenuJobTests : EngineFixture, IDisposable
 {
-    /// <summary>The event and download listeners of the scene's objects go with them, as the next test's engine starts afresh.</summary>
+    /// <summary>The download listeners of the scene's objects go with them, as the next test's engine starts afresh (EngineFixture clears the event listeners).</summary>
     static void ClearListeners()
     {
-        ((System.Collections.IDictionary)typeof(Jalrinor.Events.EventManager).GetField("listeners", BindingFlags.NonPublic | BindingFlags.Instance)
-            .GetValue(Jalrinor.Events.EventManager.Instance)).Clear();
         typeof(DownloadManager).GetField("onFinish", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(DownloadManager.Instance, null);
         typeof(DownloadManager).GetField("onProgress", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(DownloadManager.Instance, null);
     }
@@ -162,7 +160,6 @@ public class MenuJobTests : EngineFixture, IDisposable
     [Fact]
     public void ALockedPackOffersItsDownloadAFailureIsToastedAndTheDownloadedPackShowsItsMissions()
     {
-        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
         // the downloader's worker reports to the thread's context, as in the player: none
         SynchronizationContext.SetSynchronizationContext(null);
         using (PackServer server = new PackServer())
@@ -171,7 +168,6 @@ public class MenuJobTests : EngineFixture, IDisposable
             {
                 Screen.width = 1280;
                 Screen.height = 720;
-                inited.SetValue(null, false);
                 Environment.SetEnvironmentVariable("SHOOTER_DOWNLOADS", server.url);
                 Boot();
                 Click("mainmenu_01_mission01");
@@ -200,7 +196,6 @@ public class MenuJobTests : EngineFixture, IDisposable
                 Environment.SetEnvironmentVariable("SHOOTER_DOWNLOADS", null);
                 Screen.width = 854;
                 Screen.height = 480;
-                inited.SetValue(null, false);
             }
         }
     }

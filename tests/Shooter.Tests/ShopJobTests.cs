@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Jalrinor.Cs;
 using Jalrinor.Excel;
 using UnityEngine;
@@ -111,13 +110,11 @@ public class ShopJobTests : EngineFixture
     [Fact]
     public void AWeaponOfThePlayersLevelIsBoughtForItsPriceAndAShortfallOpensTheCurrencyScreen()
     {
-        FieldInfo inited = typeof(SysInfoManager).GetField("sInited", BindingFlags.NonPublic | BindingFlags.Static);
         try
         {
             // a high-tier device, whose shop sells weapons; a level 5 player
             Screen.width = 1280;
             Screen.height = 720;
-            inited.SetValue(null, false);
             PlayerPrefs.SetInt(GameContext.PLAYER_EXP, 800);
             Boot();
             Click("mainmenu_01_btn03");
@@ -144,7 +141,6 @@ public class ShopJobTests : EngineFixture
         {
             Screen.width = 854;
             Screen.height = 480;
-            inited.SetValue(null, false);
         }
     }
 }
