@@ -30,6 +30,7 @@ public class AudioSourceRecycle : AbsRecycle<AudioSourceRecycle.AudioRecycleItem
     }
 
     public override void WarmUp() {
+        if (this.origGo == null) return;
         while (this.recycleItems.Count < this.max) {
             if (this.origGo != null) {
                 var newGo = Instantiate(this.origGo) as GameObject;
