@@ -20,14 +20,14 @@ namespace Jalrinor
 					string head = paths[0];
 					switch (head) {
 					case GAMEOBJECT:
-						return GameObjectPool.Instance.Find(paths[paths.Length - 1]) as T;
+						return GameObjectPool.Instance.Find(Uri.UnescapeDataString(paths[paths.Length - 1])) as T;
 					case COMPONENT:
-						return GameObjectPool.Instance.FindComponent(paths[paths.Length - 1], typeof(T)) as T;
+						return GameObjectPool.Instance.FindComponent(Uri.UnescapeDataString(paths[paths.Length - 1]), typeof(T)) as T;
 					case RESOURCES_GO:
-						string path = uri.AbsolutePath.Substring(uri.AbsolutePath.IndexOf(RESOURCES_GO) + RESOURCES_GO.Length + 1);
+						string path = Uri.UnescapeDataString(uri.AbsolutePath.Substring(uri.AbsolutePath.IndexOf(RESOURCES_GO) + RESOURCES_GO.Length + 1));
 						return ResManager.Instantiate(path) as T;
 					case RESOURCES_CP:
-						string path1 = uri.AbsolutePath.Substring(uri.AbsolutePath.IndexOf(RESOURCES_CP) + RESOURCES_CP.Length + 1);
+						string path1 = Uri.UnescapeDataString(uri.AbsolutePath.Substring(uri.AbsolutePath.IndexOf(RESOURCES_CP) + RESOURCES_CP.Length + 1));
 						return ResManager.InstantiateComponent(path1, typeof(T)) as T;
 						
 					default:
