@@ -1608,5 +1608,24 @@ namespace Jalrinor.Cs
             }
             return this;
         }
+        //
+        // 摘要:
+        //     默认选项。
+        //
+        // 参数:
+        //   func:
+        //     当switch中的对象与此匹配则执行
+        //
+        // 返回结果:
+        //     switch类
+        public SwitchTypeC Default(Func<IEnumerator> func)
+        {
+            if (!handled)
+            {
+                handled = true;
+                coroutine = func();
+            }
+            return this;
+        }
     }
 }
