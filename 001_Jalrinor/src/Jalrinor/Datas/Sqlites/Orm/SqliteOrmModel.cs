@@ -125,11 +125,14 @@ namespace Jalrinor.Datas.Sqlites.Orm
         {
             string shipped = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SqliteOrmModel).Assembly.CodeBase).LocalPath),
                 Path.ChangeExtension(this.GetDbName(), ".sql"));
-            using (SqliteConnection built = new SqliteConnection("Data Source=" + path))
+            string building = path + ".building";
+            File.Delete(building);
+            using (SqliteConnection built = new SqliteConnection("Data Source=" + building))
             {
                 built.Open();
                 Execute(built, "BEGIN;\n" + File.ReadAllText(shipped) + "\nCOMMIT;\nPRAGMA user_version = " + version + ";");
             }
+            File.Move(building, path);
         }
 
         private void Upgrade(string path, IEnumerable<GenerateInfo> generateInfos, int version)
