@@ -20,6 +20,8 @@ namespace jalriNor.Net
         public event Action<IDownloader> onProgress;
 
         private Dictionary<string, IDownloader> downloaders = new Dictionary<string, IDownloader>();
+        private Dictionary<string, Action<IDownloader>> finishHandlers = new Dictionary<string, Action<IDownloader>>();
+        private Dictionary<string, Action<IDownloader>> progressHandlers = new Dictionary<string, Action<IDownloader>>();
 
         /// <summary>
         /// 下载目录
@@ -71,6 +73,12 @@ namespace jalriNor.Net
             {
                 if (downloaders.TryGetValue(id, out downloader))
                 {
+                    Action<IDownloader> existingFinish;
+                    finishHandlers.TryGetValue(id, out existingFinish);
+                    finishHandlers[id] = existingFinish + onFinish;
+                    Action<IDownloader> existingProgress;
+                    progressHandlers.TryGetValue(id, out existingProgress);
+                    progressHandlers[id] = existingProgress + onProgress;
                     return downloader;
                 }
                 if (isMulti)
@@ -82,16 +90,22 @@ namespace jalriNor.Net
                     downloader = new SingleDownloader(id, src, string.IsNullOrEmpty(dst) ? DIR + GetFileNameWithExt(src) : dst, md5);
                 }
                 downloaders.Add(id, downloader);
+                finishHandlers[id] = onFinish;
+                progressHandlers[id] = onProgress;
             }
             downloader.Start(delegate(IDownloader d)
             {
+                Action<IDownloader> finishCallback;
                 lock (downloaders)
                 {
                     downloaders.Remove(d.Id);
+                    finishHandlers.TryGetValue(id, out finishCallback);
+                    finishHandlers.Remove(id);
+                    progressHandlers.Remove(id);
                 }
-                if (onFinish != null)
+                if (finishCallback != null)
                 {
-                    onFinish(d);
+                    finishCallback(d);
                 }
                 if (this.onFinish != null)
                 {
@@ -99,9 +113,14 @@ namespace jalriNor.Net
                 }
             }, delegate(IDownloader d)
             {
-                if (onProgress != null)
+                Action<IDownloader> progressCallback;
+                lock (downloaders)
                 {
-                    onProgress(d);
+                    progressHandlers.TryGetValue(id, out progressCallback);
+                }
+                if (progressCallback != null)
+                {
+                    progressCallback(d);
                 }
                 if (this.onProgress != null)
                 {
