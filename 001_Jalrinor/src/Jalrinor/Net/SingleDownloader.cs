@@ -15,7 +15,7 @@ namespace jalriNor.Net
     {
         // temp file suffix
         private const string TMP = ".tmp";
-        private const int sDefaultTimeout = 10000;
+        private const int sDefaultTimeout = 10;
         private const int sBufferSize = 1024;
         // BackgroundWorker
         private BackgroundWorker downloadWorker;
@@ -23,6 +23,8 @@ namespace jalriNor.Net
         private WebResponse webResponse;
         // A request for a URI
         private WebRequest webRequest;
+        // Lets only one worker use the temp file and request/response at a time
+        private readonly object workLock = new object();
 
         private int timeout = SingleDownloader.sDefaultTimeout;
         private byte[] bytes;
@@ -215,15 +217,15 @@ namespace jalriNor.Net
         {
             if (CurrentState == State.Downloading || CurrentState == State.Paused)
             {
-                if (webRequest != null)
-                {
-                    webRequest.Abort();
-                    webRequest = null;
-                }
                 if (downloadWorker != null)
                 {
                     downloadWorker.CancelAsync();
                     downloadWorker = null;
+                }
+                if (webRequest != null)
+                {
+                    webRequest.Abort();
+                    webRequest = null;
                 }
                 CurrentState = State.Idle;
             }
@@ -260,6 +262,8 @@ namespace jalriNor.Net
         public void OnDoDownloadWork(object sender, DoWorkEventArgs e)
         {
             BackgroundWorker worker = sender as BackgroundWorker;
+            lock (workLock)
+            {
             try
             {
                 try
@@ -325,7 +329,14 @@ namespace jalriNor.Net
                 {
                     Log.E(ex.ToString());
                     Error = ex.ToString();
-                    CurrentState = State.Error;
+                    if (worker.CancellationPending)
+                    {
+                        e.Cancel = true;
+                    }
+                    else
+                    {
+                        CurrentState = State.Error;
+                    }
                 }
                 finally
                 {
@@ -333,7 +344,7 @@ namespace jalriNor.Net
                     responseStream.Close();
                     webResponse.Close();
 
-                    if (!IsMatchMd5(Dst + SingleDownloader.TMP))
+                    if (!e.Cancel && !IsMatchMd5(Dst + SingleDownloader.TMP))
                     {
                         CurrentState = State.ErrorMd5;
                         File.Delete(Dst + SingleDownloader.TMP);
@@ -352,8 +363,16 @@ namespace jalriNor.Net
             {
                 Log.E(ex.ToString());
                 Error = ex.ToString();
-                CurrentState = State.Error;
+                if (worker.CancellationPending)
+                {
+                    e.Cancel = true;
+                }
+                else
+                {
+                    CurrentState = State.Error;
+                }
                 File.Delete(Dst + SingleDownloader.TMP);
+            }
             }
         }
 
@@ -377,7 +396,11 @@ namespace jalriNor.Net
         /// <param name="e">E.</param>
         public void OnDownloadCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!IsMatchMd5())
+            if (downloadWorker != null && sender != downloadWorker)
+            {
+                return;
+            }
+            if (!e.Cancelled && !IsMatchMd5())
             {
                 CurrentState = State.ErrorMd5;
             }
