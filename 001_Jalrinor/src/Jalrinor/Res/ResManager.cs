@@ -218,7 +218,7 @@ namespace Jalrinor.Res
 
             public override void Load<T>(Action<T> onLoaded)
             {
-                Object obj = Resources.Load(path);
+                Object obj = Resources.Load<T>(path);
                 if (obj != null)
                 {
                     onLoaded.Invoke((T)obj);
@@ -241,7 +241,7 @@ namespace Jalrinor.Res
             {
                 AssetBundleLoader.Instance.LoadByName<T>(objName, delegate(AssetBundle abundle2)
                 {
-                    GameObject obj = abundle2.LoadAsset(objName) as GameObject;
+                    T obj = abundle2.LoadAsset(objName) as T;
                     if (obj != null)
                     {
                         onLoaded.Invoke(obj as T);
