@@ -14,6 +14,7 @@ namespace Jalrinor.Sounds {
         public List<AudioSourceRecycle> audioSourceRecycles = new List<AudioSourceRecycle>();
         private int musicCount = 3;
         private int effectCount = 30;
+        private Dictionary<AudioSource, Coroutine> stopCoroutines = new Dictionary<AudioSource, Coroutine>();
 
         public virtual bool IsPlaying(string name) {
             return IsPlaying(GetAudioSource(name));
@@ -216,7 +217,16 @@ namespace Jalrinor.Sounds {
         }
 
         private void StopMusicDelay(AudioSource audioSource, float delay) {
-            StartCoroutine(StopMusicDelayC(audioSource, delay));
+            CancelStopDelay(audioSource);
+            stopCoroutines[audioSource] = StartCoroutine(StopMusicDelayC(audioSource, delay));
+        }
+
+        private void CancelStopDelay(AudioSource audioSource) {
+            Coroutine previous;
+            if (stopCoroutines.TryGetValue(audioSource, out previous) && previous != null) {
+                StopCoroutine(previous);
+            }
+            stopCoroutines.Remove(audioSource);
         }
 
         private IEnumerator StopMusicDelayC(AudioSource audioSource, float delay) {
@@ -285,7 +295,8 @@ namespace Jalrinor.Sounds {
         }
 
         private void StopEffectDelay(AudioSource audioSource, float delay) {
-            StartCoroutine(StopEffectDelayC(audioSource, delay));
+            CancelStopDelay(audioSource);
+            stopCoroutines[audioSource] = StartCoroutine(StopEffectDelayC(audioSource, delay));
         }
 
         private IEnumerator StopEffectDelayC(AudioSource audioSource, float delay) {
