@@ -25,8 +25,18 @@ public class ThreadHandler : SingletonScript<ThreadHandler>
         bool finished = false;
         ThreadPool.QueueUserWorkItem(state =>
         {
-            result = func();
-            finished = true;
+            try
+            {
+                result = func();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            finally
+            {
+                finished = true;
+            }
         });
 
         while (!finished)
