@@ -326,7 +326,7 @@ public class AICampCommander : CampCommander
                             string[] weapon1Levels = playingSceneParam.enemyInfo.Weapon1Levels.Split(',');
                             string[] weapon2Levels = playingSceneParam.enemyInfo.Weapon2Levels.Split(',');
                             int wp1 = (int) (weapon1.power_init * (1f + (int.Parse(weapon1Levels[0]) + int.Parse(weapon1Levels[1]) + int.Parse(weapon1Levels[2]) + int.Parse(weapon1Levels[3])) * weapon1.power_up_percent));
-                            int wp2 = (int) (weapon2.power_init * (1f + (int.Parse(weapon2Levels[0]) + int.Parse(weapon2Levels[1]) + int.Parse(weapon2Levels[2]) + int.Parse(weapon2Levels[3])) * weapon2.power_up_percent));
+                            int wp2 = weapon2 == null ? 0 : (int) (weapon2.power_init * (1f + (int.Parse(weapon2Levels[0]) + int.Parse(weapon2Levels[1]) + int.Parse(weapon2Levels[2]) + int.Parse(weapon2Levels[3])) * weapon2.power_up_percent));
                                 
                             aiInfo.characterInfo.power = wp1 + wp2;
                             aiInfo.characterInfo.atk = (wp1 + wp2) / 15;
