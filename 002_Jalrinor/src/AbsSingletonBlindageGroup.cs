@@ -32,6 +32,9 @@ AbsBlindageGroup where T:AbsSingletonBlindageGroup<T>{
 
 	public virtual	AbsBlindage	RandomAvailableBlindage(){
 		AbsBlindage	b=null;
+		if(null==blindages||!blindages.Exists(blindage=>null!=blindage&&blindage.IsAvailable)){
+			return	null;
+		}
 		while(null==b||!b.IsAvailable){
 			b=RandomBlindage();
 		}
