@@ -271,7 +271,7 @@ public abstract class AbsSoldierController : AbsCombatantController
         }
 
         AbsShooterHit hit = null;
-        if (ShooterHitHelper.Raycast(new Ray(weapon.firePosition.transform.position, weapon.firePosition.transform.forward), out hit))
+        if (weapon != null && ShooterHitHelper.Raycast(new Ray(weapon.firePosition.transform.position, weapon.firePosition.transform.forward), out hit))
         {
             GameManager.Instance.Attack(hit.gameObject, gameObject, hit);
         }
