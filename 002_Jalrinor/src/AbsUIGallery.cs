@@ -217,8 +217,9 @@ public class AbsUIGallery : MonoBehaviour, IUIScroller, IUIPage
 			scrollPosition.y += EdgeY();
 		}
 		
-		float rsX = RelativeScrollPosition().x;
-		currentIndex = (int) (rsX >= 0 ? rsX / itemGap.x + 0.5f : (rsX + itemGap.x*PageCount()) / itemGap.x + 0.5f);
+		float rsX = scrollScale.x > 0 ? RelativeScrollPosition().x : RelativeScrollPosition().y;
+		float gapX = scrollScale.x > 0 ? itemGap.x : itemGap.y;
+		currentIndex = (int) (rsX >= 0 ? rsX / gapX + 0.5f : (rsX + gapX*PageCount()) / gapX + 0.5f);
 		currentIndex = PageCount() == 0 ? currentIndex : (currentIndex % PageCount());
 		
 		for(int i = 0; i < galleryItems.Count; i++)
