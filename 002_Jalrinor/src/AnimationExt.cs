@@ -47,6 +47,12 @@ static public class AnimationExt
 			}
 		} else {
 			animation.Play (name);
+			while (animation.IsPlaying (name)) {
+				yield return null;
+			}
+			if (onComplete != null) {
+				onComplete ();
+			}
 		}
 	}
 
