@@ -68,7 +68,7 @@ SingletonScript<BlindageManager>{
 
 	public	AbsBlindage	RandomAvailbleBlindage(GameObject go){
 		AbsBlindage	minBlindage=null;
-		if(blindages!=null){
+		if(blindages!=null&&blindages.Exists(blindage=>blindage.IsAvailable)){
 			while(null==minBlindage){
 				minBlindage=blindages[(int)Random.Range(0,blindages.Count-0.01f)];
 				minBlindage=minBlindage.IsAvailable?minBlindage:null;
@@ -79,7 +79,7 @@ SingletonScript<BlindageManager>{
 
 	public	AbsBlindage	RandomAvailbleBlindage(){
 		AbsBlindage	minBlindage=null;
-		if(blindages!=null){
+		if(blindages!=null&&blindages.Exists(blindage=>blindage.IsAvailable)){
 			while(null==minBlindage){
 				minBlindage=blindages[(int)Random.Range(0,blindages.Count-0.01f)];
 				minBlindage=minBlindage.IsAvailable?minBlindage:null;
