@@ -106,14 +106,14 @@ public class CameraPath : MonoBehaviour {
 
         for (int i = 0; i < mSplineNode.Length; ++i)
         {
-            keys[i] = mSplineNode[i].eulers.x;
+            keys[i] = i == 0 ? mSplineNode[i].eulers.x : keys[i - 1] + Mathf.DeltaAngle(keys[i - 1], mSplineNode[i].eulers.x);
         }
 
         SetCurveKeys(keys, CurveType.EulerX);
 
         for (int i = 0; i < mSplineNode.Length; ++i)
         {
-            keys[i] = mSplineNode[i].eulers.y;
+            keys[i] = i == 0 ? mSplineNode[i].eulers.y : keys[i - 1] + Mathf.DeltaAngle(keys[i - 1], mSplineNode[i].eulers.y);
         }
 
         SetCurveKeys(keys, CurveType.EulerY);

@@ -118,5 +118,12 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        // The shortest signed turn from one angle to another, in -180..180 degrees.
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (target - current) % 360f;
+            if (delta < 0) delta += 360f;
+            return delta > 180f ? delta - 360f : delta;
+        }
     }
 }
