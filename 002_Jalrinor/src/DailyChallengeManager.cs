@@ -59,13 +59,13 @@ public class DailyChallengeManager : Singleton<DailyChallengeManager> {
 		List<DailyChallengeInfo> list = new List<DailyChallengeInfo>();
 		string[] ids = PlayerPrefs.GetString (KEY_CHALLENGE_IDS).Split (new char[]{ ',' });
 		for (int i = 0; i < ids.Length; i++) {
-			list.Add(infos.Where(info => {
+			list.AddRange(infos.Where(info => {
 				if (ids[i] == info.id) {
 					info.Register();
 					return true;
 				}
 				return false;
-			}).ToList()[0]);
+			}).Take(1));
 		}
 		return list;
 	}
