@@ -65,7 +65,7 @@ public class EnergyManager : SingletonScript<EnergyManager>
         if (ENERGY.Equals(bgTimerItem.session))
         {
             TimeSpan elapsedTime = DateTime.UtcNow - bgTimerItem.time;
-            int energy = (int)(elapsedTime.TotalMinutes / 10);
+            int energy = (int)(elapsedTime.TotalMinutes / 10) + 1;
             energy = Mathf.Max(1, energy);
 
             ItemInfo energyInfo = ShooterData.Instance.GetEnergyInfo();
@@ -73,7 +73,7 @@ public class EnergyManager : SingletonScript<EnergyManager>
             {
                 ShooterData.Instance.UpdateItemInfo("Inner", energyInfo, energy, true, true);
                 
-                NewEnergyTime();
+                NewEnergyTime(bgTimerItem.time.AddMinutes(10 * energy));
             }
             else if (energyInfo.count > energyInfo.count_limit)
             {
@@ -94,6 +94,14 @@ public class EnergyManager : SingletonScript<EnergyManager>
         BgTimer.BgTimerItem item = new BgTimer.BgTimerItem();
         item.session = ENERGY;
         item.time = DateTime.UtcNow.AddMinutes(10);
+        BgTimer.Instance.Add(item);
+    }
+
+    private void NewEnergyTime(DateTime time)
+    {
+        BgTimer.BgTimerItem item = new BgTimer.BgTimerItem();
+        item.session = ENERGY;
+        item.time = time;
         BgTimer.Instance.Add(item);
     }
 }
