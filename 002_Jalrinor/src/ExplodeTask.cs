@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Jalrinor.Tasks;
 using Jalrinor.Shooter.Messages;
@@ -22,10 +23,11 @@ public class ExplodeTask : AbsNormalTask
     public override void OnProccess()
     {
         AbsShooterHit[] results = ShooterHitHelper.OverlapSphere(position, radius);
+        HashSet<AbsItem> hitItems = new HashSet<AbsItem>();
         for (int i = 0; i < results.Length; i++)
         {
             AbsItem item = results[i].gameObject.GetComponent<AbsItem>();
-            if (item != null && item.camp != source.camp)
+            if (item != null && item.camp != source.camp && hitItems.Add(item))
             {
                 item.Handle(source, MessageType.Damaged, source);
                 item.Handle(source, MessageType.Explode, source);
