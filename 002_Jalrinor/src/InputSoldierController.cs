@@ -895,12 +895,15 @@ using Jalrinor;
             GetAimHit(out hit);
             combatantAnimation.CrossFade(currentAnimInfo.throwAnim);
             yield return new WaitForSeconds(0.8f);
-            theSkill.srcPosition = selfTransform.position;
-            theSkill.dstPosition = hit.point;
-            theSkill.Start();
-			TriggerSkill(theSkill);
+            if (hit != null)
+            {
+                theSkill.srcPosition = selfTransform.position;
+                theSkill.dstPosition = hit.point;
+                theSkill.Start();
+                TriggerSkill(theSkill);
+                Jalrinor.Cs.Singleton<GameContext>.Instance.og_bomber_used++;
+            }
             runningSkill = null;
-            Jalrinor.Cs.Singleton<GameContext>.Instance.og_bomber_used++;
             yield return new WaitForSeconds(0.5f);
             Jalrinor.Cs.Singleton<Jalrinor.Tasks.TaskManager>.Instance.Submit(new UIPlayerReloadTask(false, 0));
         }
@@ -942,7 +945,14 @@ using Jalrinor;
             combatantAnimation.CrossFade(animName);
             yield return new WaitForSeconds(0.3f);
             GetAimHit(out hit);
-            CameraAction.Instance.SetCurrentAction(typeof(AimAction), hit.point);
+            if (hit != null)
+            {
+                CameraAction.Instance.SetCurrentAction(typeof(AimAction), hit.point);
+            }
+            else
+            {
+                CameraAction.Instance.SetCurrentAction(typeof(AimAction));
+            }
             ChangeWeapon(rpg);
             combatantAnimation.CrossFade(currentAnimInfo.rpgAnim);
             theSkill.EnableProjector(true);
@@ -959,6 +969,7 @@ using Jalrinor;
                         theSkill.UpdateProjector(hit.point);
                     }
                 });
+            runningSkillDisposable = cd;
             yield return new WaitForSeconds(3);
             {
                 {
@@ -972,6 +983,8 @@ using Jalrinor;
                     }
                 }
             }
+            cd.Dispose();
+            runningSkillDisposable = null;
             yield return new WaitForSeconds(0.3f);
             ChangeWeapon(weapon);
 			TriggerSkill(theSkill);
@@ -1108,7 +1121,7 @@ using Jalrinor;
         {
             AbsShooterHit hit = null;
             GetAimHit(out hit);
-            if (hit.distance > distance)
+            if (hit == null || hit.distance > distance)
             {
                 Ray ray = Camera.main.ScreenPointToRay(GetAimScreenPosition());
                 return ray.origin + ray.direction.normalized * distance;
