@@ -202,7 +202,11 @@ namespace Jalrinor.Excel
 				aiTriggers = new List<AbsAITrigger>();
 				for (int i = 0; i < aiEvents.Length; i++)
 				{
-					aiTriggers.Add(NewTrigger(aiEvents[i], aiActions[i]));
+					var trigger = NewTrigger(aiEvents[i], aiActions[i]);
+					if (trigger != null)
+					{
+						aiTriggers.Add(trigger);
+					}
 				}
 			}
 		}
