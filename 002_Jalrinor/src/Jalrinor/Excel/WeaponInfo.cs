@@ -278,7 +278,7 @@ namespace Jalrinor.Excel
         {
             if (string.IsNullOrEmpty(str))
                 return null;
-            return Array.ConvertAll(str.Split(new char[] { ',' }), s => { if (string.IsNullOrEmpty(s)) return 0f; return float.Parse(s); });
+            return Array.ConvertAll(str.Split(new char[] { ',' }), s => { if (string.IsNullOrEmpty(s)) return 0f; return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); });
         }
 
         [ColumnAttribute(Ignore = true)]
