@@ -179,6 +179,7 @@ namespace jalriNor.Injectors
         }
         public static void AddExporter(object instance, ExportAttribute attr)
         {
+            if (instance == null) { return; }
             var t = instance.GetType();
             if (t.IsGenericType || t.IsArray)
             {
@@ -209,7 +210,9 @@ namespace jalriNor.Injectors
                 var importers = GetImporters(export);
                 foreach (var importer in importers)
                 {
-                    importer.Clear();
+                    var other = GetExporters(importer.memberType, importer.Key).FirstOrDefault();
+                    if (other != null) { importer.Update(other.instance); }
+                    else { importer.Clear(); }
                 }
             }
         }
