@@ -39,7 +39,7 @@ namespace jalriNor.Net
             }
             else
             {
-                waitingSends.Enqueue(bytes);
+                lock (waitingSends) { waitingSends.Enqueue(bytes); }
             }
         }
 
@@ -49,7 +49,8 @@ namespace jalriNor.Net
 
         protected virtual void OnRecv(SocketClient client)
         {
-            var toSend = waitingSends.Count > 0 ? waitingSends.Dequeue() : null;
+            byte[] toSend;
+            lock (waitingSends) { toSend = waitingSends.Count > 0 ? waitingSends.Dequeue() : null; }
             if (toSend != null) { Send(toSend); }
         }
 
