@@ -62,7 +62,7 @@ namespace jalriNor.Net {
 					var decoded = Decode(received);
 					try {
 						if(null != postDecode) {
-							postDecode(stateObject.totalBuffer,decoded);
+							postDecode(received,decoded);
 						}
 					} catch(Exception e) {
 						Dev.Log.E(e);
