@@ -77,6 +77,7 @@ namespace jalriNor.Net {
 				return;
 			}
 			if(null == ipAddress) {
+				NetWorkChanged(NetworkState.ERROR);
 				throw new Exception("can not parse host : " + host);
 			}
 			//Start Connect.
@@ -182,7 +183,10 @@ namespace jalriNor.Net {
 		{
 			try {
 				if(null != socket) {
-					socket.Shutdown(SocketShutdown.Both);
+					try {
+						socket.Shutdown(SocketShutdown.Both);
+					} catch(Exception) {
+					}
 					socket.Close();
 
 					socket=null;
