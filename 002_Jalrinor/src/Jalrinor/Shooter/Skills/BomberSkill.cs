@@ -22,6 +22,7 @@ namespace Jalrinor.Shooter.Skills {
 			Vector3 position = dstPosition;
 			SingletonScript<ShooterSoundManager>.Instance.PlayEffect("fx_bomber", false);
 			Singleton<TaskManager>.Instance.Proccess(new MovingTask(srcPosition, position, bomber, BOMBER_VELOCITY, true), task => {
+				if (bomber == null) return;
 				GameObject.Destroy(bomber);
 				Explode(position);
 			});
