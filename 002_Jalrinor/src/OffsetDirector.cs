@@ -33,8 +33,8 @@ public class OffsetDirector : MonoBehaviour
         tempPos.z = Mathf.Min(Mathf.Max(tempPos.z, positionZRange.x), positionZRange.y);
         selfTransform.position = Vector3.Lerp(selfTransform.position,
             targetTransform.position + tempPos, tPosition);
-        Vector3 tempRot = Quaternion.FromToRotation(targetTransform.rotation.eulerAngles,
-                selfTransform.rotation.eulerAngles).eulerAngles;
+        Vector3 tempRot = (Quaternion.Inverse(targetTransform.rotation) *
+                selfTransform.rotation).eulerAngles;
         tempRot.x = Mathf.Min(Mathf.Max(tempRot.x, rotationXRange.x), rotationXRange.y);
         tempRot.y = Mathf.Min(Mathf.Max(tempRot.y, rotationYRange.x), rotationYRange.y);
         tempRot.z = Mathf.Min(Mathf.Max(tempRot.z, rotationZRange.x), rotationZRange.y);
