@@ -39,7 +39,11 @@ public class PvpEnemiesAdapter : AbsListAdapter<ShooterResponse.Types.ShooterUse
                     Items = response.Enemies.EnemiesList.ToList();
                     System.Comparison<ShooterResponse.Types.ShooterUser> sortComparison = (r1, r2) =>
                     {
-                        if (r1.Rank < 0)
+                        if (r1.Rank < 0 && r2.Rank < 0)
+                        {
+                            return 0;
+                        }
+                        else if (r1.Rank < 0)
                         {
                             return -1;
                         }
@@ -49,7 +53,7 @@ public class PvpEnemiesAdapter : AbsListAdapter<ShooterResponse.Types.ShooterUse
                         }
                         else
                         {
-                            return (int)(r1.Rank - r2.Rank);
+                            return r1.Rank.CompareTo(r2.Rank);
                         }
                     };
              
