@@ -71,6 +71,7 @@ public class ReadyState : AbsShooterMainCoroutineUIState
                         IsAvailable = true;
                         ChangeState("STATE_LOSE_GUIDE1", new TipsDialog.Message(weapon2.icon_id, "Immediately Upgrade", "Failed? Never mind!\nTry upgrade your weapons!", "OK", string.Empty, () =>
                         {
+                            Jalrinor.Cs.SingletonScript<ShooterUIManager>.Instance.Last();
                             ChangeState("STATE_WEAPON", weapon2);
                         },
                         () =>
