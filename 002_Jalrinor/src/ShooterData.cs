@@ -397,7 +397,7 @@ public class ShooterData : SqliteOrmModel {
 		for (int i = 0; i < mInfos.Count; i++) {
 			MissionInfo mInfo = mInfos[i];
 			
-			if(currentStarCount >= mInfo.star_limit && mInfo.is_locked && mInfo.mission_group != lastMInfo.mission_group){
+			if(currentStarCount >= mInfo.star_limit && mInfo.is_locked && (lastMInfo == null || mInfo.mission_group != lastMInfo.mission_group)){
 				mInfo.is_locked = false;
 				Update(mInfo);
 			}
@@ -1061,14 +1061,15 @@ public class ShooterData : SqliteOrmModel {
 					}
 				}
 			} else if (sample < 0) {
+				List<RewardInfo> pool = new List<RewardInfo> (rewardInfos);
 				for (int j = 0; j > sample; j--) {
 					int current = weight;
 					int random = UnityEngine.Random.Range (0, weight);
-					for (int k = rewardInfos.Count - 1; k >= 0; k--) {
-						RewardInfo rewardInfo = rewardInfos [k];
+					for (int k = pool.Count - 1; k >= 0; k--) {
+						RewardInfo rewardInfo = pool [k];
 						if (rewardInfo.weight >= random) {
 							resultInfos.Add (rewardInfo);
-							rewardInfos.Remove(rewardInfo);
+							pool.Remove(rewardInfo);
 							weight -= rewardInfo.weight;
 							break;
 						}
