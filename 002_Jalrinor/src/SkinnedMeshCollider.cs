@@ -161,6 +161,8 @@ public class SkinnedMeshCollider : MonoBehaviour
 							continue;
 						
 						float t = Vector3.Dot (vectorCA, q);
+						if (t < 0)
+							continue;
 						
 						float multiply = 1 / det;
 						t *= multiply;
