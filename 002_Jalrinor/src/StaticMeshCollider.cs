@@ -108,6 +108,8 @@ public class StaticMeshCollider : MonoBehaviour
 							continue;
 						
 						float t = Vector3.Dot (vectorCA, q);
+						if (t < 0)
+							continue;
 						
 						//获取光线与三角面的交点
 						float multiply = 1 / det;
