@@ -217,6 +217,7 @@ public class StrafeAction : AbsCameraAction
 
         ikTempChildTrans.parent = ikTempParentTrans;
 
+        ikTempChildTrans.LookAt(ikTempTargetTrans);
         ikTempChildTrans.parent = ikRefrenceTrans;
         euler = ikTempChildTrans.localEulerAngles;
 
