@@ -126,8 +126,10 @@ public class UIGuider : SingletonScript<UIGuider>
 		}
 
 		point.depth = maxDepth + 1;
-		point.container = uiAnchor.container;
-		point.relativeOffset = uiAnchor.relativeOffset;
+		if (uiAnchor != null) {
+			point.container = uiAnchor.container;
+			point.relativeOffset = uiAnchor.relativeOffset;
+		}
 
 		point.enabled = true;
 		currentArrow.enabled = true;
@@ -202,16 +204,20 @@ public class UIGuider : SingletonScript<UIGuider>
 		}
 
 		point.depth = maxDepth + 1;
-		point.container = anchor.container;
-		point.relativeOffset = anchor.relativeOffset;
+		if (anchor != null) {
+			point.container = anchor.container;
+			point.relativeOffset = anchor.relativeOffset;
+		}
 
 		point.enabled = true;
 		arrow.enabled = true;
 
 		arrow.parent = go.transform;
 		point.parent = go.transform;
-		arrow.camera = anchor.uiCamera;
-		point.camera = anchor.uiCamera;
+		if (anchor != null) {
+			arrow.camera = anchor.uiCamera;
+			point.camera = anchor.uiCamera;
+		}
 	}
 
 	#endregion
