@@ -50,10 +50,16 @@ public class UIStartMission : AbsShooterCoroutineTask {
 
     private MissionInfo missionInfo;
 
+    private bool prevCanBack;
+
+    private bool prevCanClick;
+
     public UIStartMission(MissionInfo missionInfo) {
         if (lastTime <= 0) {
             lastTime = Time.realtimeSinceStartup - 15;
         }
+        prevCanBack = SingletonScript<ShooterUIManager>.Instance.canBack;
+        prevCanClick = GameObjectPool.Instance.FindComponent<MainUIHandler>("_UI").canClick;
         SingletonScript<ShooterUIManager>.Instance.canBack = false;
         GameObjectPool.Instance.FindComponent<MainUIHandler>("_UI").canClick = false;
         this.missionInfo = missionInfo;
@@ -106,6 +112,10 @@ public class UIStartMission : AbsShooterCoroutineTask {
                 GameObjectPool.Instance.FindComponent<MainUIHandler>("_UI").canClick = true;
                 yield return null;
             }
+        }
+        else {
+            SingletonScript<ShooterUIManager>.Instance.canBack = prevCanBack;
+            GameObjectPool.Instance.FindComponent<MainUIHandler>("_UI").canClick = prevCanClick;
         }
     }
 }
