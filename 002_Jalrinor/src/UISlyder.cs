@@ -16,6 +16,13 @@ public class UISlyder : MonoBehaviour
 	
 	public float targetAngles = 360f * 12;
 	
+	bool isRotating;
+	
+	void OnDisable()
+	{
+		isRotating = false;
+	}
+	
 	void Start () 
 	{
 		if (theTransform == null)
@@ -43,6 +50,10 @@ public class UISlyder : MonoBehaviour
 	
 	void OnClick(GameObject go)
 	{
+		if (isRotating)
+		{
+			return;
+		}
 		Random();
 	}
 	
@@ -66,7 +77,7 @@ public class UISlyder : MonoBehaviour
 			totalAngleWeight += slyderItem.displayWeight;
 			totalRandomAngleWeight += slyderItem.randomWeight;
 			
-			if (totalRandomAngleWeight >= randomNum)//落在此处
+			if (totalRandomAngleWeight > randomNum)//落在此处
 			{
 				totalAngleWeight -= slyderItem.displayWeight / 2;
 				break;
@@ -129,7 +140,10 @@ public class UISlyder : MonoBehaviour
 						bool isClockwise,
 						Action onFinish = null)
 	{
+		isRotating = true;
 		targetAngles = targetAngles + trans.localEulerAngles.z;
+		
+		targetVelocity = Mathf.Min(targetVelocity, Mathf.Sqrt(2f * targetAngles * acc * dec / (acc + dec)));
 		
 		float accTime = targetVelocity / acc;
 		float decTime = targetVelocity / dec;
@@ -181,6 +195,7 @@ public class UISlyder : MonoBehaviour
 	        }
 		}
 		
+		isRotating = false;
 		if (onFinish != null)
 		{
 			onFinish();
