@@ -19,6 +19,10 @@ public class UITaskInfoBinder : AbsShooterNormalTask
 
     public override void OnProccess()
     {
+        if (taskInfo == null)
+        {
+            return;
+        }
         NGUIRes.SetText(taskNameGo, taskInfo.name);
         NGUIRes.SetText(taskDescriptionGo, taskInfo.description);
         if (taskInfo != null && !string.IsNullOrEmpty(taskIconGo))
