@@ -128,7 +128,9 @@ public class WeaponAssembler : AbsBgTimerTask<WeaponAssembler> {
 			GameContext.Instance.st_weapon_upgrade++;
 		}
 		else {
-		   itemInfo.price = itemInfo.ID;
+		   if (itemInfo != null) {
+		      itemInfo.price = itemInfo.ID;
+		   }
 		   EventManager.Instance.Post(new ShooterData.ItemInfoEvent(itemInfo, ShooterData.ItemInfoEvent.Type.NotEnough));
 		}
  
