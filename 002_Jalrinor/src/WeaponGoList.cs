@@ -672,6 +672,9 @@ public class WeaponGoList : AbsGameObjectList<WeaponInfo> {
 
 		for (int i = 0; i < gameObjects.Length; i++) {
 			GameObject go = gameObjects[i];
+			if (go == null) {
+				continue;
+			}
 			if (i == currentIndex) {
 				go.SetActiveRecursively(true);
 
