@@ -11,7 +11,17 @@ public class ThreadHandler : SingletonScript<ThreadHandler>
 {
     public void Run(Action action)
     {
-        ThreadPool.QueueUserWorkItem(state => action());
+        ThreadPool.QueueUserWorkItem(state =>
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        });
     }
 
     public void Run<TResult>(Func<TResult> func, Action<TResult> onFinish = null)
