@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -294,6 +295,23 @@ public class MenuJobTests : EngineFixture, IDisposable
         finally
         {
             immediately.SetValue(null, true);
+        }
+    }
+
+    [Fact]
+    public void OnADeviceWhoseLocaleWritesADecimalCommaTheWeaponScreenShowsTheTablesReload()
+    {
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        try
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            Boot();
+            Click("mainmenu_01_btn05");
+            Assert.Equal("40", GameObject.Find("_UI").GetComponent<WeaponGoList>().rldView.valueLabel.text); // 100 / its 2.5 s reload
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
         }
     }
 
