@@ -75,7 +75,7 @@ public class PvpEnemiesAdapter : AbsListAdapter<ShooterResponse.Types.ShooterUse
             NGUIRes.SetText(GetViewComponent<UILabel>(view, "pvp_enemyname1"), string.Format("Name:{0}", user.Name));
 			NGUIRes.SetText(GetViewComponent<UILabel>(view, "pvp_enemylv1"), string.Format("#{0}", user.Rank<0 || user.Rank> 999999 ? "999999+":(user.Rank + 1).ToString()));
 			NGUIRes.SetText(GetViewComponent<UILabel>(view, "pvp_enemyrank1"), string.Format("Score:{0}", user.Score));
-            NGUIRes.SetText(GetViewComponent<UILabel>(view, "pvp_enemypower1"), string.Format("Power:{0}", weaponInfo1.power + weaponInfo2.power));
+            NGUIRes.SetText(GetViewComponent<UILabel>(view, "pvp_enemypower1"), string.Format("Power:{0}", weaponInfo1.power + (weaponInfo2 == null ? 0 : weaponInfo2.power)));
             NGUIRes.SetText(GetViewComponent<UILabel>(view, "pvp_enemyreward1/pvp_enemyreward1Text"), string.Format("+{0}", user.MedalReward.ToString()));
             NGUIRes.SetIcon(GetViewComponent<UISprite>(view , "pvp_enemyicon1"), ShooterData.GetMilitaryIcon(user.Rank), true);
 
