@@ -100,9 +100,9 @@ public class ReadyAdapter : MonoBehaviour
 			WeaponInfo w1 = ShooterData.Instance.GetWeaponInfo(param.enemyInfo.Weapon1);
 			WeaponInfo w2 = ShooterData.Instance.GetWeaponInfo(param.enemyInfo.Weapon2);
 			NGUIRes.SetText(this.enemyName, param.enemyInfo.Name);
-            NGUIRes.SetText(this.enemyPower, string.Format("Power: {0}", w1.power + w2.power));
+            NGUIRes.SetText(this.enemyPower, string.Format("Power: {0}", w1.power + (w2 == null ? 0 : w2.power)));
 			NGUIRes.SetIcon(this.enemyWeapon1, w1.icon_id, true);
-			NGUIRes.SetIcon(this.enemyWeapon2, w2.icon_id, true);
+			NGUIRes.SetIcon(this.enemyWeapon2, w2 == null ? null : w2.icon_id, true);
 			try{
 				if(param.enemyInfo.Rewards != null)
 				{
