@@ -671,7 +671,7 @@ public class ShooterData : SqliteOrmModel {
 				int count = skillInfos[i].weight;
 				if(count > 0){
 					curr += count;
-					if(curr >= random){
+					if(curr > random){
 						skillInfo = skillInfos[i];
 						break;
 					}
@@ -1053,7 +1053,7 @@ public class ShooterData : SqliteOrmModel {
 					int random = UnityEngine.Random.Range (0, weight);
 					for (int k = 0; k < rewardInfos.Count; k++) {
 						RewardInfo rewardInfo = rewardInfos [k];
-						if (rewardInfo.weight >= random) {
+						if (rewardInfo.weight > random) {
 							resultInfos.Add (rewardInfo);
 							break;
 						}
@@ -1067,7 +1067,7 @@ public class ShooterData : SqliteOrmModel {
 					int random = UnityEngine.Random.Range (0, weight);
 					for (int k = pool.Count - 1; k >= 0; k--) {
 						RewardInfo rewardInfo = pool [k];
-						if (rewardInfo.weight >= random) {
+						if (rewardInfo.weight > random) {
 							resultInfos.Add (rewardInfo);
 							pool.Remove(rewardInfo);
 							weight -= rewardInfo.weight;
