@@ -280,7 +280,7 @@ public class SlyderAdapter : MonoBehaviour
                     for (int i = 0; i < rewardInfos.Count; i++)
                     {
                         RewardInfo ri = rewardInfos[i];
-                        if (ri.weight < rand1)
+                        if (ri.weight <= rand1)
                         {
                             rand1 -= ri.weight;
                         }
@@ -303,7 +303,7 @@ public class SlyderAdapter : MonoBehaviour
                     for (int i = rewardInfos.Count - 1; i >= 0; i--)
                     {
                         RewardInfo ri = rewardInfos[i];
-                        if (ri.weight < rand2)
+                        if (ri.weight <= rand2)
                         {
                             rand2 -= ri.weight;
                         }
