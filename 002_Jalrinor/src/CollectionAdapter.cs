@@ -104,13 +104,13 @@ public class CollectionAdapter : AbsUITableListAdapter<CollectionInfo>
         {
             RewardInfo rewardInfo = results[0];
             ItemInfo itemInfo = ShooterData.Instance.GetItemInfo(rewardInfo.ItemInfo_ID);
-            SingletonScript<ShooterUIManager>.Instance.Next("STATE_REWARD", new TipsDialog.Message(string.Empty, "Lottery Reward", "+" + rewardInfo.min, "COLLECT", itemInfo.icon, delegate
+            SingletonScript<ShooterUIManager>.Instance.Next("STATE_REWARD", new TipsDialog.Message(string.Empty, "Lottery Reward", "+" + rewardInfo.rewardCount, "COLLECT", itemInfo.icon, delegate
             {
-                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardInfo.min, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
+                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardInfo.rewardCount, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
                 SingletonScript<ShooterUIManager>.Instance.Last();
             }, delegate
             {
-                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardInfo.min, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
+                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardInfo.rewardCount, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
                 SingletonScript<ShooterUIManager>.Instance.Last();
             }));
         }, delegate(ItemInfo itemInfo, int count)
