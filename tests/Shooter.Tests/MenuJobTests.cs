@@ -428,4 +428,16 @@ public class MenuJobTests : EngineFixture, IDisposable
         Player.Run("wait 601");
         Assert.Equal(8, Count("item03"));
     }
+
+    [Fact]
+    public void EnergyDueWhileTheGameWasClosedCountsEveryTenMinutesAndTheNextFromTheLastDue()
+    {
+        Boot();
+        Assert.True(EnergyManager.Instance.CostEnergy(5));
+        // back 25 minutes after the timer was due: units were due then, 10 and 20 minutes later; the next is due in 5
+        BgTimer.Instance.GetItem(EnergyManager.ENERGY).time = DateTime.UtcNow.AddMinutes(-25);
+        Player.Run("wait 1");
+        Assert.Equal(8, Count("item03"));
+        Assert.InRange((BgTimer.Instance.GetItem(EnergyManager.ENERGY).time - DateTime.UtcNow).TotalMinutes, 4.9, 5);
+    }
 }

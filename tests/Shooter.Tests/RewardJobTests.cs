@@ -91,6 +91,18 @@ public class RewardJobTests : EngineFixture
     }
 
     [Fact]
+    public void TodaysChallengesLeaveOutAStoredOneThatTheDataNoLongerHolds()
+    {
+        PlayerPrefs.SetString(DailyChallengeManager.KEY_CHALLENGE_IDS, "DailyChallengeInfo_01,DailyChallengeInfo_99");
+        PlayerPrefs.SetString(DailyChallengeManager.KEY_CHALLENGE_DATE, AbsDailyBonusEvent.GetToday().ToString());
+        Boot(true);
+        Click("dailyreward_01_close01");
+        Click("mainmenu_01_btn10");
+        Assert.Equal("STATE_DAILYCHALLENGE", State);
+        Assert.Equal("DailyChallengeInfo_01", GameObject.Find("_UI").GetComponent<DailyChallengeAdapter>().Items[0].id);
+    }
+
+    [Fact]
     public void TheDailyRewardOfferedIsTheDayAfterTheLastClaimedOrDayOneAfterAGap()
     {
         ShooterDailyBonus bonus = ShooterDailyBonus.Instance;
@@ -143,6 +155,20 @@ public class RewardJobTests : EngineFixture
         Assert.Equal(1, Count("free_roll"));
         Assert.Null(BgTimer.Instance.GetItem(FreeRollManager.FREE_ROLL));
         Assert.Equal("Free Daily Spin x1", GameObject.Find("freeLabel").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void TheLotteryWheelStopsOnTheItemDrawn()
+    {
+        Boot(true);
+        Click("dailyreward_01_close01");
+        Click("mainmenu_01_btn02");
+        UISlyder wheel = GameObject.Find("UISlyder").GetComponent<UISlyder>();
+        bool stopped = false;
+        wheel.Goto(7, () => stopped = true);
+        Player.Run("wait 35");
+        Assert.True(stopped);
+        Assert.InRange(wheel.theTransform.localEulerAngles.z, 315f, 360f);   // the last of eight items, 45 degrees each
     }
 
     [Fact]
