@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Issue 7 job 4 beyond the plain soldiers: a teammate, the hostage, the boss, the UAV and the convoy, each mission opened through ShooterData and played from its ready screen.</summary>
+/// <summary>The AI beyond the plain soldiers: a teammate, the hostage, the boss, the UAV and the convoy, each mission opened through ShooterData and played from its ready screen.</summary>
 public class AiJobTests : EngineFixture
 {
     static string State()

@@ -14,7 +14,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The main-menu jobs of issue 6 (missions, ready, weapons, shop, currencies, energy), played through the player's scene table and clicks.</summary>
+/// <summary>The main-menu jobs (missions, ready, weapons, shop, currencies, energy), played through the player's scene table and clicks.</summary>
 public class MenuJobTests : EngineFixture, IDisposable
 {
     /// <summary>The download listeners of the scene's objects go with them, as the next test's engine starts afresh (EngineFixture clears the event listeners).</summary>

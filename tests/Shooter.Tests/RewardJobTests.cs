@@ -9,7 +9,7 @@ using Jalrinor.Tasks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 6, jobs 7-9: the reward screens, the lottery and its neighbours, the main-menu tutorials, from the player's start.</summary>
+/// <summary>The reward screens, the lottery and its neighbours, the main-menu tutorials, from the player's start.</summary>
 public class RewardJobTests : EngineFixture
 {
     static void Boot(bool tutorialsDone)

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Issue 6: the part fragments, the trial weapon and its special sale, a weapon bought in the shop, by the player's clicks.</summary>
+/// <summary>The part fragments, the trial weapon and its special sale, a weapon bought in the shop, by the player's clicks.</summary>
 public class ShopJobTests : EngineFixture
 {
     /// <summary>A player whose main-menu tutorials are done, at the main menu after the daily reward.</summary>
