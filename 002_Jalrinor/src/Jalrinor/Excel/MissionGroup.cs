@@ -33,35 +33,35 @@ namespace Jalrinor.Excel
 
         public void Download()
         {
-            string[] strArray = this.download_urls.Split(new char[] { ',' });
+            string[] urls = this.download_urls.Split(new char[] { ',' });
             this.downloaders = new List<IDownloader>();
-            for (int i = 0; i < strArray.Length; i++)
+            for (int i = 0; i < urls.Length; i++)
             {
-                string str = strArray[i];
-                if (!DownloadManager.Exists(str))
+                string url = urls[i];
+                if (!DownloadManager.Exists(url))
                 {
-                    IDownloader item = Jalrinor.Cs.Singleton<DownloadManager>.Instance.Download(string.Format("{0}_{1}", this.ID, i), (Environment.GetEnvironmentVariable("SHOOTER_DOWNLOADS") ?? "http://s3.amazonaws.com/folder-sample/EliteKiller/V1/") + str, string.Empty, string.Empty, false, null, null);
-                    this.downloaders.Add(item);
+                    IDownloader downloader = Jalrinor.Cs.Singleton<DownloadManager>.Instance.Download(string.Format("{0}_{1}", this.ID, i), (Environment.GetEnvironmentVariable("SHOOTER_DOWNLOADS") ?? "http://s3.amazonaws.com/folder-sample/EliteKiller/V1/") + url, string.Empty, string.Empty, false, null, null);
+                    this.downloaders.Add(downloader);
                 }
             }
         }
 
         public float Progress()
         {
-            return ((this.CurrentSize() * 1f) / ((float) this.TotalSize()));
+            return ((this.CurrentSize() * 1f) / this.TotalSize());
         }
 
         public long CurrentSize()
         {
-            long num = 0L;
+            long size = 0L;
             if (this.downloaders != null)
             {
                 for (int i = 0; i < this.downloaders.Count; i++)
                 {
-                    num += this.downloaders[i].CurrentSize;
+                    size += this.downloaders[i].CurrentSize;
                 }
             }
-            return num;
+            return size;
         }
 
         [Column(Ignore=true)]
@@ -79,13 +79,13 @@ namespace Jalrinor.Excel
 
         public bool isDownloaded()
         {
-            string[] strArray = this.download_urls.Split(new char[] { ',' });
-            bool flag = true;
-            for (int i = 0; i < strArray.Length; i++)
+            string[] urls = this.download_urls.Split(new char[] { ',' });
+            bool downloaded = true;
+            for (int i = 0; i < urls.Length; i++)
             {
-                flag &= DownloadManager.Exists(strArray[i]);
+                downloaded &= DownloadManager.Exists(urls[i]);
             }
-            return flag;
+            return downloaded;
         }
 
         public bool isDownloading()
@@ -105,15 +105,15 @@ namespace Jalrinor.Excel
 
         public long TotalSize()
         {
-            long num = 0L;
+            long size = 0L;
             if (this.downloaders != null)
             {
                 for (int i = 0; i < this.downloaders.Count; i++)
                 {
-                    num += this.downloaders[i].TotalSize;
+                    size += this.downloaders[i].TotalSize;
                 }
             }
-            return num;
+            return size;
         }
     }
 }
