@@ -128,8 +128,8 @@ namespace Jalrinor.Excel
 
         public int CalcFinishedTaskCount()
         {
-            bool flag = false;
-            int num = 0;
+            bool anyFinished = false;
+            int count = 0;
             if (this.taskInfos != null)
             {
                 for (int i = 0; i < this.taskInfos.Count; i++)
@@ -141,8 +141,8 @@ namespace Jalrinor.Excel
                             if (info.IsFinished())
                             {
                                 this.isTask1Complete = true;
-                                flag = true;
-                                num++;
+                                anyFinished = true;
+                                count++;
                             }
                             break;
 
@@ -150,8 +150,8 @@ namespace Jalrinor.Excel
                             if (info.IsFinished())
                             {
                                 this.isTask2Complete = true;
-                                flag = true;
-                                num++;
+                                anyFinished = true;
+                                count++;
                             }
                             break;
 
@@ -159,32 +159,32 @@ namespace Jalrinor.Excel
                             if (info.IsFinished())
                             {
                                 this.isTask3Complete = true;
-                                flag = true;
-                                num++;
+                                anyFinished = true;
+                                count++;
                             }
                             break;
                     }
                 }
             }
-            if (flag)
+            if (anyFinished)
             {
                 SingletonScript<ThreadHandler>.Instance.Run(delegate {
                     ShooterData.Instance.Update<MissionInfo>(this);
                 });
             }
-            return num;
+            return count;
         }
 
         public string Drop()
         {
-            string str = null;
+            string item = null;
             switch (UnityEngine.Random.Range(0, 3))
             {
                 case 0:
                     if (!this.item1droped && ((UnityEngine.Random.value / Singleton<GameContext>.Instance.tmp_game_drop) < (this.drop_value1 * Math.Min(1f, (this.drop_level * 1f) / this.level))))
                     {
                         this.item1droped = true;
-                        str = this.drop_item1;
+                        item = this.drop_item1;
                     }
                     break;
 
@@ -192,7 +192,7 @@ namespace Jalrinor.Excel
                     if (!this.item2droped && ((UnityEngine.Random.value / Singleton<GameContext>.Instance.tmp_game_drop) < (this.drop_value2 * Math.Min(1f, (this.drop_level * 1f) / this.level))))
                     {
                         this.item2droped = true;
-                        str = this.drop_item2;
+                        item = this.drop_item2;
                     }
                     break;
 
@@ -200,11 +200,11 @@ namespace Jalrinor.Excel
                     if (!this.item3droped && ((UnityEngine.Random.value / Singleton<GameContext>.Instance.tmp_game_drop) < (this.drop_value3 * Math.Min(1f, (this.drop_level * 1f) / this.level))))
                     {
                         this.item3droped = true;
-                        str = this.drop_item3;
+                        item = this.drop_item3;
                     }
                     break;
             }
-            return str;
+            return item;
         }
 
         public override bool Equals(object obj)
@@ -214,20 +214,20 @@ namespace Jalrinor.Excel
 
         public int GetFinishedTaskCount()
         {
-            int num = 0;
+            int count = 0;
             if (this.isTask1Complete)
             {
-                num++;
+                count++;
             }
             if (this.isTask2Complete)
             {
-                num++;
+                count++;
             }
             if (this.isTask3Complete)
             {
-                num++;
+                count++;
             }
-            return num;
+            return count;
         }
 
         [Column(Ignore=true)]
