@@ -5,11 +5,11 @@ public class ParticleLateUpdater : MonoBehaviour
     void LateUpdate()
     {
         ParticleSystem.Particle[] p = new ParticleSystem.Particle[particleSystem.particleCount + 1];
-        int num = particleSystem.GetParticles(p);
-        for (int i = 0; i < num; i++)
+        int count = particleSystem.GetParticles(p);
+        for (int i = 0; i < count; i++)
         {
             p[i].position = this.transform.position;
         }
-        particleSystem.SetParticles(p, num);
+        particleSystem.SetParticles(p, count);
     }
 }
