@@ -106,15 +106,15 @@ public class SoldierBehaviorTree : AbsCombatantBehaviorTree
 	{
 		public override bool Evaluate(ItemInput<CombatantStateType> input)
 		{
-			bool flag = UnityEngine.Random.value > 0.5f;
-			if (flag)
+			bool move = UnityEngine.Random.value > 0.5f;
+			if (move)
 			{
 				input.messages = new object[]
 				{
 					AbsSingletonBlindageGroup<TeammateBlindageGroup>.Instance.RandomAvailableBlindage()
 				};
 			}
-			return flag;
+			return move;
 		}
 	}
 
@@ -122,15 +122,15 @@ public class SoldierBehaviorTree : AbsCombatantBehaviorTree
 	{
 		public override bool Evaluate(ItemInput<CombatantStateType> input)
 		{
-			bool flag = UnityEngine.Random.value > 0.5f && input.LastEnum != CombatantStateType.Goto;
-			if (flag)
+			bool move = UnityEngine.Random.value > 0.5f && input.LastEnum != CombatantStateType.Goto;
+			if (move)
 			{
 				input.messages = new object[]
 				{
 					SingletonScript<BlindageManager>.Instance.RandomAvailbleBlindage(input.itemController.gameObject)
 				};
 			}
-			return flag;
+			return move;
 		}
 	}
 }
