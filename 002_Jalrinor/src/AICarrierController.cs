@@ -70,13 +70,13 @@ public class AICarrierController : AbsCarrierController, IAIInfo
 
         var missionType = SingletonScript<GameManager>.Instance.playingSceneParam.missionInfo.type;
 
-        var p = GameObjectPool.Instance.Find(SysInfoManager.IsSysLevelHigh ? "enemy_info_02panel" : "enemy_info_01panel");
-        var obj2 = Instantiate(p) as GameObject;
-        obj2.transform.parent = p.transform.parent;
-        obj2.transform.eulerAngles = Vector3.zero;
-        obj2.transform.localScale = Vector3.one;
-        obj2.GetComponent<UIAnchor>().enabled = true;
-        infoTag = new EnemyTag(this, Camera.main, transform.Find("UITag"), obj2,
+        var template = GameObjectPool.Instance.Find(SysInfoManager.IsSysLevelHigh ? "enemy_info_02panel" : "enemy_info_01panel");
+        var tagObj = Instantiate(template) as GameObject;
+        tagObj.transform.parent = template.transform.parent;
+        tagObj.transform.eulerAngles = Vector3.zero;
+        tagObj.transform.localScale = Vector3.one;
+        tagObj.GetComponent<UIAnchor>().enabled = true;
+        infoTag = new EnemyTag(this, Camera.main, transform.Find("UITag"), tagObj,
             characterInfo, Info, missionType == 3 && !Singleton<GameContext>.Instance.og_assault_used && !Singleton<GameContext>.Instance.og_sniper_used && Singleton<GameContext>.Instance.og_bomber_used <= 0 &&
             !(Singleton<GameContext>.Instance.og_grenade_used > 0), missionType == 3);
 
