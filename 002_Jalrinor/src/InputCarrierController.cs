@@ -161,8 +161,8 @@ public class InputCarrierController : AbsCarrierController, IInputController, IM
             }
             else if (item != null && aimHit.extraHit != null)
             {
-                 AbsItem item2=  aimHit.extraHit.gameObject.GetComponent<AbsItem>();
-                 Singleton<TaskManager>.Instance.Submit(new PlayerAimedTask(SingletonScript<GameManager>.Instance.Handle<bool>(this, item2, MessageType.AimedExtra)));//瞄准
+                 AbsItem extraItem=  aimHit.extraHit.gameObject.GetComponent<AbsItem>();
+                 Singleton<TaskManager>.Instance.Submit(new PlayerAimedTask(SingletonScript<GameManager>.Instance.Handle<bool>(this, extraItem, MessageType.AimedExtra)));//瞄准
                  if(oldAimItem != item)
                 {
                     SingletonScript<GameManager>.Instance.Handle<bool>(this, oldAimItem, MessageType.UnAimed);
