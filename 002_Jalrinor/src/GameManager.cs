@@ -113,12 +113,12 @@ public class GameManager : SingletonScript<GameManager>
 	
 	private void GameStart () {
 		switch (playingSceneParam.missionInfo.type) {
-		case 1:
-		case 3:
-		case 4:
-		case 5:
-		case 6:
-		case 7:
+		case MissionInfo.TYPE_NORMAL:
+		case MissionInfo.TYPE_SNIPER:
+		case MissionInfo.TYPE_SOLO:
+		case MissionInfo.TYPE_PVP:
+		case MissionInfo.TYPE_HOSTAGE:
+		case MissionInfo.TYPE_C4:
 			GameObject player_with_camera = ResManager.Instantiate ("Prefabs/NormalMission/PlayerWithCamera") as GameObject;
 			
 			if (playingSceneParam.missionInfo.night_vision) {
@@ -139,7 +139,7 @@ public class GameManager : SingletonScript<GameManager>
 				GameObjectPool.Instance.FindComponent<UnityEngine.Camera> ("UICamera").enabled = true;
 			}, 2);
 			
-			int mission_warning_type = 3;
+			int mission_warning_type = MissionInfo.TYPE_SNIPER;
 			if (mission_warning_type == playingSceneParam.missionInfo.type) {
 				UIPanel panel = GameObjectPool.Instance.FindComponent<UIPanel> ("warningsniperpanel");
 				TweenAlpha ta = GameObjectPool.Instance.FindComponent<TweenAlpha> ("warningsniperpanel");
@@ -154,7 +154,7 @@ public class GameManager : SingletonScript<GameManager>
 			}
 			
 			break;
-		case 2:
+		case MissionInfo.TYPE_CARRIER:
 			Singleton<TaskManager>.Instance.Submit (new UIShowUIWidgetTask ("war_01_btn52", false));
 			Singleton<TaskManager>.Instance.Submit (new UIShowUIWidgetTask ("war_01_btn51", false));
 			Singleton<TaskManager>.Instance.Submit (new UIShowUIWidgetTask ("war_01_btn52box", false));
@@ -232,7 +232,7 @@ public class GameManager : SingletonScript<GameManager>
 		} else {
 			GameObjectPool.Instance.Find ("new_combo").SetActiveRecursively (false);
 		}
-		if (playingSceneParam.missionInfo.type == 5) {
+		if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 			Singleton<GameContext>.Instance.st_pvp_play++;
 			Singleton<FlurryLogger>.Instance.PVP_Start(Singleton<GameContext>.Instance.st_mission_max);
 		}
@@ -476,7 +476,7 @@ public class GameManager : SingletonScript<GameManager>
 	private void OnTimerEvent (Timer.TimerEvent timerEvent) {
 		switch (timerEvent) {
 		case Timer.TimerEvent.TimeOver:
-			if (playingSceneParam.missionInfo.type == 5) {
+			if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 				Post (GameEvent.GameEventType.GameOver, "STATE_PVP_LOSE");
 			} else {
 				Post (GameEvent.GameEventType.GameOver, "STATE_LOSE");
@@ -533,7 +533,7 @@ public class GameManager : SingletonScript<GameManager>
 	
 	public void OnWin (object[] messages) {
 		gameTimer.Stop ();
-		if (playingSceneParam.missionInfo.type == 5) {
+		if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 			Post (GameEvent.GameEventType.GameOver, "STATE_PVP_WIN");
 		} else {
 			SingletonScript<Handler>.Instance.HandleDelay ((_) => {
@@ -545,7 +545,7 @@ public class GameManager : SingletonScript<GameManager>
 	public void OnLose (object[] messages) {
 		object[] objs = new object[messages.Length + 1];
 		gameTimer.Stop ();
-		if (playingSceneParam.missionInfo.type == 5) {
+		if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 			objs [0] = "STATE_PVP_LOSE";
 			messages.CopyTo (objs, 1);
 			Post (GameEvent.GameEventType.GameOver, objs);
@@ -590,7 +590,7 @@ public class GameManager : SingletonScript<GameManager>
 		switch (itemStateType) {
 		case CombatantStateType.Die:
 			SingletonScript<Handler>.Instance.HandleDelay ((messages) => {
-				if (playingSceneParam.missionInfo.type == 5) {
+				if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 					Post (GameEvent.GameEventType.GameOver, "STATE_PVP_LOSE");
 				} else {
 					Post (GameEvent.GameEventType.GameOver, "STATE_LOSE");
@@ -614,7 +614,7 @@ public class GameManager : SingletonScript<GameManager>
 					((AbsCombatantController)inputController).behaviorTree.StopBt ();
         
 					inputController.CanDrag = false;
-					if (playingSceneParam.missionInfo.type == 2 || !SysInfoManager.IsSysLevelHigh) {
+					if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_CARRIER || !SysInfoManager.IsSysLevelHigh) {
 						bulleted = true;
 						IntOperator operatorr = new IntOperator ("CURRENT_HP", -sourceAtk * 1000, ValueType.Value, hit, true);
 						operatorr.Operate (targetItem);
@@ -622,7 +622,7 @@ public class GameManager : SingletonScript<GameManager>
 						targetItem.Handle (sourceItem, MessageType.Hitted, sourceItem, hit);
 						targetItem.Handle (sourceItem, MessageType.Damaged, sourceItem, hit);
 						SingletonScript<Handler>.Instance.HandleDelay ((message) => {
-							if (playingSceneParam.missionInfo.type == 5) {
+							if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 								Post (GameEvent.GameEventType.GameOver, "STATE_PVP_WIN");
 							} else {
 								Post (GameEvent.GameEventType.GameOver, "STATE_WIN");
@@ -680,7 +680,7 @@ public class GameManager : SingletonScript<GameManager>
                 
 									SingletonScript<ShooterGameTricker>.Instance.sniperFov = SingletonScript<ShooterGameTricker>.Instance.aimFov;
 									GameObjectPool.Instance.FindComponent<UnityEngine.Camera> ("PlayerCamera").enabled = true;
-									if (playingSceneParam.missionInfo.type == 5) {
+									if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 										Post (GameEvent.GameEventType.GameOver, "STATE_PVP_WIN");
 									} else {
 										Post (GameEvent.GameEventType.GameOver, "STATE_WIN");
@@ -702,7 +702,7 @@ public class GameManager : SingletonScript<GameManager>
 								SingletonScript<Handler>.Instance.HandleDelay ((_) => {
 									SingletonScript<ShooterGameTricker>.Instance.timeScale = 1f;
 									GameObjectPool.Instance.FindComponent<BlurEffectWrapper> ("PlayerCamera").Enabled = true;
-									if (playingSceneParam.missionInfo.type == 5) {
+									if (playingSceneParam.missionInfo.type == MissionInfo.TYPE_PVP) {
 										Post (GameEvent.GameEventType.GameOver, "STATE_PVP_WIN");
 									} else {
 										Post (GameEvent.GameEventType.GameOver, "STATE_WIN");
