@@ -71,17 +71,17 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
         }
         characterInfo.currentHp = Get<int>("HP");
 
-        int missionId = GameManager.Instance.playingSceneParam.missionInfo.type;
-        var exampleT = GameObjectPool.Instance.Find(SysInfoManager.IsSysLevelHigh ? "enemy_info_02panel" : "enemy_info_01panel");
-        var t = UnityEngine.Object.Instantiate(exampleT) as GameObject;
-        t.transform.parent = exampleT.transform.parent;
-        t.transform.eulerAngles = Vector3.zero;
-        t.transform.localScale = Vector3.one;
-        t.GetComponent<UIAnchor>().enabled = true;
+        int missionType = GameManager.Instance.playingSceneParam.missionInfo.type;
+        var template = GameObjectPool.Instance.Find(SysInfoManager.IsSysLevelHigh ? "enemy_info_02panel" : "enemy_info_01panel");
+        var tagObj = UnityEngine.Object.Instantiate(template) as GameObject;
+        tagObj.transform.parent = template.transform.parent;
+        tagObj.transform.eulerAngles = Vector3.zero;
+        tagObj.transform.localScale = Vector3.one;
+        tagObj.GetComponent<UIAnchor>().enabled = true;
         infoTag = new EnemyTag(this, Camera.main, transform.Find("Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Spine1/Bip001 Neck/Bip001 Head/UITag"),
-            t, characterInfo, Info,
-            missionId == 3 && !GameContext.Instance.og_assault_used && !GameContext.Instance.og_sniper_used && GameContext.Instance.og_bomber_used <= 0 && !(GameContext.Instance.og_grenade_used > 0),
-            missionId == 3);
+            tagObj, characterInfo, Info,
+            missionType == MissionInfo.TYPE_SNIPER && !GameContext.Instance.og_assault_used && !GameContext.Instance.og_sniper_used && GameContext.Instance.og_bomber_used <= 0 && !(GameContext.Instance.og_grenade_used > 0),
+            missionType == MissionInfo.TYPE_SNIPER);
 
         if ("TNT".Equals(aiInfo.tag)) {
             infoTag.Enabled = true;
@@ -144,8 +144,8 @@ public class AISoldierController : AbsSoldierController, IAIInfo {
             .Case<AbsCombatantController, AbsShooterHit>(MessageType.Damaged, (item, hit) => {
             })
             .Case<bool>(MessageType.Aimed, () => {
-                int missionId = GameManager.Instance.playingSceneParam.missionInfo.type;
-                if (missionId == 3) {
+                int missionType = GameManager.Instance.playingSceneParam.missionInfo.type;
+                if (missionType == MissionInfo.TYPE_SNIPER) {
                     if (infoTag != null && CurrentEnum != CombatantStateType.Die) {
                         infoTag.Enabled = true;
                     }
