@@ -77,8 +77,8 @@ public class AICarrierController : AbsCarrierController, IAIInfo
         tagObj.transform.localScale = Vector3.one;
         tagObj.GetComponent<UIAnchor>().enabled = true;
         infoTag = new EnemyTag(this, Camera.main, transform.Find("UITag"), tagObj,
-            characterInfo, Info, missionType == 3 && !Singleton<GameContext>.Instance.og_assault_used && !Singleton<GameContext>.Instance.og_sniper_used && Singleton<GameContext>.Instance.og_bomber_used <= 0 &&
-            !(Singleton<GameContext>.Instance.og_grenade_used > 0), missionType == 3);
+            characterInfo, Info, missionType == MissionInfo.TYPE_SNIPER && !Singleton<GameContext>.Instance.og_assault_used && !Singleton<GameContext>.Instance.og_sniper_used && Singleton<GameContext>.Instance.og_bomber_used <= 0 &&
+            !(Singleton<GameContext>.Instance.og_grenade_used > 0), missionType == MissionInfo.TYPE_SNIPER);
 
 
         valueDict.Register("ATK", () =>
@@ -129,7 +129,7 @@ public class AICarrierController : AbsCarrierController, IAIInfo
                 var missionType = SingletonScript<GameManager>.Instance.playingSceneParam.missionInfo.type;
                 switch (missionType)
                 {
-                    case 3:
+                    case MissionInfo.TYPE_SNIPER:
                         if (infoTag != null)
                         {
                             if (infoTag is EnemyTag && ((EnemyTag)infoTag).isScannable &&
