@@ -1,6 +1,7 @@
 using UnityEngine;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Cs;
+using Jalrinor.Excel;
 
 public class BossSoldierController : AISoldierController
 {
@@ -22,7 +23,7 @@ public class BossSoldierController : AISoldierController
                 int type = GameManager.Instance.playingSceneParam.missionInfo.type;
                 switch(type)
                 {
-                    case 3:
+                    case MissionInfo.TYPE_SNIPER:
                         if (infoTag != null)
                         {
                             if (infoTag is EnemyTag && ((EnemyTag)infoTag).isScannable && CameraAction.Instance.IsCameraAction(typeof(SniperAction)))
