@@ -33,7 +33,7 @@ public class ShooterSceneParam : SceneParam {
 			Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_current_mission = "MissionInfo_05";
 			playingSceneParam.missionInfo = ShooterData.Instance.GetDataItem<MissionInfo>(Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_current_mission);
 			playingSceneParam.missionInfo.time = 1000;
-			playingSceneParam.missionInfo.type = 1;
+			playingSceneParam.missionInfo.type = MissionInfo.TYPE_NORMAL;
 			playingSceneParam.missionInfo.night_vision = false;
 			playingSceneParam.missionInfo.Init();
 			{
