@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 using Jalrinor.Ai.BehaviorTree.Nodes;
 using Jalrinor.Ai.BehaviorTree.Tickers;
+using Jalrinor.Excel;
 public class InputBehaviorTree : AbsCombatantBehaviorTree
 {
 	public override void Awake()
@@ -118,7 +119,7 @@ public class InputBehaviorTree : AbsCombatantBehaviorTree
 		public override CombatantStateType NextEnum(ItemInput<CombatantStateType> input)
 		{
 			CombatantStateType result = this.nextEnum;
-			if (((AbsCombatantController)input.itemController).CurrentWeapon().GetWeaponInfo().type == 1 && input.itemController is InputSoldierController && GameObjectPool.Instance.FindComponent<UIStateInfo>("war_01_fire_01").isPressed)
+			if (((AbsCombatantController)input.itemController).CurrentWeapon().GetWeaponInfo().type == WeaponInfo.TYPE_MACHINEGUN && input.itemController is InputSoldierController && GameObjectPool.Instance.FindComponent<UIStateInfo>("war_01_fire_01").isPressed)
 			{
 				result = CombatantStateType.Attack;
 			}
