@@ -5,6 +5,7 @@ using Jalrinor.Cs;
 using Jalrinor.UI;
 using Jalrinor.Shooter.Messages;
 using Jalrinor.Shooter.Skills;
+using Jalrinor.Excel;
 
 public partial class PlayingTutorialManager
 {
@@ -995,7 +996,7 @@ public partial class PlayingTutorialManager
         
         public override void OnStart()
         {
-			if ( ShooterData.Instance.Weapon1().type == 2)
+			if ( ShooterData.Instance.Weapon1().type == WeaponInfo.TYPE_SNIPER)
 			{
 				EndTutorial();
 			}
