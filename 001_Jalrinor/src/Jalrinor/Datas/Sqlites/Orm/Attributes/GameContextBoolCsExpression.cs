@@ -205,7 +205,7 @@ namespace Jalrinor.Datas.Sqlites.Orm.Attributes
 
         private static object Normalize(object value)
         {
-            return value is bool || value is string ? value : (object)Convert.ToDouble(value, CultureInfo.InvariantCulture);
+            return value is bool || value is string ? value : Convert.ToDouble(value, CultureInfo.InvariantCulture);
         }
 
         private static bool IsTrue(object value)
