@@ -261,8 +261,7 @@ public class AISoldierBehaviorTree : AbsCombatantBehaviorTree {
 			} else if (IsHighPriority(input.NextEnum, theEnum)) {
 				return false;
 			} else {
-				bool b = _Evaluate(input);
-				return b;
+				return _Evaluate(input);
 			}
 		}
 
@@ -371,8 +370,7 @@ public class AISoldierBehaviorTree : AbsCombatantBehaviorTree {
 			if (IsHighPriority(input.NextEnum, theEnum)) {
 				return false;
 			}
-			bool b = controller.IsSkillAvailable(skillIndex) && _Evaluate(input);
-			return b;
+			return controller.IsSkillAvailable(skillIndex) && _Evaluate(input);
 		}
 
 		public override bool _Evaluate(ItemInput<CombatantStateType> input) {
