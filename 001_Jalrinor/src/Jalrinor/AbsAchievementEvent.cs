@@ -129,8 +129,7 @@ namespace Jalrinor {
 			
 			public static DateTime GetToday() {
 				DateTime dt = DateTime.UtcNow;
-				DateTime dtNow = new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
-				return dtNow;
+				return new DateTime(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 			}
 			
 			public static DateTime GetYestoday() {
