@@ -19,8 +19,7 @@ namespace Jalrinor.Cs.Reflections
         public static T GetCustomAttributeYx<T>(this System.Reflection.MemberInfo memberInfo)
             where T:System.Attribute
         {
-            T attribute = CacheFactories.AttributeCacheCacheFactory.Get().Get(memberInfo).Get(typeof(T)) as T;
-            return attribute;
+            return CacheFactories.AttributeCacheCacheFactory.Get().Get(memberInfo).Get(typeof(T)) as T;
         }
 
         #endregion
