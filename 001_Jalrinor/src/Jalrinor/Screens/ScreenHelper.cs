@@ -39,8 +39,7 @@ namespace Jalrinor.Screens
             int xIndex = (int)(x / xwidth);
             int yIndex = (int)(y / xheight);
 
-            Vector2 vs = new Vector2(xIndex, yIndex);
-            return vs;
+            return new Vector2(xIndex, yIndex);
         }
     }
 }
