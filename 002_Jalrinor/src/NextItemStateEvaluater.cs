@@ -22,7 +22,6 @@ public class NextItemStateEvaluater<TEnum> : AbsEvaluater<ItemInput<TEnum>> {
 	/// </summary>
 	/// <param name="input">输入</param>
 	public override bool Evaluate(ItemInput<TEnum> input) {
-		bool b = input.NextEnum.Equals(theEnum) || input.RunningEnum.Equals(theEnum);
-		return b;
+		return input.NextEnum.Equals(theEnum) || input.RunningEnum.Equals(theEnum);
 	}
 }
