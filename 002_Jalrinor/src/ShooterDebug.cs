@@ -9,8 +9,7 @@ public class ShooterDebug
     {
         get
         {
-            List<AIInfo> list = new List<AIInfo>();
-            return list;
+            return new List<AIInfo>();
         }
     }
 
@@ -18,8 +17,7 @@ public class ShooterDebug
     {
         get
         {
-            List<CharacterInfo> list = new List<CharacterInfo>();
-            return list;
+            return new List<CharacterInfo>();
         }
     }
 }
