@@ -14,8 +14,7 @@ public class ShooterDecoder : AbsDecoder
     {
         try
         {
-            ShooterResponse result = ShooterResponse.ParseFrom(bytes);
-            return result;
+            return ShooterResponse.ParseFrom(bytes);
         }
         catch (Exception e)
         {
