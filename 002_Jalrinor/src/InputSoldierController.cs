@@ -353,10 +353,10 @@ using Jalrinor;
         {
             switch (weapon.weaponInfo.type)
             {
-                case 1:
+                case WeaponInfo.TYPE_MACHINEGUN:
                     Jalrinor.Cs.Singleton<GameContext>.Instance.og_assault_used = true;
                     break;
-                case 2:
+                case WeaponInfo.TYPE_SNIPER:
                     Jalrinor.Cs.Singleton<GameContext>.Instance.og_sniper_used = true;
                     break;
                 default:
@@ -539,7 +539,7 @@ using Jalrinor;
             //特殊处理
             switch (weapon.weaponInfo.type)
             {
-                case 2:
+                case WeaponInfo.TYPE_SNIPER:
                     if (animName.Contains("crouch"))
                     {
                         yield return new WaitForSeconds(0.3f);
@@ -558,7 +558,7 @@ using Jalrinor;
             //特殊处理
             switch (weapon.weaponInfo.type)
             {
-                case 2:
+                case WeaponInfo.TYPE_SNIPER:
                     yield return new WaitForSeconds(0.5f);
                     break;
             }
@@ -997,7 +997,7 @@ using Jalrinor;
                 SingletonScript<ShooterGameTricker>.Instance.idleTime = SingletonScript<ShooterGameTricker>.Instance.idleTime;
                 Type actionType = typeof(AimAction);
 		        switch (weapon.weaponInfo.type){
-                case 2://SniperGun
+                case WeaponInfo.TYPE_SNIPER://SniperGun
                     
                         ShooterSoundManager.Instance.PlayEffect("fx_zoomin", false);
                         actionType = typeof(SniperAction);
@@ -1031,7 +1031,7 @@ using Jalrinor;
             {
                 switch (weapon.weaponInfo.type)
                 {
-                    case 2://SniperGun
+                    case WeaponInfo.TYPE_SNIPER://SniperGun
                         SingletonScript<ShooterGameTricker>.Instance.idleTime = SingletonScript<ShooterGameTricker>.Instance.sniperOutTime;
                         Jalrinor.Cs.Singleton<Jalrinor.Tasks.TaskManager>.Instance.Submit(new UIShowSniperUITask(false));
                     Jalrinor.Cs.Singleton<Jalrinor.Tasks.TaskManager>.Instance.Submit(new UIShowIdleUITask(true));
