@@ -303,11 +303,11 @@ public class WeaponGoList : AbsGameObjectList<WeaponInfo> {
 				powerMax.text = "/" + weaponInfo.powerMax;
 
 				switch (weaponInfo.type) {
-				case 1:
+				case WeaponInfo.TYPE_MACHINEGUN:
 					type.text = "Assault";
 					NGUIRes.SetIcon(typeIcon, "UI/All0.gunstyle_01");
 					break;
-				case 2:
+				case WeaponInfo.TYPE_SNIPER:
 					type.text = "Sniper";
 					NGUIRes.SetIcon(typeIcon, "UI/All0.gunstyle_02");
 					break;
