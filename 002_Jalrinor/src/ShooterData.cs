@@ -643,12 +643,12 @@ public class ShooterData : SqliteOrmModel {
 	public SkillInfo RandomSkill(){
 		PlayingSceneParam sceneParam = ShooterSceneParam.GetSceneParam<PlayingSceneParam> ("ShooterPlaying");
 		if (sceneParam.missionInfo != null) {
-			if(sceneParam.missionInfo.ID.Equals("MissionInfo_02") || sceneParam.missionInfo.type == 2){
+			if(sceneParam.missionInfo.ID.Equals("MissionInfo_02") || sceneParam.missionInfo.type == MissionInfo.TYPE_CARRIER){
 				return RandomSkill(SelectAll<SkillInfo>().Where(s => s.level > 0).ToList<SkillInfo>());
 			}
 		}
 		if (sceneParam.missionInfo != null) {
-			if(sceneParam.missionInfo.type == 5){
+			if(sceneParam.missionInfo.type == MissionInfo.TYPE_PVP){
 				return RandomSkill(SelectAll<SkillInfo>().Where(s => s.level == 0 || s.level == 2).ToList<SkillInfo>());
 			}
 		}
