@@ -813,8 +813,7 @@ public class ShooterData : SqliteOrmModel {
 	public ItemInfo GetCostItemInfo(string id){
 		ItemInfo itemInfo = GetItemInfo (id);
 		if (itemInfo != null) {
-			ItemInfo costItemInfo = GetItemInfo (itemInfo.price);
-			return costItemInfo;
+			return GetItemInfo (itemInfo.price);
 		}
 		return null;
 	}
