@@ -24,7 +24,7 @@ public class ReadyState : AbsShooterMainCoroutineUIState
         MainSceneParam sMain = ShooterSceneParam.GetSceneParam<MainSceneParam>("ShooterMain");
 
         MissionInfo lastMission = ShooterData.Instance.GetLastMissionInfo(pParam.missionInfo.ID);
-        if (pParam.missionInfo.type != 5)
+        if (pParam.missionInfo.type != MissionInfo.TYPE_PVP)
         {
             WeaponInfo LockedWeapon = ShooterData.Instance.GetTriedWeaponInfo(pParam.missionInfo);
             if (!Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed_showed && !Jalrinor.Cs.Singleton<GameContext>.Instance.og_win && sMain.uiStateName == "STATE_READY" && lastMission != null && !lastMission.ID.Equals("MissionInfo_01") && Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed > 0 && (Jalrinor.Cs.Singleton<GameContext>.Instance.tmp_failed - 1) % 2 == 0)
