@@ -91,10 +91,7 @@ public class EnergyManager : SingletonScript<EnergyManager>
 
     void NewEnergyTime()
     {
-        BgTimer.BgTimerItem item = new BgTimer.BgTimerItem();
-        item.session = ENERGY;
-        item.time = DateTime.UtcNow.AddMinutes(10);
-        BgTimer.Instance.Add(item);
+        NewEnergyTime(DateTime.UtcNow.AddMinutes(10));
     }
 
     private void NewEnergyTime(DateTime time)
