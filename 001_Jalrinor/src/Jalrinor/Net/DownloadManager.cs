@@ -73,12 +73,8 @@ namespace jalriNor.Net
             {
                 if (downloaders.TryGetValue(id, out downloader))
                 {
-                    Action<IDownloader> existingFinish;
-                    finishHandlers.TryGetValue(id, out existingFinish);
-                    finishHandlers[id] = existingFinish + onFinish;
-                    Action<IDownloader> existingProgress;
-                    progressHandlers.TryGetValue(id, out existingProgress);
-                    progressHandlers[id] = existingProgress + onProgress;
+                    finishHandlers[id] += onFinish;
+                    progressHandlers[id] += onProgress;
                     return downloader;
                 }
                 if (isMulti)
