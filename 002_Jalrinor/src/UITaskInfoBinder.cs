@@ -25,7 +25,7 @@ public class UITaskInfoBinder : AbsShooterNormalTask
         }
         NGUIRes.SetText(taskNameGo, taskInfo.name);
         NGUIRes.SetText(taskDescriptionGo, taskInfo.description);
-        if (taskInfo != null && !string.IsNullOrEmpty(taskIconGo))
+        if (!string.IsNullOrEmpty(taskIconGo))
         {
             if (taskInfo.IsFinished())
             {
