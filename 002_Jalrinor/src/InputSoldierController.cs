@@ -975,7 +975,6 @@ using Jalrinor;
                 {
                     if (GetAimHit(out hit) && hit.distance < 100)
                     {
-                        cd.Dispose();
                         theSkill.target = hit.point;
                         theSkill.firePosition = rpg.firePosition;
                         theSkill.missile = ((Rpg)rpg).missile;
