@@ -230,19 +230,18 @@ public class SlyderAdapter : MonoBehaviour
         isRunning = true;
         RewardInfo rewardInfo = null;
         int index = Random(rewardKey, out rewardInfo);
-        int rewardCount = lastRewardCount;
         GameObjectPool.Instance.FindComponent<UISlyder>("UISlyder").Goto(index, () =>
         {
             OnFinish();
             SingletonScript<ShooterSoundManager>.Instance.PlayEffect("fx_levelup1", false);
             ItemInfo itemInfo = ShooterData.Instance.GetItemInfo(rewardInfo.ItemInfo_ID);
-            SingletonScript<ShooterUIManager>.Instance.Next("STATE_REWARD", new TipsDialog.Message(string.Empty, "Lottery Reward", "+" + rewardCount, "COLLECT", itemInfo.icon, delegate
+            SingletonScript<ShooterUIManager>.Instance.Next("STATE_REWARD", new TipsDialog.Message(string.Empty, "Lottery Reward", "+" + rewardInfo.rewardCount, "COLLECT", itemInfo.icon, delegate
             {
-                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardCount, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
+                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardInfo.rewardCount, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
                 SingletonScript<ShooterUIManager>.Instance.Last();
             }, delegate
             {
-                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardCount, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
+                SingletonScript<UIBallon>.Instance.Show(GameObjectPool.Instance.FindComponent<UIAnchor>("reward_dialog_btn01"), itemInfo.icon, "+" + rewardInfo.rewardCount, new Vector2(0, 0.1f), new Vector2(0, 0), 0.75f);
                 SingletonScript<ShooterUIManager>.Instance.Last();
 
             }));
@@ -250,8 +249,6 @@ public class SlyderAdapter : MonoBehaviour
 
         Singleton<GameContext>.Instance.st_lottery_spin += 1;
     }
-
-    private int lastRewardCount;
 
     private int Random(string rewardKey, out RewardInfo rewardInfo)
     {
@@ -324,9 +321,8 @@ public class SlyderAdapter : MonoBehaviour
         for (int i = 0; i < tmpRewardInfos.Count; i++)
         {
             RewardInfo ri = tmpRewardInfos[i];
-            int count1 = UnityEngine.Random.Range(ri.min, ri.max);
-            lastRewardCount = count1;
-            ShooterData.Instance.UpdateItemInfo("Lottery", ri.ItemInfo_ID, count1, true, !ri.ItemInfo_ID.Equals("item03"));
+            ri.rewardCount = UnityEngine.Random.Range(ri.min, ri.max);
+            ShooterData.Instance.UpdateItemInfo("Lottery", ri.ItemInfo_ID, ri.rewardCount, true, !ri.ItemInfo_ID.Equals("item03"));
         }
 
         return index;
