@@ -540,7 +540,7 @@ public partial class PlayingTutorialManager
         {
             UIActionHandler.Instance.onHandleAction -= new UIActionHandler.OnHandleAction(OnHandleAction);
 			
-			var commander = GameCommander.Instance.Enemies(Camp.Camp0)[0];
+			var commander = GameCommander.Instance.Enemies(Camp.Camp0)[1];
 			commander.characterInfo.rage = rage;
 			commander.characterInfo.power = power;
         }
@@ -595,8 +595,6 @@ public partial class PlayingTutorialManager
                         combatant.Target = GameCommander.Instance.RandomEnemy(combatant.camp);
                         combatant.RandomAimPosition();
                         
-						rage = combatant.characterInfo.rage;
-						power = combatant.characterInfo.power;
                         combatant.characterInfo.rage = 2.9f;
                         
                         combatant.characterInfo.power = 250;
@@ -651,7 +649,7 @@ public partial class PlayingTutorialManager
 			
 			Handler.Instance.HandleDelay(_ =>
 			{
-				ShooterGameTricker.Instance.timeScale = 0f;
+				if (tutorialManager.currentTutorial == this) ShooterGameTricker.Instance.timeScale = 0f;
 			}, 0.3f);
         }
 
@@ -1665,7 +1663,7 @@ public partial class PlayingTutorialManager
 				
 				Handler.Instance.HandleDelay(_ =>
 				{
-					ShooterGameTricker.Instance.timeScale = 0f;
+					if (tutorialManager.currentTutorial == this) ShooterGameTricker.Instance.timeScale = 0f;
 				}, 0.5f);
 				
 			}, 2);
