@@ -44,7 +44,6 @@ public class ShooterClientPool : AbsSocketClientPool
         client.postDecode += (bytes, obj) =>
         {
             MainThreadDispatcher.Post(() => OnRecvDebug(obj as ShooterResponse));
-            OnRecv(client);
         };
         return client;
     }

@@ -122,6 +122,19 @@ public class NetworkTests : EngineFixture, IDisposable
     }
 
     [Fact]
+    public void RequestsSentTogetherAreEachAnsweredTheThirdWhenAClientIsFree()
+    {
+        Send(pool.AddOrUpdateUser("Sniper"));
+        List<ShooterResponse> answers = new List<ShooterResponse>();
+        pool.onRecv += answers.Add;
+
+        for (int i = 0; i < ShooterClientPool.POOL_COUNT + 1; i++) pool.SendRequest(pool.RefreshUser());
+
+        Assert.True(FramesUntil(() => answers.Count == ShooterClientPool.POOL_COUNT + 1), answers.Count + " answers");
+        Assert.All(answers, a => Assert.Equal(ShooterResponseCode.RESPONSE_RESULT_GET_RANK, a.Code));
+    }
+
+    [Fact]
     public void TheWeeksPrizeComesWithTheLoginAndIsCollectedOnce()
     {
         Send(pool.AddOrUpdateUser("Sniper"));

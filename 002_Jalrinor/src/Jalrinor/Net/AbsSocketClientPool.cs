@@ -61,7 +61,6 @@ namespace jalriNor.Net
                 var client = clients[i];
                 if (client.netWorkState == NetworkState.CLOSED ||
                     client.netWorkState == NetworkState.DISCONNECTED ||
-                    client.netWorkState == NetworkState.CONNECTED ||
                     client.netWorkState == NetworkState.ERROR ||
                     client.netWorkState == NetworkState.TIMEOUT)
                 {

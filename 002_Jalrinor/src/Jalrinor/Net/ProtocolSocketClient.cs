@@ -67,6 +67,7 @@ namespace jalriNor.Net {
 					} catch(Exception e) {
 						Dev.Log.E(e);
 					}
+					PostRecv();
 				}
 			}
 		}

@@ -175,6 +175,12 @@ namespace jalriNor.Net {
 				}
 			}
 		}
+
+		protected void PostRecv() {
+			if(null != postRecv) {
+				postRecv(this);
+			}
+		}
 		#endregion
 
 		#region Dispose
