@@ -100,5 +100,12 @@ public class InjectorTests : EngineFixture
         Other other = new Other();
         Injector.AddExporter(other, new ExportAttribute());
         Assert.Same(other, user.later);
+
+        // the collection takes a later export, and lets it go when it is removed
+        Service late = new Service();
+        Injector.AddExporter(late, new ExportAttribute());
+        Assert.Equal(new[] { plain, keyed, late }, user.all);
+        Injector.RemoveExporter(late);
+        Assert.Equal(new[] { plain, keyed }, user.all);
     }
 }

@@ -257,6 +257,33 @@ namespace jalriNor.Injectors
             }
         }
 
+        // An array or IEnumerable import: an export added or removed later sets it anew from the exports there are then.
+        public class CollectionImporter : MemberInfoImporter
+        {
+            public readonly Type elementType;
+            public CollectionImporter(
+                object instance, Type memberType, MemberInfo member,
+                ImportAttribute import, Type elementType)
+                : base(instance, memberType, member, import)
+            {
+                this.elementType = elementType;
+            }
+
+            public override void Clear()
+            {
+                Update(null);
+            }
+
+            public override void Update(object obj)
+            {
+                var instances = GetExporters(elementType, Key)
+                    .Select(o => ConvertTo(o.instance, elementType)).ToArray();
+                var value = Array.CreateInstance(elementType, instances.Length);
+                Array.Copy(instances, value, instances.Length);
+                member.SetMemberValue(instance, value);
+            }
+        }
+
         public class Exporter
         {
             public object instance;
@@ -312,6 +339,7 @@ namespace jalriNor.Injectors
                 var value = Array.CreateInstance(t, instances.Length);
                 Array.Copy(instances, value, instances.Length);
                 memberInfo.SetMemberValue(instance, value);
+                importers.Add(new CollectionImporter(instance, type, memberInfo, import, t));
             }
             else if (type.IsGenericType)
             {
@@ -323,6 +351,7 @@ namespace jalriNor.Injectors
                     var value = Array.CreateInstance(t, instances.Length);
                     Array.Copy(instances, value, instances.Length);
                     memberInfo.SetMemberValue(instance, value);
+                    importers.Add(new CollectionImporter(instance, type, memberInfo, import, t));
                 }
                 else
                 {
