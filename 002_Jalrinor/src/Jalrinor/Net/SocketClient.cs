@@ -169,9 +169,7 @@ namespace jalriNor.Net {
 					Recv();
 				} else {
 					Disconnect();
-					if(null != postRecv) {
-						postRecv(this);
-					}
+					PostRecv();
 				}
 			}
 		}
