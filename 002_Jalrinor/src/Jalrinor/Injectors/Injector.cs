@@ -257,7 +257,7 @@ namespace jalriNor.Injectors
             }
         }
 
-        // An array or IEnumerable import: an export added or removed later sets it anew from the exports there are then.
+        // An array or IEnumerable import: set from the exports there are when it is added, and anew when one is added or removed later.
         public class CollectionImporter : MemberInfoImporter
         {
             public readonly Type elementType;
@@ -333,25 +333,18 @@ namespace jalriNor.Injectors
 
             if (type.IsArray)
             {
-                var t = type.GetElementType();
-                var instances = GetExporters(t, import.Key)
-                    .Select(o => ConvertTo(o.instance, t)).ToArray();
-                var value = Array.CreateInstance(t, instances.Length);
-                Array.Copy(instances, value, instances.Length);
-                memberInfo.SetMemberValue(instance, value);
-                importers.Add(new CollectionImporter(instance, type, memberInfo, import, t));
+                var importer = new CollectionImporter(instance, type, memberInfo, import, type.GetElementType());
+                importer.Update(null);
+                importers.Add(importer);
             }
             else if (type.IsGenericType)
             {
                 var t = type.GetGenericArguments().First();
                 if (type.IsInterface)
                 {
-                    var instances = GetExporters(t, import.Key)
-                        .Select(o => ConvertTo(o.instance, t)).ToArray();
-                    var value = Array.CreateInstance(t, instances.Length);
-                    Array.Copy(instances, value, instances.Length);
-                    memberInfo.SetMemberValue(instance, value);
-                    importers.Add(new CollectionImporter(instance, type, memberInfo, import, t));
+                    var importer = new CollectionImporter(instance, type, memberInfo, import, t);
+                    importer.Update(null);
+                    importers.Add(importer);
                 }
                 else
                 {
