@@ -17,19 +17,27 @@ public class PlayingTutorialJobTests : EngineFixture
         return new[] { first.rage, first.power, second.rage, second.power };
     }
 
-    [Fact]
-    public void ANewPlayersFirstMissionTeachesEachControlStepByStepAndIsSavedDone()
+    /// <summary>A player who went through the main-menu tutorials starts that mission (unlocked) from its row of the mission list.</summary>
+    static void StartMission(string id, int row)
     {
-        // a new player who went through the main-menu tutorials: the in-game ones are still to do; a high-tier device, whose enemies use skills
-        HighTier();
         Engine.Placeholders = true;
         PlayerPrefs.SetInt(GameContext.TUTORIALS_MISSION, 1);
         PlayerPrefs.SetInt(GameContext.TUTORIALS_UPGRADE, 1);
         Player.RegisterScenes();
         Application.LoadLevel(R.Scene.ShooterLoading);
-        foreach (string line in new[] { "frames 60", "click dailyreward_01_close01", "frames 30", "click mainmenu_01_mission01", "frames 30",
-            "click missioninfo_01_btn201", "frames 30", "click ready_01_start01", "frames 30", "click positiveBtn", "frames 270" })
+        Player.Run("frames 60");
+        ShooterData.Instance.GetDataItem<MissionInfo>(id).is_locked = false;
+        foreach (string line in new[] { "click dailyreward_01_close01", "frames 30", "click mainmenu_01_mission01", "frames 30",
+            "click missioninfo_01_btn201#" + row, "frames 30", "click ready_01_start01", "frames 30", "click positiveBtn", "frames 270" })
             Player.Run(line);
+    }
+
+    [Fact]
+    public void ANewPlayersFirstMissionTeachesEachControlStepByStepAndIsSavedDone()
+    {
+        // a new player who went through the main-menu tutorials: the in-game ones are still to do; a high-tier device, whose enemies use skills
+        HighTier();
+        StartMission("MissionInfo_01", 1);
         Assert.Equal("NormalDrag", Step()); // the welcome waited 3 s after the start
         Assert.StartsWith("Touch & drag", UIGuider.Instance.guideContent.text);
 
@@ -76,16 +84,8 @@ public class PlayingTutorialJobTests : EngineFixture
     [Fact]
     public void TheConvoysTutorialLeavesTheGameRunningWhenTheShieldIsTappedAsItShows()
     {
-        Engine.Placeholders = true;
-        PlayerPrefs.SetInt(GameContext.TUTORIALS_MISSION, 1);
-        PlayerPrefs.SetInt(GameContext.TUTORIALS_UPGRADE, 1);
-        Player.RegisterScenes();
-        Application.LoadLevel(R.Scene.ShooterLoading);
-        Player.Run("frames 60");
-        ShooterData.Instance.GetDataItem<MissionInfo>("MissionInfo_03").is_locked = false;
-        foreach (string line in new[] { "click dailyreward_01_close01", "frames 30", "click mainmenu_01_mission01", "frames 30",
-            "click missioninfo_01_btn201#3", "frames 30", "click ready_01_start01", "frames 30", "click positiveBtn", "frames 420",
-            "drag blackBg 5 0", "wait 3", "press war_01_fire_01_guide", "wait 4", "release war_01_fire_01_guide", "wait 1.1" })
+        StartMission("MissionInfo_03", 3);
+        foreach (string line in new[] { "wait 5", "drag blackBg 5 0", "wait 3", "press war_01_fire_01_guide", "wait 4", "release war_01_fire_01_guide", "wait 1.1" })
             Player.Run(line);
         Assert.Equal("GatlingShield", Step()); // its guide shown 5 s after the fire was held, the pause due at 5.5 s
 
